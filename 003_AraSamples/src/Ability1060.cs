@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections;
+
+public class Ability1060 : AbilityBase {
+
+	public string key;
+	public string val; //✍ == 改变值
+
+	public override void LoadConfig(Hashtable config) {
+		base.LoadConfig (config);
+		var aa = HashtableTool.GetVal<string> (config, "abilitynumber").Split ('|');
+		key = System.Convert.ToString(aa[0]);
+		val = System.Convert.ToString(aa[1]);
+	}
+
+	public override void Execute (TAEventPara para) {
+		base.Execute (para);
+		SkillCreated sc;
+		if (para.target is SkillCreated)
+			sc = (SkillCreated)para.target;
+		else
+			sc = para.target.GetComponentInParent<SkillCreated>();
+		if (sc != null) {
+			sc.info[key] = val;
+		} else {
+			Debug.LogError ("目标错误:" + para.target.gameObject.name);
+		}
+	}
+}

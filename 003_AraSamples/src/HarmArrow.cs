@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class HarmArrow : MonoBehaviour
+{
+	void Start()
+	{
+		Hidden();
+	}
+
+	void Update()
+	{
+
+	}
+
+	public void Hidden()
+	{
+		gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Collections;
+using WelviTor;
+using CzfUnity;
+
+public class JiGuan : MonoBehaviour
+{
+    public float delay = 60;
+    public string servnatId = string.Empty;
+	
+    void Start()
+    {
+	
+    }
+	
+    IEnumerator MyStask()
+    {
+        float t = 0;
+        while (t < delay)
+        {
+            yield return CzfFixedUpdateManager.wait;
+            t += CzfFixedUpdateManager.deltaTime;
+        }
+    }
+}

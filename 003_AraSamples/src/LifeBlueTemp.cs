@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LifeBlueTemp : MonoBehaviour {
+    public Image lifeBg;
+    public Image blueHeart;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+public class Servant_Attenuation : MonoBehaviour
+{
+    public float attenuationRate;
+    public SkillServant effectTarget;
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+using DG.Tweening;
+
+public class ShowEffectOnTriggerArrow2 : MonoBehaviour
+{
+    public string effect;
+    SkillServant servant;
+    void Awake()
+    {
+        servant = GetComponent<SkillServant>();
+        servant.OnTrigger -= MyTrigger;
+        servant.OnTrigger += MyTrigger;
+    }
+
+    void MyTrigger(MyCollider2D collider)
+    {
+        if (collider.owner is SkillArrow)
+        {
+            var arrow = (SkillArrow)collider.owner;
+            if (arrow.GetTeam() != servant.GetTeam())
+            {
+                EffectManager.current.CreateEffect(effect, arrow.transform.position, arrow.transform.rotation, FightController.current.transform);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TempBase : MonoBehaviour
+{
+
+    public virtual void Load(object obj)
+    {
+
+    }
+}
