@@ -112,7 +112,11 @@ namespace PrideNor
         }
         private void BeginReceive()
         {
-            sock.BeginReceive(bytes, 0, bytes.Length, SocketFlags.None, new AsyncCallback(EndReceive), null);
+            try
+            {
+                sock.BeginReceive(bytes, 0, bytes.Length, SocketFlags.None, new AsyncCallback(EndReceive), null);
+            }
+            catch (ObjectDisposedException) { }//socket已关闭，停止接收
         }
         private void EndReceive(IAsyncResult ar)
         {
@@ -142,7 +146,11 @@ namespace PrideNor
         private void BeginReceiveFrom()
         {
             EndPoint remote_end = new IPEndPoint(IPAddress.Any, 0);
-            sock.BeginReceiveFrom(bytes, 0, bytes.Length, SocketFlags.None, ref remote_end, new AsyncCallback(EndReceiveFrom), null);
+            try
+            {
+                sock.BeginReceiveFrom(bytes, 0, bytes.Length, SocketFlags.None, ref remote_end, new AsyncCallback(EndReceiveFrom), null);
+            }
+            catch (ObjectDisposedException) { }//socket已关闭，停止接收
         }
         private void EndReceiveFrom(IAsyncResult ar)
         {
