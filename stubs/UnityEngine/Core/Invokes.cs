@@ -1,0 +1,71 @@
+// Part of the stand-in for Unity's engine (UnityEngine): MonoBehaviour.Invoke and InvokeRepeating on the player loop.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    internal static class Invokes
+    {
+        private sealed class Entry
+        {
+            internal MonoBehaviour owner;
+            internal string method;
+            internal float time;
+            internal float repeat;
+            internal bool cancelled;
+        }
+
+        private static readonly List<Entry> s_Entries = new List<Entry>();
+
+        internal static void Add(MonoBehaviour owner, string method, float time, float repeat)
+        {
+            s_Entries.Add(new Entry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+        }
+
+        internal static void Cancel(MonoBehaviour owner, string method)
+        {
+            foreach (Entry e in s_Entries)
+            {
+                if (e.owner == owner && (method == null || e.method == method))
+                    e.cancelled = true;
+            }
+            s_Entries.RemoveAll(e => e.cancelled);
+        }
+
+        internal static bool IsInvoking(MonoBehaviour owner, string method)
+        {
+            foreach (Entry e in s_Entries)
+            {
+                if (e.owner == owner && e.method == method && !e.cancelled)
+                    return true;
+            }
+            return false;
+        }
+
+        internal static void Run()
+        {
+            foreach (Entry e in s_Entries.ToArray())
+            {
+                if (e.cancelled || e.time > Time.time)
+                    continue;
+                if (e.owner.m_Destroyed)
+                {
+                    e.cancelled = true;
+                    continue;
+                }
+                if (!e.owner.m_GameObject.activeInHierarchy)
+                    continue;
+                if (e.repeat > 0f)
+                    e.time += e.repeat;
+                else
+                    e.cancelled = true;
+                Messages.CallByName(e.owner, e.method);
+            }
+            s_Entries.RemoveAll(e => e.cancelled);
+        }
+
+        internal static void Reset()
+        {
+            s_Entries.Clear();
+        }
+    }
+}
