@@ -1,4 +1,3 @@
-using Monster.Message;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,7 +56,7 @@ public class Ability1003 : AbilityBase {
         Vector3 startPos = servant.owner.lastArrowPos;
         Vector3 endPos = Vector3.zero;
         if (isRange) {
-            endPos = servant.owner.lastTarget + new Vector3(FightController.Rand(-4f, 4f), FightController.Rand(-4f, 4f), 0);
+            endPos = servant.owner.lastTarget + new Vector2(FightController.Rand(-4f, 4f), FightController.Rand(-4f, 4f));
         }
         else {
             endPos = servant.owner.lastTarget;

@@ -1,4 +1,3 @@
-using Monster.Message;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Monster.Message;
 using UnityEngine;
 /// <summary>
 /// 生成动态动物，但不是当前单位

@@ -1,4 +1,3 @@
-using Monster.Message;
 using UnityEngine;
 /// <summary>
 /// 按当前箭矢的伤害值触发目标上的掉血

@@ -50,7 +50,7 @@ public class Ability1022 : AbilityBase {
         Vector3 _addV = arrow.nowSpeed * deltaTime;
         Vector3 arrowPos = arrow.transform.position + _addV;
         arrow.transform.position = arrowPos;
-        arrow.transform.rotation = QuaternionTool.SetZ(Quaternion.identity, -VectorTool.GetAngle(Vector3.right, arrow.nowSpeed));
+        arrow.transform.rotation = QuaternionTool.SetZ(Quaternion.identity, -VectorTool.GetAngle(Vector2.right, arrow.nowSpeed));
         return _addV.magnitude;
     }
 

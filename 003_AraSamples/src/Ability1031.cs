@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using DG.Tweening.Core;
 public class Ability1031 : AbilityBase
 {
     private MonoBehaviour roleTarget;

@@ -39,7 +39,7 @@ public class Ability1038 : AbilityBase
         Vector3 deltaDis = arrow.nowSpeed * deltaTime;
         var pos = arrow.transform.position + deltaDis;
         arrow.transform.position = pos;
-        arrow.transform.rotation = QuaternionTool.SetZ(Quaternion.identity, -VectorTool.GetAngle(Vector3.right, arrow.nowSpeed));
+        arrow.transform.rotation = QuaternionTool.SetZ(Quaternion.identity, -VectorTool.GetAngle(Vector2.right, arrow.nowSpeed));
         return deltaDis.magnitude;
     }
 

@@ -43,7 +43,7 @@ public class Ability1082 : AbilityBase
             arrowPos = skillCreated.transform.position;
         }
         List<SkillArrow> arrowGroup = new List<SkillArrow>();
-        using (Dictionary<string, RoleController>.ValueCollection.Enumerator enumerator = role.team.otherTeam.roles.Values.GetEnumerator())
+        using (Dictionary<int, RoleController>.ValueCollection.Enumerator enumerator = role.team.otherTeam.roles.Values.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {

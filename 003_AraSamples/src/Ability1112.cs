@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using CZFUtil.UDP;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using CZFUtil.UDP;
 /// <summary>
 /// 箭矢操控
 /// </summary>

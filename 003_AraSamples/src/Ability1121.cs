@@ -1,4 +1,3 @@
-using CZFUtil.UDP;
 using UnityEngine;
 
 /// <summary>

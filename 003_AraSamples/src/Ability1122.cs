@@ -1,5 +1,4 @@
 using System.Collections;
-using CZFUtil.UDP;
 using UnityEngine;
 using DG.Tweening;
 

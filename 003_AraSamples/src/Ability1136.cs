@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
-using Czf.Core;
 
 public class Ability1136 : AbilityBase
 {

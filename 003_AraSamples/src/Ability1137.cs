@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using XLua;
 
 public class Ability1137 : AbilityBase
 {

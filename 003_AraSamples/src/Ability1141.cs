@@ -329,7 +329,7 @@ public class Ability1141 : AbilityBase
         {
             return;
         }
-        float zAngle = VectorTool.GetAngle(Vector3.right, armVec);
+        float zAngle = VectorTool.GetAngle(Vector2.right, armVec);
         zAngle = -zAngle;
         if (zAngle < 0)
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Skill.SkillAffix;
 
 public class Ability1144 : AbilityServantBaseMoveAI
 {
@@ -280,7 +279,7 @@ public class Ability1144 : AbilityServantBaseMoveAI
             //吐血死亡
             if (servant.harmAble.slider.value <= 0 && dieEffectName != null)
             {
-                FightEffect fe = EffectManager.current.CreateEffect(dieEffectName, servant.transform.position, Quaternion.identity);
+                FightEffect fe = EffectManager.current.CreateEffect(dieEffectName, servant.transform.position, Quaternion.identity, null);
 
                 HuanXiongDie_Effect hxde = fe as HuanXiongDie_Effect;
                 if (hxde != null)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Extension.System;
 
 
 public class Ability1167 : AbilityBase
@@ -103,7 +102,7 @@ public class Ability1167 : AbilityBase
             movePos = a * _startPos + 2f * b * _centerPos + c * _endPos;
             Vector3 moveDir = (movePos - arrow.transform.position);
             arrow.nowSpeed = moveDir.magnitude / CzfFixedUpdateManager.deltaTime * moveDir.normalized;
-            arrow.transform.position += arrow.nowSpeed * CzfFixedUpdateManager.deltaTime;
+            arrow.transform.position += (Vector3)arrow.nowSpeed * CzfFixedUpdateManager.deltaTime;
             arrow.transform.right = arrow.nowSpeed;
             return arrow.nowSpeed.magnitude * CzfFixedUpdateManager.deltaTime;
         };

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Extension.System;
 
 public class Ability1171 : AbilityBase
 {

@@ -53,7 +53,7 @@ public class ArcWay : MonoBehaviour {
         Vector3 change = newPos - transform.position;
         arrow.nowSpeed = change;
         transform.position = newPos;
-        arrow.transform.rotation = QuaternionTool.SetZ(Quaternion.identity,-VectorTool.GetAngle(Vector3.right,arrow.nowSpeed));
+        arrow.transform.rotation = QuaternionTool.SetZ(Quaternion.identity,-VectorTool.GetAngle(Vector2.right,arrow.nowSpeed));
         return change.magnitude;
     }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Czf;
 
 public class AttackPosWithAim : MonoBehaviour
 {

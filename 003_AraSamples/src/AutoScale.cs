@@ -1,5 +1,4 @@
 using UnityEngine;
-using Czf;
 using DG.Tweening;
 
 public class AutoScale : MonoBehaviour

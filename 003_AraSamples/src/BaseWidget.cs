@@ -7,8 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using CCMath;
-using Coroutine;
 
 public class BaseWidget : ZWidget<BaseWidget> {
 

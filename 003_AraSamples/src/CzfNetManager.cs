@@ -75,7 +75,7 @@ public class CzfNetManager : MonoBehaviour
         ht[proto.timestamp] = DateTime.Now.Ticks;
         ht[proto.callback] = callbackName;
         byte[] bytes;
-        using (var wStream = new CzfStreamWriter(zipLv))
+        using (var wStream = new VelritecStreamWriter(zipLv))
         {
             bytes = wStream.ObjectToBytes(ht);
         }
@@ -149,7 +149,7 @@ public class CzfNetManager : MonoBehaviour
     void ReciveData(CzfNetClient client, byte[] bytes)
     {
         Hashtable ht;
-        using (var rStream = new CzfStreamReader(bytes, zipLv))
+        using (var rStream = new VelritecStreamReader(bytes, zipLv))
         {
             if (debugRec)
             {

@@ -20,7 +20,7 @@ public class CzfRakNetClient : CzfNetClient {
     {
         base.Connect(host, port);
 
-        CzfStreamReader.heightInt = false;
+        WelviTor.VelritecStreamReader.heightInt = false;
 
         client = RakPeerInterface.GetInstance();
         var p = RakNetPINVOKE.new_SocketDescriptor__SWIG_1(0, string.Empty);

@@ -6,7 +6,6 @@
  * the rest through GetOrCreate and the factory. Events follow the same lookup path. StartSync must
  * run before anything flows, and it empties both collections.
  */
-using WelviTor2;
 using LitJson;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Czf;
 public class EffectLink_LDGJ_fx : MonoBehaviour
 {
     public Transform[] scaleControlTrans;

@@ -42,6 +42,14 @@ public class FightController :CzfMonoBehaviour
     public const byte K_NET_JUMP_UPSPEED_X = 49;
     public const byte K_NET_JUMP_UPSPEED_Y = 50;
     public const byte K_Room_ID = 254;
+
+    /// <summary>
+    /// Values of SkillServant.type set by the fight: team is a stage of a team's map (2, as SkillServant.MyStart sets for stages)
+    /// </summary>
+    public static class Type
+    {
+        public const int team = 2;
+    }
     public static string type = string.Empty;
 
     public static int controlBigSkillId = 11810;

@@ -2,14 +2,10 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using CzfUnity;
 using PrideNor;
 using WelviTor;
-using Czf.JsObj;
 using DG.Tweening;
 using LitJson;
-using CzfNet;
-using CzfHTTP;
 using UnityEngine.UI;
 public class FightMap : MonoBehaviour
 {

@@ -7,6 +7,22 @@ public class FrameSync : CzfSingleton<FrameSync>
 {
     public const byte FRAMEID = 0;
 
+    /// <summary>
+    /// Keys of an attack in the frame data: FightController.ExecMsg reads them back as K_Attack and its kin
+    /// </summary>
+    public static class SyncFrameDateType
+    {
+        public const byte roleAttack = FightController.K_Attack;
+        public const byte roleAttackTargetX = FightController.K_AttackTargetX;
+        public const byte roleAttackTargetY = FightController.K_AttackTargetY;
+        public const byte roleAttackArrowPosX = FightController.K_AttackArrowX;
+        public const byte roleAttackArrowPosY = FightController.K_AttackArrowY;
+        public const byte roleAttackRolePosX = FightController.K_AttackRoleX;
+        public const byte roleAttackRolePosY = FightController.K_AttackRoleY;
+        public const byte roleCharge = FightController.K_AttackCharge;
+        public const byte roleAttackFromSkillId = FightController.K_Attack_From_SkillID;
+    }
+
     public event CzfEvent<Hashtable> OnSyncFrameUpdate;
 
     /// <summary>

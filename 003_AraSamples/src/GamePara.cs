@@ -124,7 +124,7 @@ public static class GamePara
         if (list != null)
         {
             Vector2 v0 = list[0];
-            Vector3 right = trans.right;
+            Vector2 right = trans.right;
             float ret = (float)VectorTool.GetAngle(right, v0);
             if (role.team == FightController.current.teamL)
             {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using ZNetwork;
 
 public class HeroSkinTemp :  MonoBehaviour, IPointerClickHandler
 {

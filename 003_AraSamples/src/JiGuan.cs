@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using WelviTor;
-using CzfUnity;
 
 public class JiGuan : MonoBehaviour
 {

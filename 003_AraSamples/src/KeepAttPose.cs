@@ -1,5 +1,4 @@
 using UnityEngine;
-using Czf;
 
 public class KeepAttPose : MonoBehaviour
 {

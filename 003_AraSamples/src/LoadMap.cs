@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using CzfUnity;
 using DG.Tweening;
 
 public class LoadMap : MonoBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CzfUnity;
 public class LoadMultipleSprite : MonoBehaviour
 {
     private const int order = -2;

@@ -1,9 +1,5 @@
 using UnityEngine;
-using CzfNetWork.Send;
-using CzfNetWork.Col;
 using WelviTor;
-using CzfNet;
-using CzfNetWork;
 
 public class LoadStageCell : MonoBehaviour
 {

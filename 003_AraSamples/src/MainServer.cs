@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class MainServer : MonoBehaviour
 {
-    private const string mainAddress = "http://cdn.game.example:8001/";
+    public string mainAddress = "http://cdn.game.example:8001/";
 
     public CzfProtocol proto;
 
@@ -193,7 +193,7 @@ public class MainServer : MonoBehaviour
 
         byte[] post;
 
-        using (var outStream = new WelviTor.CzfStreamWriter(zipLv))
+        using (var outStream = new WelviTor.VelritecStreamWriter(zipLv))
         {
             post = outStream.ObjectToBytes(ht);
         }
@@ -206,7 +206,7 @@ public class MainServer : MonoBehaviour
     {
         Hashtable ht;
         yield return www;
-        using (var inStream = new WelviTor.CzfStreamReader(www.bytes, zipLv))
+        using (var inStream = new WelviTor.VelritecStreamReader(www.bytes, zipLv))
         {
             ht = (Hashtable)inStream.ReadObject();
         }

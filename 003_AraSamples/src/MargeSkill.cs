@@ -14,7 +14,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 
 public class MargeSkill : MonoBehaviour, IPointerClickHandler, IComparable<MargeSkill> {
 

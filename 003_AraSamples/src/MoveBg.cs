@@ -4,9 +4,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using CCMath;
-using CCMath.Graph;
-using Coroutine;
 
 //背景按统一的比例移动
 public class MoveBg : MonoBehaviour {

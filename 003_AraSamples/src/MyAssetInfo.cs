@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Text;
 using System.Collections.Generic;
-using MyLibrary;
 
 public class MyAssetInfo {
     public int skillId;

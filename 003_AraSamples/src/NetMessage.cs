@@ -3,9 +3,7 @@
  */
 using UnityEngine;
 using PrideNor;
-using PureMVC.Interfaces;
 using WelviTor;
-using PureMVC.Patterns;
 
 /// <summary>
 /// 网络消息协议

@@ -1,4 +1,3 @@
-using CzfMsgClientProto;
 using DG.Tweening;
 using System;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Czf;
 public class PositionWithOther:MonoBehaviour
 {
     public Transform other;

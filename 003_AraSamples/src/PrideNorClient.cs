@@ -12,7 +12,7 @@ public class PrideNorClient : CzfNetClient {
 
     public bool debug = false;
 
-    public PrideNorClient client;
+    public PrideNor.PrideNorClient client;
 
     public override int Connect(string host,int port)
     {

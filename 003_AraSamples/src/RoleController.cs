@@ -14,7 +14,7 @@ public class RoleController : CzfMonoBehaviour
     public event CzfEvent<Vector2> OnAim;
     public CzfEvent<Skill, Vector2> OnAttack;
     public CzfEvent<SkillArrow> OnAttackArrow;
-    public event CzfEvent OnAttackSkill;
+    public CzfEvent OnAttackSkill;
     public bool showArrow = true;
     public int roleId;
     public HarmAble harmAble;

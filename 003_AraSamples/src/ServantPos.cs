@@ -1,15 +1,9 @@
 using UnityEngine;
 using System;
-using CzfNet;
 using PrideNor;
 using WelviTor;
-using Czf.JsObj;
 using DG.Tweening;
 using LitJson;
-using CzfNetWork.Send;
-using CzfNetWork.Col;
-using CzfNetWork;
-using CzfNetWork.Data;
 
 
 [Serializable]

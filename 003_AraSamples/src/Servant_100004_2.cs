@@ -83,7 +83,7 @@ public class Servant_100004_2 : MonoBehaviour
                         if (roles.Contains(item) == false)
                         {
                             roles.Add(item);
-                            var ret = SkillServantManager.current.ServantAddToTarget("YP_100004_3", servant.owner, item);
+                            var ret = SkillServantManager.current.ServantAddToTarget("YP_100004_3", servant.owner, item, servant.charge, servant.skillId);
                             buffs.Add(ret);
                         }
 

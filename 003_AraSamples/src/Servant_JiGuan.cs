@@ -125,7 +125,7 @@ public class Servant_JiGuan : MonoBehaviour
                 {
                     yield return CzfFixedUpdateManager.wait;
                 }
-                SkillServantManager.current.GetServant(CreateId, Vector2.zero, servant.GetTeam().GetRole());
+                SkillServantManager.current.GetServant(CreateId, Vector2.zero, servant.GetTeam().GetRole(), servant.charge, servant.skillId);
                 servant.MyDestroy(servant.owner);
                 yield break;
             }

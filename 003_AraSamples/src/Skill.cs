@@ -6,6 +6,23 @@ using UnityEngine;
 
 public class Skill : MonoBehaviour
 {
+    /// <summary>
+    /// The config's "category": 1 a card skill, 3 the anger skill, 4 the normal attack (3 and 4 take the role's level)
+    /// </summary>
+    public enum Type
+    {
+        attack = 1,
+        attack3 = 3,
+        attack2 = 4
+    }
+
+    /// <summary>
+    /// The config's "aimtype"
+    /// </summary>
+    public enum AimType
+    {
+        parabolic = 1
+    }
 
     public CzfEvent<RoleController,float,int> OnAfterUse;
 

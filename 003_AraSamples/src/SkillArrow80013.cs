@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Czf;
 using System.Collections.Generic;
 
 public class SkillArrow80013 : SkillArrow

@@ -47,6 +47,24 @@ public class SkillServant : SkillCreated
 
     public const byte K_Servant_Control = 6;
 
+    /// <summary>
+    /// How a servant was created, sent in its create message
+    /// </summary>
+    public const int CreateType_Nor = 1;
+    public const int CreateType_SPos = 2;
+    public const int CreateType_AddToTarget = 3;
+    public const int CreateType_Boom = 4;
+    public const int CreateType_Rune = 5;
+    public const int CreateType_InTeam = 6;
+
+    /// <summary>
+    /// Values of type: 0 a timed servant without hp (the first type), 1 a servant with hp, 2 a stage
+    /// </summary>
+    public static class ServantType
+    {
+        public const int TYPE_1 = 0;
+    }
+
     [NonSerialized]
     public string myId;
     [NonSerialized]
@@ -288,7 +306,7 @@ public class SkillServant : SkillCreated
         }
     }
     #endregion
-    public override void MyDestroy(RoleController fromRole, bool checkDestory = true)
+    public override void MyDestroy(RoleController fromRole = null, bool checkDestory = true)
     {
         base.MyDestroy(fromRole, checkDestory);
         if (FightController.current == null)

@@ -34,7 +34,7 @@ public static class TrasformTool
     /// <summary>
     /// 世界坐标转画布坐标 canvas为根画布
     /// </summary>
-    public static Vector3 WorldPostionToCanvas(Vector3 pos, Canvas canvas)
+    public static Vector3 WorldPostionToCanvas(this Vector3 pos, Canvas canvas)
     {
         var cam = canvas.worldCamera;
         RectTransform _rect = canvas.GetComponent<RectTransform>();

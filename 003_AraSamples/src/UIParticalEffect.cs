@@ -1,4 +1,3 @@
-using TeldeNo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,13 +4,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 using UnityEngine;
 
 /// <summary>
 /// 资源加载
 /// </summary>
-public class ZAssetBundle : VelritecSingleton<ZAssetBundle>
+public class ZAssetBundle : CzfSingleton<ZAssetBundle>
 {
 
     const bool usingResources = false;

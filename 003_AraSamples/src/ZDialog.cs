@@ -7,7 +7,7 @@ public class ZDialog : MonoBehaviour
 
     public Color maskColor = Color.clear;
 
-    public event VelritecEvent OnHide;
+    public event CzfEvent OnHide;
 
     void Start()
     {

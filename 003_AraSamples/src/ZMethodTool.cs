@@ -95,7 +95,7 @@ public static class ZMethodTool
     /// </summary>
     /// <param name="hex"></param>
     /// <returns></returns>
-    public static Color HexStringToColor(string hex)
+    public static Color HexStringToColor(this string hex)
     {
         if (hex.Length >= 8)
         {

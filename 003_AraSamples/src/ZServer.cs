@@ -7,7 +7,6 @@
  * CzfRequest's Complate as the callback and return the request, and a coroutine sends Heart every
  * 60 seconds.
  */
-using CzfDataBase;
 using UnityEngine;
 
 public class ZServer : MonoBehaviour {
