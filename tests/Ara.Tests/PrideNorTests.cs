@@ -17,8 +17,8 @@ namespace Ara.Tests
         readonly List<Thread> threads = new List<Thread>();
         readonly ConcurrentQueue<byte[]> toServer = new ConcurrentQueue<byte[]>();
         readonly ConcurrentQueue<byte[]> toClient = new ConcurrentQueue<byte[]>();
-        PrideNorClient server;
-        PrideNorClient client;
+        PrideNor.PrideNorClient server;
+        PrideNor.PrideNorClient client;
 
         void NewThread(ThreadStart start)
         {
