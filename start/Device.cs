@@ -10,7 +10,6 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 public static class Device
 {
@@ -283,17 +282,21 @@ public static class Device
     }
 
     /// <summary>
-    /// Calls a public method of a script on the object, with no argument or one, as a button wired
-    /// in a prefab would call it.
+    /// Calls a public method of a script on the object (or of the object), or a script's context
+    /// menu, with no argument or one, as a button wired in a prefab would call it.
     /// </summary>
     public static void Call(GameObject go, string method, string arg)
     {
-        foreach (var script in go.GetComponents<MonoBehaviour>())
+        // The object's scripts, then the object itself (a button may call its SetActive).
+        var targets = new List<object>(go.GetComponents<MonoBehaviour>());
+        targets.Add(go);
+        foreach (object script in targets)
         {
-            foreach (MethodInfo m in script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+            foreach (MethodInfo m in script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 ParameterInfo[] ps = m.GetParameters();
-                if (m.Name != method || ps.Length != (arg == null ? 0 : 1))
+                // A public method, or an editor context menu's.
+                if (m.Name != method || ps.Length != (arg == null ? 0 : 1) || !m.IsPublic && !m.IsDefined(typeof(ContextMenu), false))
                 {
                     continue;
                 }
@@ -301,7 +304,8 @@ public static class Device
                 if (arg != null)
                 {
                     System.Type type = ps[0].ParameterType;
-                    args = new object[] { type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture) };
+                    // A table (a row's data) is given as JSON.
+                    args = new object[] { type.IsEnum ? Enum.Parse(type, arg) : type == typeof(System.Collections.Hashtable) ? arg.JsonToHashtable() : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture) };
                 }
                 m.Invoke(script, args);
                 return;

@@ -5,7 +5,7 @@
  *   click PATH            a touch on the object at PATH (pointer down, up, click)
  *   drag PATH X Y         a touch that moves by X, Y screen pixels
  *   type PATH TEXT        typing TEXT into the InputField at PATH
- *   call PATH METHOD [ARG] a public method of a script there, as a prefab's button calls it
+ *   call PATH METHOD [ARG] a public method (or context menu) of a script there, as a prefab's button calls it
  *   focus on|off          the application gains or loses focus
  *   show                  the active objects under the canvases, with their texts
  *   wait SECONDS          keep running

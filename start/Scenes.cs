@@ -5,7 +5,9 @@
  * sends Awake and OnEnable once the builder is done. The program and the tests register the same
  * builders.
  */
+using System.Collections;
 using System.Collections.Generic;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -34,7 +36,7 @@ public static class Scenes
         PlayerHost.RegisterScene(First, BuildLaunch);
         PlayerHost.RegisterScene("loading", BuildLoading);
         PlayerHost.RegisterScene("loginScene", () => Add<LoginUIManager>(Root("LoginUIManager")));
-        PlayerHost.RegisterScene("mainScene", () => Add<MainUIManager>(Root("MainUIManager")));
+        PlayerHost.RegisterScene("mainScene", BuildMain);
         PlayerHost.RegisterScene("fightScene3D 003", BuildFight);
         // UnloadUnusedAssets' context menus load these two to clear the scene: they hold nothing.
         PlayerHost.RegisterScene("empty", () => { });
@@ -94,11 +96,79 @@ public static class Scenes
     /// </summary>
     static void BuildLoading()
     {
+        FightPrefabs();
         Add<LoadingManager>(Root("LoadingManager"));
         Transform t = Root("LoadingWidget", true);
         var widget = Add<LoadingWidget>(t);
         widget.slider = Add<Slider>(UIChild("slider", t));
         widget.tip = Add<Text>(UIChild("tip", t));
+    }
+
+    /// <summary>
+    /// "mainScene": MainUIManager. The hero figures that BaseWidget shows (Resources RoleSpine02/id)
+    /// name their Spine animations in the prefab; here one name each. MainWidge tells its tab
+    /// buttons apart by their object names in the prefab (from the bundle the loading scene loaded).
+    /// </summary>
+    static void BuildMain()
+    {
+        var main = CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "ZWidget", "MainWidge").GetComponent<MainWidge>();
+        main.shopBtn.name = "ShopBtn";
+        main.skillBtn.name = "SkillBtn";
+        main.socialBtn.name = "SocialBtn";
+        if (GamePara.roleTemplate != null)
+        {
+            foreach (int roleId in GamePara.roleTemplate.Keys)
+            {
+                var role = Asset<RectTransform>("RoleSpine02/" + roleId).GetComponent<RoleAnimation>();
+                role.idelName = "idle";
+                role.attackName = "attack";
+                role.moveName = "move";
+            }
+        }
+        BuildHeroScreens(main);
+        // The mail, chat and player-info dialogs are saved hidden; a prefab's button opens them.
+        foreach (Component dialog in new Component[] { main.mailDialog, main.chatDialog, main.playerMessageBg })
+        {
+            dialog.gameObject.SetActive(false);
+        }
+        Add<MainUIManager>(Root("MainUIManager"));
+    }
+
+    /// <summary>
+    /// The hero, skill, shop and rank screens as their prefabs hold them: the tile, card, row and
+    /// attribute templates are prefabs of their own (not children that run with the screen), the
+    /// dialogs and the skill page start hidden, a hero tile's two badge counts sit in their badges,
+    /// and the ranking list scrolls a viewport of rows (NewRankListTemp, the rows GetRankInfos gives).
+    /// </summary>
+    static void BuildHeroScreens(MainWidge main)
+    {
+        var list = main.rankWidget.btn1Panel.scrollViewList;
+        if (list.scrollRect != null)
+        {
+            return;
+        }
+        var hero = CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "ZWidget", "HeroWidget").GetComponent<HeroWidget>();
+        var heroList = CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "ZWidget", "HeroListWidget").GetComponent<HeroListWidget>();
+        var shop = CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "ZWidget", "ShopWidget").GetComponent<ShopWidget>();
+        hero.heroTemp.skillCanLvUpCount.transform.SetParent(hero.heroTemp.skillCanLvUpparent.transform, false);
+        hero.heroTemp.skillNewCount.transform.SetParent(hero.heroTemp.skillNewparent.transform, false);
+        foreach (Component template in new Component[] { hero.heroTemp, hero.heroSkinTemp, hero.castleSkinTemp, hero.roleInfo.attribute,
+            hero.skillPanel.heroSkillTemp, hero.skillPanel.margeSkillTemp, hero.skillInfoDialog.attributesTemp, hero.skillInfoDialog.matirialTemp,
+            heroList.heroListTemp, heroList.heroBg, shop.boughtDialog.margeTemp, shop.boughtDialog.materialTemp, main.rankDialog.rankTemp })
+        {
+            template.transform.SetParent(null, false);
+        }
+        foreach (Component hidden in new Component[] { hero.skillPanel, hero.skillInfoDialog, shop.boughtDialog, main.rankWidget, main.rankDialog })
+        {
+            hidden.gameObject.SetActive(false);
+        }
+        RectTransform view = Asset<RectTransform>("RankScrollView");
+        view.sizeDelta = new Vector2(700, 400);
+        view.SetParent(list.transform, false);
+        list.scrollRect = view.gameObject.AddComponent<ScrollRect>();
+        RectTransform row = Asset<RectTransform>("NewRankListTemp");
+        row.sizeDelta = new Vector2(700, 80);
+        list.prefab = row.gameObject.AddComponent<NewRankListTemp>();
     }
 
     static CzfNetManager NetManager(string name, Transform parent, CzfProtocol proto)
@@ -132,6 +202,7 @@ public static class Scenes
         ui.uiCamera.orthographic = true;
         ui.ACanvas = MakeCanvas("ACanvas", ui.transform, ui.uiCamera);
         ui.SCanvas = MakeCanvas("SCanvas", ui.transform, ui.uiCamera);
+        BuildScreens(MakeCanvas("Screens", ui.transform, ui.uiCamera).transform);
 
         Transform console = UIChild("DebugConsole", ui.transform);
         Add<Canvas>(console);
@@ -146,6 +217,61 @@ public static class Scenes
         ui.console.closeBtn = Add<Button>(UIChild("CloseBtn", console));
         ui.console.clearBtn = Add<Button>(UIChild("ClearBtn", console));
         console.gameObject.SetActive(false);
+
+        // The guide's overlay prefab (ZUITool.OpenNewGuide): a widget whose mark and hidden
+        // control-mode panel holds two cards (a frame and an icon image each) and the confirm button.
+        var guide = Asset<NewGuider>("ZDialog/NewGuide");
+        if (guide.modelClickButton.transform.parent != guide.modelSelectPanel)
+        {
+            guide.gameObject.AddComponent<RectTransform>();
+            foreach (RectTransform card in new[] { guide.leftModeRect, guide.rightModeRect })
+            {
+                card.SetParent(guide.modelSelectPanel, false);
+                Add<Image>(UIChild("frame", card));
+                Add<Image>(UIChild("icon", card));
+            }
+            guide.modelClickButton.transform.SetParent(guide.modelSelectPanel, false);
+            guide.modelSelectPanel.gameObject.SetActive(false);
+            guide.mark.gameObject.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// The screens that only a prefab's button opens (nothing in the code reaches them): each a
+    /// copy of its prefab, hidden until a call opens it.
+    /// </summary>
+    static void BuildScreens(Transform screens)
+    {
+        var prefabs = new Component[]
+        {
+            Asset<AddFriendDialog>("AddFriendDialog"), Asset<ApplyMessageBg>("ApplyMessageBg"),
+            Asset<FriendMessageBg>("FriendMessageBg"), Asset<MyFriendTemp>("MyFriendTemp"),
+            Asset<ZExitDialog>("ZExitDialog"), Asset<QuestionnaireDialog>("QuestionnaireDialog"),
+            Asset<PlayerFightDataDialog>("PlayerFightDataDialog"), Asset<ChallengeWidget>("ChallengeWidget"),
+            Asset<SettlementWidget>("SettlementWidget"), Asset<MatchSuccessWgt>("MatchSuccessWgt")
+        };
+        // The inspector's values: the challenge kinds, the challenge's inner dialogs saved hidden,
+        // and a box for each of a formation's four skills on the settlement rows.
+        var challenge = (ChallengeWidget)prefabs[7];
+        challenge.timeActivity.type = 1;
+        challenge.lastChallenge.type = 2;
+        challenge.classicsChallenge.type = 3;
+        challenge.widget02.gameObject.SetActive(false);
+        challenge.widget03.gameObject.SetActive(false);
+        var settlement = (SettlementWidget)prefabs[8];
+        foreach (var row in new MonoBehaviour[] { settlement.userTemp, settlement.animyTemp })
+        {
+            var boxes = row is UserTemp ? ((UserTemp)row).margeTakes : ((AnimyTemp)row).margeTakes;
+            while (boxes.Count < 4)
+            {
+                boxes.Add(Object.Instantiate(Asset<UserTakeMarge>("UserTakeMarge"), row.transform, false));
+            }
+        }
+        foreach (var prefab in prefabs)
+        {
+            prefab.gameObject.SetActive(false);
+            Object.Instantiate(prefab.gameObject, screens, false).name = prefab.name;
+        }
     }
 
     static Canvas MakeCanvas(string name, Transform parent, Camera camera)
@@ -164,6 +290,22 @@ public static class Scenes
     /// </summary>
     static void BuildFight()
     {
+        // The scene lists a prefab for each hero; here one per role of the config tables.
+        // RoleManager starts before FightController, which asks it for them in its Start.
+        var roles = new List<RoleController>();
+        if (GamePara.roleTemplate != null)
+        {
+            foreach (int roleId in GamePara.roleTemplate.Keys)
+            {
+                roles.Add(Role(roleId));
+            }
+        }
+        Add<RoleManager>(Root("RoleManager")).roles = roles.ToArray();
+        // No bundle ships to list its folders' assets, so the fight's effects (ZResTool.GetFightEffect)
+        // are read from the folder one by one as they are asked for, as a lazy folder is.
+        CzfSingleton<ZAssetBundle>.current.LoadFolder("Effects", "Fight", "lazy");
+        FightWidget(CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "fight", "GameWidget").GetComponent<GameWidget>());
+
         var camera = Add<Camera>(Root("FightCamera"));
         camera.gameObject.tag = "MainCamera";
         camera.orthographic = true;
@@ -202,18 +344,158 @@ public static class Scenes
         var harmNumbers = Add<HarmNumberManager>(Root("HarmNumberManager"));
         harmNumbers.template = Asset<HarmNum>("HarmNum");
 
-        // The scene lists a prefab for each hero; here one per role of the config tables.
-        var roles = new List<RoleController>();
-        if (GamePara.roleTemplate != null)
+    }
+
+    /// <summary>
+    /// The fight's prefabs, where a blank placeholder can't do: the maps' stages and where the heroes
+    /// stand, and the colliders and hp of the skills' models. The loading scene makes them before
+    /// MatchLoadingWgt loads them, once the config tables are there; each is made once.
+    /// </summary>
+    static void FightPrefabs()
+    {
+        if (GamePara.roleTemplate == null || GamePara.skillServant == null || GamePara.skillArrow == null)
         {
-            foreach (int roleId in GamePara.roleTemplate.Keys)
+            return;
+        }
+        foreach (Hashtable role in GamePara.roleTemplate.Values)
+        {
+            var map = Asset<LoadMap>("Fight/Maps/" + HashtableTool.GetVal<string>(role, "mapid", null));
+            if (map.downCells != null)
             {
-                var role = Asset<RoleController>("Role_" + roleId);
-                role.roleId = roleId;
-                roles.Add(role);
+                continue;
+            }
+            // The left map sits at x -MapPos0 (-50) and the right one, mirrored, at +50: the cells'
+            // x of 34..46 put the two sides on screen, the ground below, two platforms above.
+            Part("roleCreatePos", map.transform).localPosition = new Vector3(40, -3, 0);
+            Add<RoleCreatePos>(map.transform.Find("roleCreatePos"));
+            Transform stage = Part("stage", map.transform);
+            Add<LoadStage>(stage);
+            map.downCell = Cell(stage, "down", new Vector2(40, -6), new Vector2(16, 2));
+            map.downCells = new LoadStageCell[] { map.downCell };
+            Cell(stage, "up1", new Vector2(37, -1), new Vector2(4, 0.5f));
+            Cell(stage, "up2", new Vector2(44, 2), new Vector2(4, 0.5f));
+            PlayerHost.Complete(map.gameObject);
+        }
+        foreach (Hashtable servant in GamePara.skillServant.Values)
+        {
+            string id = HashtableTool.GetVal<string>(servant, "id", null);
+            GameObject model = Asset<GameObject>("SkillPrefab/Models/" + HashtableTool.GetVal<string>(servant, "boxid", null));
+            if (model.GetComponents<SkillServant>().Length > 0)
+            {
+                continue;
+            }
+            Add<SkillServant>(model.transform);
+            if (id.StartsWith("YP_Stage"))
+            {
+                Drop(Add<Stage>(model.transform).servant);
+            }
+            Collider(model.transform, Vector2.one);
+            if (HashtableTool.GetVal<float>(servant, "hp", 0) > 0)
+            {
+                Add<HarmAble>(model.transform);
+                if (HashtableTool.GetVal<string>(servant, "tag", null) == "energy")
+                {
+                    Add<HpSlider>(model.transform);
+                    Add<EnergyBall>(model.transform);
+                }
+                else
+                {
+                    Add<HpSlider>(Part("hp", model.transform));
+                }
+            }
+            PlayerHost.Complete(model);
+        }
+        foreach (Hashtable arrow in GamePara.skillArrow.Values)
+        {
+            GameObject model = Asset<GameObject>("SkillPrefab/Models/" + HashtableTool.GetVal<string>(arrow, "boxid", null));
+            if (model.GetComponents<SkillArrow>().Length == 0)
+            {
+                Add<SkillArrow>(model.transform);
+                Collider(model.transform, new Vector2(1, 0.3f));
+                PlayerHost.Complete(model);
             }
         }
-        Add<RoleManager>(Root("RoleManager")).roles = roles.ToArray();
+    }
+
+    /// <summary>
+    /// The fight's HUD: the particle effects its scripts find by name.
+    /// </summary>
+    static void FightWidget(GameWidget widget)
+    {
+        if (widget.skillTemp.effecfPos.Find("ANNL_fx") != null)
+        {
+            return;
+        }
+        Add<ParticleSystem>(Part("ANNL_fx", widget.skillTemp.effecfPos));
+        Add<ParticleSystem>(Part("uiY_kl_fx", widget.fightTopUI.effectPos));
+    }
+
+    /// <summary>
+    /// A box that MyPhysic2D tests, whose owner MyCollider2D finds in its parents.
+    /// </summary>
+    static BoxCollider2D Collider(Transform t, Vector2 size)
+    {
+        var box = Add<BoxCollider2D>(t);
+        box.size = size;
+        Drop(Add<MyCollider2D>(t)._owner);
+        return box;
+    }
+
+    /// <summary>
+    /// A placeholder's child for a field that the game sets as it runs: the prefab leaves it empty.
+    /// </summary>
+    static void Drop(Component filled)
+    {
+        if (filled != null)
+        {
+            Object.DestroyImmediate(filled.gameObject);
+        }
+    }
+
+    static LoadStageCell Cell(Transform stage, string name, Vector2 position, Vector2 size)
+    {
+        Transform t = Part(name, stage);
+        t.localPosition = position;
+        Add<BoxCollider2D>(t).size = size;
+        return Add<LoadStageCell>(t);
+    }
+
+    /// <summary>
+    /// A hero's prefab: its Spine figure, the box it is hit in, its hp bar and name over it.
+    /// </summary>
+    static RoleController Role(int roleId)
+    {
+        var role = Asset<RoleController>("Role_" + roleId);
+        role.roleId = roleId;
+        if (role.GetComponents<RoleBase>().Length == 0)
+        {
+            var roleBase = Add<RoleSpineBase>(role.transform);
+            Drop(roleBase.role);
+            Drop(roleBase.roleTrans);
+            Collider(role.harmAble.transform, new Vector2(1, 2)).offset = new Vector2(0, 1);
+            role.arrowPos.localPosition = role.bowPos.localPosition = role.rHandPos.localPosition = new Vector3(0.5f, 1.2f, 0);
+            role.harmNumPos.localPosition = new Vector3(0, 2.5f, 0);
+            var hp = Add<HpSlider>(Part("hp", role.transform));
+            hp.isHidden = false;
+            Add<Image>(hp.template.fillRect);
+            hp.sprites = new Sprite[] { Asset<Sprite>("hp own"), Asset<Sprite>("hp ally"), Asset<Sprite>("hp enemy") };
+            Add<Text>(Add<NameShow>(Part("name", role.transform)).template.transform);
+            Add<SkeletonAnimation>(Part("spine", role.transform));
+            PlayerHost.Complete(role.gameObject);
+        }
+        return role;
+    }
+
+    static int parts;
+
+    /// <summary>
+    /// A child of a prefab: a blank placeholder of its own, moved under the prefab.
+    /// </summary>
+    static Transform Part(string name, Transform prefab)
+    {
+        Transform t = Asset<Transform>("part " + ++parts + "/" + name);
+        t.SetParent(prefab, false);
+        return t;
     }
 
     /// <summary>

@@ -190,7 +190,7 @@ public class ChatDialog : MonoBehaviour
             {
                 for (int i = 0; i < temp.Length; i++)
                 {
-                    if (i % 10 == 0 && i != 0)
+                    if (i % 11 == 10)
                     {
                         temp = temp.Insert(i, "\n");
                     }

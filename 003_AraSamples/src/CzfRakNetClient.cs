@@ -85,6 +85,7 @@ public class CzfRakNetClient : CzfNetClient {
                 {
                     case DefaultMessageIDTypes.ID_DISCONNECTION_NOTIFICATION:
                         MyDebug("ID_DISCONNECTION_NOTIFICATION");
+                        queue.Enqueue(new NetMessage { type = NetMessageType.close });
                         break;
                     case DefaultMessageIDTypes.ID_ALREADY_CONNECTED:
                         MyDebug("ID_ALREADY_CONNECTED with guid " + p.guid);
@@ -103,6 +104,7 @@ public class CzfRakNetClient : CzfNetClient {
                         break;
                     case DefaultMessageIDTypes.ID_CONNECTION_ATTEMPT_FAILED:
                         MyDebug("Connection attempt failed ");
+                        queue.Enqueue(new NetMessage { type = NetMessageType.close });
                         break;
                     case DefaultMessageIDTypes.ID_NO_FREE_INCOMING_CONNECTIONS:
                         MyDebug("Server is full ");
@@ -112,6 +114,7 @@ public class CzfRakNetClient : CzfNetClient {
                         break;
                     case DefaultMessageIDTypes.ID_CONNECTION_LOST:
                         MyDebug("ID_CONNECTION_LOST\n");
+                        queue.Enqueue(new NetMessage { type = NetMessageType.close });
                         break;
                     case DefaultMessageIDTypes.ID_CONNECTION_REQUEST_ACCEPTED:
                         {

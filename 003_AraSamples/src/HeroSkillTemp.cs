@@ -181,7 +181,7 @@ public class HeroSkillTemp : MonoBehaviour,IPointerClickHandler
 					continue;
 				}
 				int curfragment = HashtableTool.GetVal<int>(cSkillInfo,"fragments");
-				int curLv = HashtableTool.GetVal<int>(cSkillInfo,"lv");
+				int curLv = HashtableTool.GetVal<int>(cSkillInfo,"skilllv");
 				Hashtable sLvData = GamePara.GetSkillMargelv (cSkillId,curLv + 1);
 				if(sLvData == null){
 					continue;

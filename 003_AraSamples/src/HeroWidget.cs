@@ -467,6 +467,7 @@ public class HeroWidget : ZWidget<HeroWidget>
     private void OnClickAction(int skillId)//激活技能
     {
         MargeSkill margeSkill = skillPanel.margeSkillsDic[skillId];
+        margeSkill.LoadMargeSkill(margeSkill.data);// the dialog has raised the level already: the card sees it and sends no second MargeLvUp
         margeSkill.OnClickActiveBtn();
     }
     #endregion

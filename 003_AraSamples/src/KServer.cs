@@ -41,6 +41,7 @@ public class KServer : CzfSingleton<KServer>
 	string password;
 
 	Action<int, object> login_callback;
+	Coroutine heartTask;
 
 	[NonSerialized]
 	public DateTime lastCall = new DateTime (0);
@@ -128,6 +129,7 @@ public class KServer : CzfSingleton<KServer>
 		{	
 			ZUITool.instance.CloseWaitingMask();
 			ZUITool.instance.DialogOpen ("建立连接失败 1");
+			callback(-1, null);
 		}
 	}
 
@@ -155,7 +157,9 @@ public class KServer : CzfSingleton<KServer>
 							if(login_callback != null)
 								login_callback(arg11, arg21);
 						});
-					StartCoroutine(HeartTask());
+					if (heartTask != null)
+						StopCoroutine(heartTask);
+					heartTask = StartCoroutine(HeartTask());
 				}
 				else
 				{

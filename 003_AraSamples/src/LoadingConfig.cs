@@ -52,6 +52,7 @@ public static class LoadingConfig
             "ImageAtlas/global/",
             "ImageAtlas/SkillQualityUI/",
             "ImageAtlas/settlement/",
+            "ImageAtlas/game/",
             "imageatlas/rankicon/",
         };
     }

@@ -52,6 +52,7 @@ public class LoopScrollViewV : MonoBehaviour
 		upIndex = 0;
 		scrollRect.content.anchoredPosition = scrollRect.content.anchoredPosition.SetY (scrollRectY);
 
+		foreach (TempBase old in prefabsList) Destroy(old.gameObject);
 		prefabsList.Clear();
 		itemHeight = prefab.GetComponent<RectTransform>().sizeDelta.y + spacing.y;
 

@@ -78,7 +78,7 @@ public class MailDialog : MonoBehaviour
     {
         if (arg1 == 0)
         {
-            mailList = (List<Hashtable>)arg2;
+            mailList = HashtableTool.ToList<Hashtable>(arg2);
             LoadMails(mailList);
         }
     }

@@ -20,6 +20,8 @@ public class MainServer : MonoBehaviour
         if (ht == null)
         {
             ZUITool.instance.DialogOpen("网络连接失败");
+            callback(ht);
+            return;
         }
         int code = ht.GetVal<int>("code", -1);
         if (code != 0)

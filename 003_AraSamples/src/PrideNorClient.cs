@@ -18,7 +18,11 @@ public class PrideNorClient : CzfNetClient {
     {
         base.Connect(host, port);
         PrideNorListener listener = new PrideNorListener(NewThread, Thread.Sleep, 548);
-        listener.OnException += obj => Debug.LogError(obj.ToString());
+        listener.OnException += obj => {
+            Debug.LogError(obj.ToString());
+            // The other side's port refuses: its end is gone.
+            if (obj is SocketException && client != null) queue.Enqueue(new NetMessage { type = NetMessageType.close });
+        };
         client = listener.Connect(host, port, NetDeliveryMethod.ReliableOrdered);
         if (client == null)
         {
@@ -60,6 +64,16 @@ public class PrideNorClient : CzfNetClient {
         {
             DebugInfo();
             yield return new WaitForSecondsRealtime(1);
+        }
+    }
+
+    public override void Close()
+    {
+        base.Close();
+        if (client != null)
+        {
+            client.Close();
+            client = null;
         }
     }
 

@@ -36,7 +36,7 @@ public class UserTakeMarge : MonoBehaviour
         {
             margeIcon.sprite = ZResTool.instance.GetSprite(ZResTool.AtlasType.skill, icon);
             Hashtable data = ZUserData.instance.GetUserMargeInfo(skillId);
-            int lv = data == null ? 0 : data.GetVal<int>("lv");
+            int lv = data == null ? 0 : data.GetVal<int>("skilllv");
             int quality = skill.GetVal<int>("quality");
             margeFrame.sprite = ZResTool.instance.GetSprite(ZResTool.AtlasType.NewGlobal, quality.ToString());
             margeLvBg.sprite = ZResTool.instance.GetSprite(ZResTool.AtlasType.NewGlobal, quality+ "_");

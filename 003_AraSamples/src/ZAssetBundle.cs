@@ -447,7 +447,7 @@ public class ZAssetBundle : CzfSingleton<ZAssetBundle>
             }
 
 
-            throw new Exception("不存在的资源:" + assetBundleName + "/" + folderName + "/" + name + "\n" + HashtableTool.ToJson(abFolder, 0));
+            return null;
         }
 
         return (T)obj;

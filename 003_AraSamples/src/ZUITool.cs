@@ -228,5 +228,16 @@ public class ZUITool : MonoBehaviour
 
     public void OpenNoticeDialog(bool all)
     {
+        KServer.current.mainServer.GetNotic((notic) =>
+        {
+            if (notic == string.Empty)
+            {
+                return;
+            }
+            NoticeDialog dialog = Instantiate(Resources.Load<NoticeDialog>("ZDialog/NoticeDialog"));
+            dialog.transform.SetParent(SCanvas.transform, false);
+            dialog.Load(notic);
+            dialog.OpenNoticeDialog();
+        }, all);
     }
 }

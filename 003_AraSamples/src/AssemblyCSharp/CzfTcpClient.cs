@@ -77,6 +77,16 @@ namespace AssemblyCSharp
         public override int Connect(string host, int port)
         {
             base.Connect(host, port);
+            // A new connection starts with empty send and receive buffers (a send that failed on the
+            // old socket left sending set).
+            lock (send_lock)
+            {
+                sending = false;
+                readPos = 0;
+                sendMs.Position = 0;
+            }
+            dataLenBytesPos = 0;
+            dataBytes = null;
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Parse(host), port);
             try
@@ -135,12 +145,25 @@ namespace AssemblyCSharp
 
         private void BeginRecive()
         {
-            socket.BeginReceive(bts, 0, bts.Length, 0, EndRecive, null);
+            socket.BeginReceive(bts, 0, bts.Length, 0, EndRecive, socket);
         }
 
         private void EndRecive(IAsyncResult ar)
         {
-            int nSize = socket.EndReceive(ar);
+            int nSize;
+            try
+            {
+                nSize = ((Socket)ar.AsyncState).EndReceive(ar);
+            }
+            catch
+            {
+                // A reset or a socket closed by Close (or by a later Connect) ends the receiving.
+                if (ar.AsyncState == socket)
+                {
+                    CloseSocket();
+                }
+                return;
+            }
             if (nSize == 0)
             {
                 CloseSocket();

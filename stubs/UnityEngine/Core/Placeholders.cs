@@ -34,6 +34,13 @@ namespace UnityEngine
         {
             if (!go.m_Placeholder || go.m_Destroyed || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type))
                 return null;
+            // A prefab named after a script of the asked kind (the widget "LoginWidget" asked for its ZWidgetBase) carries that script.
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type named = a.GetType(go.name, false);
+                if (named != null && type.IsAssignableFrom(named) && !named.IsAbstract)
+                    return go.AddComponent(named);
+            }
             return go.AddComponent(type);
         }
 
@@ -72,7 +79,7 @@ namespace UnityEngine
             }
         }
 
-        private static Transform MakeChild(Component owner, string name, bool rect)
+        internal static Transform MakeChild(Component owner, string name, bool rect = false)
         {
             GameObject parent = owner.m_GameObject;
             GameObject go = new GameObject(name, parent.m_IsAsset, true, rect || parent.m_Transform is RectTransform);

@@ -52,6 +52,14 @@ namespace UnityEngine
             Input.s_MousePressed = pressed;
         }
 
+        // The start has given a placeholder prefab its content: it and what hangs below it (and their copies) grow
+        // no more components, so that asking for a component tells whether the prefab has one.
+        public static void Complete(GameObject prefab)
+        {
+            foreach (Transform t in prefab.GetComponentsInChildren<Transform>(true))
+                t.m_GameObject.m_Placeholder = false;
+        }
+
         // Every live root object, DontDestroyOnLoad ones included, in creation order.
         public static IEnumerable<GameObject> RootObjects
         {

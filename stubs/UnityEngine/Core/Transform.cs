@@ -110,7 +110,13 @@ namespace UnityEngine
 
         public int childCount { get { return m_Children.Count; } }
 
-        public Transform GetChild(int index) { return m_Children[index]; }
+        public Transform GetChild(int index)
+        {
+            // A placeholder prefab grows the children asked of it by index.
+            while (index >= m_Children.Count && m_GameObject.m_Placeholder && !m_GameObject.m_Destroyed)
+                Placeholders.MakeChild(this, "child" + m_Children.Count);
+            return m_Children[index];
+        }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 

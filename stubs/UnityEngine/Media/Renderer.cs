@@ -89,6 +89,16 @@ namespace UnityEngine
         [SerializeField]
         private Color m_Color = Color.white;
 
+        private static Material s_Default;
+
+        // A new sprite renderer draws with the default sprite material, as in Unity.
+        public SpriteRenderer()
+        {
+            if (s_Default == null)
+                s_Default = new Material(Shader.Find("Sprites/Default"));
+            sharedMaterial = s_Default;
+        }
+
         public Sprite sprite
         {
             get { return m_Sprite; }
