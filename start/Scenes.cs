@@ -137,8 +137,10 @@ public static class Scenes
     /// <summary>
     /// The hero, skill, shop and rank screens as their prefabs hold them: the tile, card, row and
     /// attribute templates are prefabs of their own (not children that run with the screen), the
-    /// dialogs and the skill page start hidden, a hero tile's two badge counts sit in their badges,
-    /// and the ranking list scrolls a viewport of rows (NewRankListTemp, the rows GetRankInfos gives).
+    /// dialogs and the skill page start hidden, the skill badge counts (MainWidge's and a hero
+    /// tile's) sit in badges that their screens show and hide, a skill card's fragment count sits in
+    /// its fragment bar, and the ranking list scrolls a viewport of rows (NewRankListTemp, the rows
+    /// GetRankInfos gives).
     /// </summary>
     static void BuildHeroScreens(MainWidge main)
     {
@@ -150,8 +152,15 @@ public static class Scenes
         var hero = CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "ZWidget", "HeroWidget").GetComponent<HeroWidget>();
         var heroList = CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "ZWidget", "HeroListWidget").GetComponent<HeroListWidget>();
         var shop = CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "ZWidget", "ShopWidget").GetComponent<ShopWidget>();
+        foreach (Text count in new[] { main.skillCanLvUpCount, main.skillNewCount })
+        {
+            count.transform.SetParent(UIChild(count.name + "Bg", main.transform), false);
+        }
         hero.heroTemp.skillCanLvUpCount.transform.SetParent(hero.heroTemp.skillCanLvUpparent.transform, false);
         hero.heroTemp.skillNewCount.transform.SetParent(hero.heroTemp.skillNewparent.transform, false);
+        MargeSkill card = hero.skillPanel.margeSkillTemp;
+        card.margeChipsSlider.transform.SetParent(card.chipSliderBg.transform, false);
+        card.chipsNum.transform.SetParent(card.chipSliderBg.transform, false);
         foreach (Component template in new Component[] { hero.heroTemp, hero.heroSkinTemp, hero.castleSkinTemp, hero.roleInfo.attribute,
             hero.skillPanel.heroSkillTemp, hero.skillPanel.margeSkillTemp, hero.skillInfoDialog.attributesTemp, hero.skillInfoDialog.matirialTemp,
             heroList.heroListTemp, heroList.heroBg, shop.boughtDialog.margeTemp, shop.boughtDialog.materialTemp, main.rankDialog.rankTemp })
@@ -390,6 +399,7 @@ public static class Scenes
                 Drop(Add<Stage>(model.transform).servant);
             }
             Collider(model.transform, Vector2.one);
+            Add<SkeletonAnimation>(Part("spine", model.transform));
             if (HashtableTool.GetVal<float>(servant, "hp", 0) > 0)
             {
                 Add<HarmAble>(model.transform);

@@ -516,7 +516,7 @@ public class FightController :CzfMonoBehaviour
     {
         if (KServer.current != null && CheckMyControl(role))
         {
-            FrameSync.current.SetSyncFrameData((byte)18, fromRole.id, role.aiIndex);
+            FrameSync.current.SetSyncFrameData((byte)18, fromRole == null ? 0 : fromRole.id, role.aiIndex);
         }
     }
     void OnFrameSyncDestroy(FrameSync fs)

@@ -401,7 +401,7 @@ public class NewGuiderController : MonoBehaviour
                 ZUITool.instance.OpenNewGuide();
                 startNewGuider = true;
                 canCallNext = true;
-                if (guiderNum < 350 && !GamePara.FIGHT_SINGLE_TYPES.Contains("1Tutorial")) GamePara.FIGHT_SINGLE_TYPES.Add("1Tutorial");
+                if (!GamePara.FIGHT_SINGLE_TYPES.Contains("1Tutorial")) GamePara.FIGHT_SINGLE_TYPES.Add("1Tutorial");
                 enabled = true;
             }
         }
@@ -479,11 +479,10 @@ public class NewGuiderController : MonoBehaviour
         if (IsScene(mainScene))   // 进入主场景后根据条件调整新手引导
         {
             // 旧引导转新引导
-            if (guiderNum > 10000 && guiderNum < 99998)
+            if (guiderNum > 10000 && guiderNum < 100000)
             {
-                // Stage numbers between 10000 and 99998 are divided by 100; for example 23100
-                // becomes 231; the closing stages 99998 and 99999 keep theirs. The range checks
-                // below then apply to the result, so 231 is pulled
+                // Stage numbers between 10000 and 100000 are divided by 100; for example 23100
+                // becomes 231. The range checks below then apply to the result, so 231 is pulled
                 // back to 230.
                 guiderNum /= 100;
             }
