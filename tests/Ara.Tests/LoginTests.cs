@@ -246,7 +246,7 @@ namespace Ara.Tests
                 Assert.Equal("Lv.1", Text(Main + "playerLv"));
                 Assert.Equal("0", Text(Main + "point"));
                 Assert.True(game.Run(() => Text(Main + "olPlayer") == "1", 5), "no online count");
-                Assert.StartsWith("欢迎来到测试服", Text(Main + "noticeMarquee/noticeLabel"));
+                Assert.True(game.Run(() => Text(Main + "noticeMarquee/noticeLabel").StartsWith("欢迎来到测试服"), 5), "no notice marquee");
                 var rolePos = ZWidget<BaseWidget>.instance.rolePos;
                 Assert.Equal(ZUserData.instance.GetAllRoles().Select(r => HashtableTool.GetVal<int>(r, "roleid").ToString()),
                     Enumerable.Range(0, rolePos.childCount).Select(i => rolePos.GetChild(i).name));
