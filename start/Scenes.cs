@@ -398,6 +398,10 @@ public static class Scenes
             {
                 Drop(Add<Stage>(model.transform).servant);
             }
+            if (id == "YP_Rune")
+            {
+                Add<Rune>(model.transform);
+            }
             Collider(model.transform, Vector2.one);
             Add<SkeletonAnimation>(Part("spine", model.transform));
             if (HashtableTool.GetVal<float>(servant, "hp", 0) > 0)
@@ -428,7 +432,8 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The fight's HUD: the particle effects its scripts find by name.
+    /// The fight's HUD: the particle effects its scripts find by name, and the merge button's icon
+    /// that the guide's hole finds (NewGuiderController page 234).
     /// </summary>
     static void FightWidget(GameWidget widget)
     {
@@ -438,6 +443,7 @@ public static class Scenes
         }
         Add<ParticleSystem>(Part("ANNL_fx", widget.skillTemp.effecfPos));
         Add<ParticleSystem>(Part("uiY_kl_fx", widget.fightTopUI.effectPos));
+        Part("SkillIcon", widget.fightTopUI.margeBtnTemp.transform).gameObject.AddComponent<RectTransform>();
     }
 
     /// <summary>

@@ -529,7 +529,10 @@ public class SkillServantManager : MonoBehaviour
         if (!StringTool.IsNullOrEmpty(effect))
         {
             var fe = EffectManager.current.CreateEffect(effect, pos, Quaternion.identity, FightController.current.transform);
-            fe.transform.localScale = Vector3.one * range;
+            if (fe != null)
+            {
+                fe.transform.localScale = Vector3.one * range;
+            }
         }
 
         if (!StringTool.IsNullOrEmpty(sound))
