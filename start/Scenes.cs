@@ -352,7 +352,6 @@ public static class Scenes
 
         var harmNumbers = Add<HarmNumberManager>(Root("HarmNumberManager"));
         harmNumbers.template = Asset<HarmNum>("HarmNum");
-
     }
 
     /// <summary>
