@@ -31,9 +31,25 @@ namespace Ara.Tests
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("ARA_DATA_PATH", DataPath);
             Server.Start(HttpPort, SocketPort);
-            PlayerHost.Reset();
+            Restart();
             Scenes.Register("http://127.0.0.1:" + HttpPort + "/", transport);
             SceneManager.LoadScene(Scenes.First);
+        }
+
+        /// <summary>
+        /// A fresh engine, as a new run of the program has: the objects are gone, and so are the handlers that
+        /// the last run's objects left on FightController's static events.
+        /// </summary>
+        public static void Restart()
+        {
+            PlayerHost.Reset();
+            foreach (var field in typeof(FightController).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            {
+                if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                {
+                    field.SetValue(null, null);
+                }
+            }
         }
 
         /// <summary>

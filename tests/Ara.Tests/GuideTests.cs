@@ -33,7 +33,7 @@ namespace Ara.Tests
         /// </summary>
         static void Relaunch(Game game, string account)
         {
-            PlayerHost.Reset();
+            Game.Restart();
             Scenes.Register("http://127.0.0.1:" + game.HttpPort + "/", "tcp");
             SceneManager.LoadScene(Scenes.First);
             game.Login(account, "123456");

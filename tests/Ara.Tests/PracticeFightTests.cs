@@ -1,0 +1,206 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Ara.Tests
+{
+    /// <summary>
+    /// The practice fight against the computer, as test2 (guide finished) plays it from the main screen.
+    /// </summary>
+    public class PracticeFightTests : IDisposable
+    {
+        const string Hud = "KLaunch/ZUITool/ACanvas/GameWidget";
+
+        readonly Game game = new Game();
+
+        public void Dispose()
+        {
+            // A test that ends in the fight closes and destroys its HUD, as leaving the fight does, or
+            // its handlers of FightController's static events would outlive it.
+            if (GameWidget.instance != null && GameWidget.instance.gameObject.activeInHierarchy)
+            {
+                GameWidget.instance.Close();
+                UnityEngine.Object.DestroyImmediate(GameWidget.instance.gameObject);
+            }
+            game.Dispose();
+        }
+
+        /// <summary>
+        /// Logs in as test2 and taps the practice button; returns when the fight lets the player move.
+        /// </summary>
+        FightController StartFight()
+        {
+            game.Login("test2", "123456");
+            // The main screen wires its buttons as it opens, behind the waiting mask.
+            Assert.True(game.Run(() => MainWidge.instance != null && MainWidge.instance.gameObject.activeInHierarchy));
+            game.Wait(1);
+            game.Click("KLaunch/ZUITool/ACanvas/MainWidge/practiseBtn");
+            Assert.True(game.Run(() => FightController.current != null && FightController.current.showEntra, 60), "the fight did not start");
+            game.Shown(Hud);
+            return FightController.current;
+        }
+
+        /// <summary>
+        /// A touch on the fight's attack area at the screen point over a point of the fight, as the
+        /// event system hands NolmalAttack its pointer down and up.
+        /// </summary>
+        static void Tap(FightController fight, Vector3 world)
+        {
+            var area = GameWidget.instance.canClickArea;
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            data.position = fight.fightCamera.WorldToScreenPoint(world);
+            area.OnPointerDown(data);
+            area.OnPointerUp(data);
+        }
+
+        RoleController Enemy(FightController fight)
+        {
+            return fight.allRoles[-1];
+        }
+
+        [Fact]
+        public void PracticeFightRunsFromTheMainScreenToTheSettlementAndBack()
+        {
+            FightController fight = StartFight();
+            Assert.Equal("1Single", FightController.type);
+            RoleController me = fight.roleController;
+            RoleController enemy = Enemy(fight);
+            // The map's stages, both heroes (the computer's with RoleAI), the crossbows and the HUD.
+            Assert.Equal(3, FightMap.current.leftUps.Count);
+            Assert.Equal(3, FightMap.current.rightUps.Count);
+            Assert.NotNull(enemy.GetComponent<RoleAI>());
+            Assert.Null(me.GetComponent<RoleAI>());
+            Assert.Contains(fight.teamL.servants, s => s.perfabId == "YP_10004");
+            Assert.Contains(fight.teamR.servants, s => s.perfabId == "YP_10004");
+            Assert.Equal(4, GameWidget.instance.skillItems.Count);
+            Assert.Matches("^[0-9]+:[0-9]+$", GameWidget.instance.topTime.text);
+
+            // The player's taps: attack at the nearest enemy until it falls (its hp brought down first,
+            // so the death limit ends the fight at once).
+            enemy.hpSlider.value = 1;
+            Assert.True(game.Run(() =>
+            {
+                float cd;
+                if (!enemy.death && (!me.status.skillCds.TryGetValue(me.attackSkill, out cd) || cd <= 0))
+                {
+                    Tap(fight, enemy.myCollider.coll.bounds.center);
+                }
+                return enemy.death;
+            }, 20), "the enemy did not fall");
+
+            GameObject dialog = game.Shown(Hud + "/settlementStartDialog", 20);
+            var settlement = dialog.GetComponent<SettlementStartDialog>();
+            Assert.Equal("练习场", settlement.modelText.text);
+            Assert.True(game.Run(() => settlement.win.gameObject.activeSelf, 5), "no win shown");
+            Assert.True(game.Run(() => settlement.bgBtn.interactable, 10));
+            game.Click(Hud + "/settlementStartDialog/bgBtn");
+            Assert.True(game.Run(() => game.InScene("mainScene") && MainWidge.instance != null && MainWidge.instance.gameObject.activeInHierarchy, 30), "not back on the main screen");
+            Assert.True(game.Run(() => MainWidge.instance.playerName.text == "测试员二", 5));
+        }
+    
+        [Fact]
+        public void PlayerJumpsAttacksAndCastsWhileTheComputerFightsBack()
+        {
+            FightController fight = StartFight();
+            RoleController me = fight.roleController;
+            RoleController enemy = Enemy(fight);
+            Assert.True(game.Run(() => !me.roleTrans.blnJumping, 5), "the hero did not land");
+            float ground = me.transform.position.y;
+            float enemyX = enemy.transform.position.x;
+            bool enemyShot = false;
+
+            // The rocking bar (control mode 0) as its pointer handlers leave it: pushed right the hero
+            // walks, in its jump zone it jumps.
+            ZLRockingBar bar = GameWidget.instance.moveContrl;
+            float x = me.transform.position.x;
+            bar.status = 1;
+            Assert.True(game.Run(() => me.transform.position.x > x + 1, 3), "no walk");
+            bar.status = 0;
+            bar.jump = 1;
+            bar.isJump = true;
+            Assert.True(game.Run(() => me.transform.position.y > ground + 0.5f, 3), "no jump");
+            bar.jump = 0;
+            bar.isJump = false;
+
+            // A skill button casts the skill: it costs its energy and goes on cooldown.
+            Assert.True(game.Run(() => me.transform.position.y <= ground + 0.01f, 3));
+            SkillItem item = GameWidget.instance.skillTempParent.GetChild(0).GetComponent<SkillItem>();
+            float cost = HashtableTool.GetVal<float>(GamePara.GetSkillConfig(item.skillId), "cost");
+            Assert.True(game.Run(() => me.energy >= cost, 10));
+            float energy = me.energy;
+            Device.Click(item.gameObject);
+            float cd;
+            Assert.True(game.Run(() => me.status.skillCds.TryGetValue(item.skillId, out cd) && cd > 0, 2), "no cooldown");
+            Assert.True(game.Run(() => me.energy <= energy - cost + 0.5f, 2), "no energy spent");
+
+            // A tap on the enemy fires the normal attack, whose arrows hit it through MyPhysic2D.
+            Assert.True(game.Run(() =>
+            {
+                float attackCd;
+                if (!me.status.skillCds.TryGetValue(me.attackSkill, out attackCd) || attackCd <= 0)
+                {
+                    Tap(fight, enemy.myCollider.coll.bounds.center);
+                }
+                enemyShot |= enemy.arrows.Count > 0;
+                return enemy.hpSlider.value < enemy.hpSlider.maxValue;
+            }, 15), "no damage");
+
+            // The computer moves and shoots on its own.
+            Assert.True(game.Run(() => (enemyShot |= enemy.arrows.Count > 0) && Mathf.Abs(enemy.transform.position.x - enemyX) > 0.5f, 15), "the computer stood still");
+        }
+
+        [Fact]
+        public void DamageRatesCriticalsPenetrationAndTheEndsOfAFight()
+        {
+            FightController fight = StartFight();
+            RoleController me = fight.roleController;
+            RoleController enemy = Enemy(fight);
+            HarmAble target = enemy.harmAble;
+            float hp = target.slider.value = 300;
+            int critical = HashtableTool.GetVal<int>(me.info, "critical");
+
+            // Damage is multiplied by every rate and by harmAdd, then floored; a heal is not scaled.
+            target.harmRate.AddRange(new float[] { 0.5f, 3f });
+            fight.frameCount = critical + 1;
+            target.Harm(10, me);
+            Assert.Equal(hp -= Mathf.Floor(15 * GamePara.harmAdd), target.slider.value);
+            target.Harm(-20, me);
+            Assert.Equal(hp += 20, target.slider.value);
+            target.harmRate.Clear();
+
+            // A hit is critical (x1.5) when the frame count's remainder by 100 is at most the attacker's critical.
+            fight.frameCount = 100 + critical;
+            target.Harm(10, me);
+            Assert.Equal(hp -= Mathf.Floor(15 * GamePara.harmAdd), target.slider.value);
+            fight.frameCount = 100 + critical + 1;
+            target.Harm(10, me);
+            Assert.Equal(hp -= Mathf.Floor(10 * GamePara.harmAdd), target.slider.value);
+
+            // Penetration: hardness wears it down and the harm falls by harmdiff; at zero the arrow bursts.
+            SkillArrow arrow = SkillArrowManager.current.GetArrow("JS_80023", 0, 80023, me);
+            arrow.PenetrationDiff(10, target.owner);
+            Assert.Equal(30f, HashtableTool.GetVal<float>(arrow.info, "penetration"));
+            Assert.Equal(18f, HashtableTool.GetVal<float>(arrow.info, "harm"), 3);
+            arrow.PenetrationDiff(9999, target.owner);
+            Assert.True(game.Run(() => !arrow.gameObject.activeSelf, 2), "the arrow went on");
+
+            // On time the fight ends in a draw.
+            fight.standaloneFrameCount = HashtableTool.GetVal<int>(GamePara.gameConfig, "normalFightTime") * 1000 / 120;
+            GameObject dialog = game.Shown(Hud + "/settlementStartDialog", 10);
+            Assert.True(game.Run(() => dialog.GetComponent<SettlementStartDialog>().draw.gameObject.activeSelf, 5), "no draw shown");
+        }
+
+        [Fact]
+        public void LosingTheHeroAtTheDeathLimitLosesTheFight()
+        {
+            FightController fight = StartFight();
+            RoleController me = fight.roleController;
+            // A hit with no attacker behind it (an ownerless servant's, as the crossbows are).
+            me.harmAble.Harm(me.hpSlider.value + 100, null);
+            Assert.True(me.death);
+            GameObject dialog = game.Shown(Hud + "/settlementStartDialog", 10);
+            Assert.True(game.Run(() => dialog.GetComponent<SettlementStartDialog>().lose.gameObject.activeSelf, 5), "no loss shown");
+            Assert.Equal(0, HashtableTool.GetVal<int>(FightController.data, "isWin", -1));
+        }
+    }
+}
