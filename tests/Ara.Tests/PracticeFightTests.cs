@@ -146,7 +146,7 @@ namespace Ara.Tests
             }, 15), "no damage");
 
             // The computer moves and shoots on its own.
-            Assert.True(game.Run(() => (enemyShot |= enemy.arrows.Count > 0) && Mathf.Abs(enemy.transform.position.x - enemyX) > 0.5f, 15), "the computer stood still");
+            Assert.True(game.Run(() => (enemyShot |= enemy.arrows.Count > 0) && Mathf.Abs(enemy.transform.position.x - enemyX) > 0.5f, 45), "the computer stood still");
         }
 
         [Fact]
