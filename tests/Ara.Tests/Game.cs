@@ -37,12 +37,14 @@ namespace Ara.Tests
         }
 
         /// <summary>
-        /// A fresh engine, as a new run of the program has: the objects are gone, and so are the handlers that
-        /// the last run's objects left on FightController's static events.
+        /// A fresh engine, as a new run of the program has: the objects are gone, GamePara's statics are as the
+        /// program starts with them (the guide's "1Tutorial" fight type gone), and so are the handlers that the
+        /// last run's objects left on FightController's static events.
         /// </summary>
         public static void Restart()
         {
             PlayerHost.Reset();
+            typeof(GamePara).TypeInitializer.Invoke(null, null);
             foreach (var field in typeof(FightController).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
             {
                 if (typeof(Delegate).IsAssignableFrom(field.FieldType))
