@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -318,6 +319,7 @@ namespace Ara.Tests
         [Theory]
         [InlineData("tcp")]
         [InlineData("pridenor")]
+        [InlineData("raknet")]
         public void Push_CloseCon_ClosesTheConnectionAndReturnsToLogin(string transport)
         {
             using (var game = new Game(transport))
@@ -342,12 +344,22 @@ namespace Ara.Tests
 
                     Assert.True(game.Run(() => Dialogs().Contains("账号在其他地方登录"), 10), "no CloseCon message");
                     Assert.False(GamePara.isLogin);
-                    Assert.True(game.Run(() => closed, 5), "the connection did not close");
+                    // RakNet raises nothing on the side that shuts down: its socket closes, which the server sees.
+                    Assert.True(game.Run(() => closed || transport == "raknet" && !RakConnected(game), 5), "the connection did not close");
                     Assert.True(game.Run(() => game.InScene("loginScene")), "the login scene did not open");
                     game.Shown(Login + "accountInput");
                     Assert.Equal("test2", Text(Login + "accountInput"));
                     Assert.False(ZWidget<BaseWidget>.instance != null && ZWidget<BaseWidget>.instance.gameObject.activeInHierarchy);
                 }
+            }
+        }
+
+        static bool RakConnected(Game game)
+        {
+            var conns = (IList)typeof(GameServer.Server).GetField("conns", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
+            lock (typeof(GameServer.Server).GetField("sync", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server))
+            {
+                return conns.Cast<object>().Any(c => (bool)c.GetType().GetField("rak").GetValue(c));
             }
         }
 
