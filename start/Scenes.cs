@@ -209,6 +209,9 @@ public static class Scenes
         var ui = Add<ZUITool>(Child("ZUITool", launch));
         ui.uiCamera = Add<Camera>(Child("UICamera", ui.transform));
         ui.uiCamera.orthographic = true;
+        // The canvases lie in front of the camera, one unit a screen pixel, as a camera canvas at its plane distance.
+        ui.uiCamera.orthographicSize = Screen.height / 2f;
+        ui.uiCamera.transform.localPosition = new Vector3(0, 0, -100);
         ui.ACanvas = MakeCanvas("ACanvas", ui.transform, ui.uiCamera);
         ui.SCanvas = MakeCanvas("SCanvas", ui.transform, ui.uiCamera);
         BuildScreens(MakeCanvas("Screens", ui.transform, ui.uiCamera).transform);

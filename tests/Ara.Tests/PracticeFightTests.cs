@@ -108,18 +108,14 @@ namespace Ara.Tests
             float ground = me.transform.position.y;
             bool enemyShot = false;
 
-            // The rocking bar (control mode 0) as its pointer handlers leave it: pushed right the hero
-            // walks, in its jump zone it jumps.
-            ZLRockingBar bar = GameWidget.instance.moveContrl;
+            // The rocking bar (control mode 0) under the start's touch: pushed right the hero walks,
+            // pushed up into its jump zone it jumps.
+            GameObject bar = GameWidget.instance.moveContrl.gameObject;
             float x = me.transform.position.x;
-            bar.status = 1;
-            Assert.True(game.Run(() => me.transform.position.x > x + 1, 3), "no walk");
-            bar.status = 0;
-            bar.jump = 1;
-            bar.isJump = true;
+            Device.Drag(bar, 150, 0, () => game.Wait(0.2f));
+            Assert.True(me.transform.position.x > x + 0.5f, "no walk");
+            Device.Drag(bar, 0, 150, () => game.Wait(0.1f));
             Assert.True(game.Run(() => me.transform.position.y > ground + 0.5f, 3), "no jump");
-            bar.jump = 0;
-            bar.isJump = false;
 
             // A skill button casts the skill: it costs its energy and goes on cooldown.
             Assert.True(game.Run(() => me.transform.position.y <= ground + 0.01f, 3));

@@ -18,9 +18,14 @@ namespace UnityEngine
         [SerializeField]
         private float m_ScaleFactor = 1f;
 
+        // A nested canvas draws with its root canvas's camera.
         public Camera worldCamera
         {
-            get { return m_Camera; }
+            get
+            {
+                Canvas parent = transform.parent != null ? transform.parent.GetComponentInParent<Canvas>() : null;
+                return parent != null ? parent.worldCamera : m_Camera;
+            }
             set { m_Camera = value; }
         }
 
