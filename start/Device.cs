@@ -111,6 +111,31 @@ public static class Device
         return lines;
     }
 
+    /// <summary>
+    /// The object at PATH and its active children, one line each: its path, world position and
+    /// rotation, for the objects that no canvas holds.
+    /// </summary>
+    public static List<string> Show(GameObject go, string path)
+    {
+        var lines = new List<string>();
+        ShowPlace(go.transform, path, lines);
+        return lines;
+    }
+
+    static void ShowPlace(Transform t, string path, List<string> lines)
+    {
+        if (!t.gameObject.activeInHierarchy)
+        {
+            return;
+        }
+        lines.Add(path + " " + t.position + " " + t.eulerAngles);
+        List<Transform> children = Children(t);
+        foreach (var c in children)
+        {
+            ShowPlace(c, path + "/" + PathName(c, children), lines);
+        }
+    }
+
     static void ShowUnder(Transform t, string path, bool underCanvas, List<string> lines)
     {
         if (!t.gameObject.activeInHierarchy)

@@ -8,6 +8,7 @@
  *   call PATH METHOD [ARG] a public method (or context menu) of a script there, as a prefab's button calls it
  *   focus on|off          the application gains or loses focus
  *   show                  the active objects under the canvases, with their texts
+ *   show PATH             the object and its children, with their positions and rotations
  *   wait SECONDS          keep running
  *   quit                  end (so does the end of the input)
  * Settings: --server URL (or ARA_SERVER), the main server's HTTP address, default
@@ -137,7 +138,7 @@ public static class Program
                     PlayerHost.SetFocus(rest == "on");
                     break;
                 case "show":
-                    foreach (var shown in Device.Show())
+                    foreach (var shown in rest == "" ? Device.Show() : Device.Show(Target(rest, out tail), rest))
                     {
                         Console.WriteLine(shown);
                     }

@@ -38,9 +38,8 @@ public static class Scenes
         PlayerHost.RegisterScene("loginScene", () => Add<LoginUIManager>(Root("LoginUIManager")));
         PlayerHost.RegisterScene("mainScene", BuildMain);
         PlayerHost.RegisterScene("fightScene3D 003", BuildFight);
-        // UnloadUnusedAssets' context menus load these two to clear the scene: they hold nothing.
-        PlayerHost.RegisterScene("empty", () => { });
-        PlayerHost.RegisterScene("empty2", () => { });
+        PlayerHost.RegisterScene("empty", BuildTools);
+        PlayerHost.RegisterScene("empty2", BuildTools);
     }
 
     /// <summary>
@@ -88,6 +87,36 @@ public static class Scenes
         BuildUI(launch);
 
         Add<KLaunch>(launch);
+    }
+
+    /// <summary>
+    /// "empty" and "empty2", the scenes that UnloadUnusedAssets' context menus switch between (KLaunch
+    /// loads "empty" as any level): the small tools, each on an object of its own as a test scene holds
+    /// them, under a main camera.
+    /// </summary>
+    static void BuildTools()
+    {
+        var camera = Add<Camera>(Root("Main Camera"));
+        camera.gameObject.tag = "MainCamera";
+        camera.orthographic = true;
+        camera.transform.position = new Vector3(0, 0, -10);
+        Add<UnloadUnusedAssets>(Root("Tools"));
+        var spin = Add<AraSamples.Rotation>(Root("Spin"));
+        spin.axis = Vector3.forward;
+        spin.speed = 90;
+        Transform drag = Root("Drag");
+        Add<BoxCollider2D>(drag);
+        Add<AraSamples.ObjectDragger>(drag);
+        Add<MeshManager>(Root("MeshManager")).initCount = 10;
+        Transform broken = Root("Broken");
+        Add<SpriteRenderer>(broken).sprite = Asset<Sprite>("Stone");
+        Add<BreakSprite>(broken);
+        Transform cut = Root("Cut");
+        Add<SpriteRenderer>(cut).sprite = Asset<Sprite>("Wall");
+        Add<LoadMultipleSprite>(cut);
+        var effect = Add<EffectTest>(Root("Effect"));
+        effect.effect01 = Add<TestTrail>(Root("Trail"));
+        effect.spine = Add<SkeletonAnimation>(Root("Hero")).gameObject;
     }
 
     /// <summary>

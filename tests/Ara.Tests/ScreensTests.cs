@@ -363,69 +363,48 @@ namespace Ara.Tests
             }
         }
 
-        static GameObject Sample(string name, params System.Type[] components)
-        {
-            return new GameObject(name, components);
-        }
-
         [Fact]
         public void ToolsWorkOnTheObjectsTheyAreGiven()
         {
             using (var game = new Game())
             {
                 game.Run(() => Active("KLaunch/ZUITool/ACanvas/LoginWidget"));
-                if (Camera.main == null)
-                {
-                    var camera = Sample("Main Camera", typeof(Camera)).GetComponent<Camera>();
-                    camera.tag = "MainCamera";
-                    camera.orthographic = true;
-                    camera.transform.position = new Vector3(0, 0, -10);
-                }
+                Call("KLaunch", "LoadLevel", "empty");
+                Assert.True(game.Run(() => game.InScene("empty"), 10), "the tools' scene did not load");
 
-                var spin = Sample("Spin", typeof(AraSamples.Rotation)).GetComponent<AraSamples.Rotation>();
-                spin.axis = Vector3.forward;
-                spin.speed = 90;
-                var drag = Sample("Drag", typeof(BoxCollider2D), typeof(AraSamples.ObjectDragger));
+                var spin = Device.Find("Spin");
+                var drag = Device.Find("Drag");
+                float angle = spin.transform.eulerAngles.z;
                 game.Wait(1);
-                Assert.InRange(spin.transform.eulerAngles.z, 85f, 95f);
+                Assert.InRange((spin.transform.eulerAngles.z - angle + 360) % 360, 85f, 95f);
                 Vector3 from = Camera.main.WorldToScreenPoint(drag.transform.position);
                 Device.Drag(drag, 100, 0, () => PlayerHost.Step(Game.StepTime));
                 Assert.InRange(Camera.main.WorldToScreenPoint(drag.transform.position).x - from.x, 99f, 101f);
 
-                var manager = Sample("MeshManager", typeof(MeshManager)).GetComponent<MeshManager>();
-                manager.initCount = 10;
-                var broken = Sample("Broken", typeof(SpriteRenderer), typeof(BreakSprite));
-                broken.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Stone");
+                var manager = Device.Find("MeshManager").transform;
+                Call("Broken", "Break");
                 game.Wait(0.1f);
-                Device.Call(broken, "Break", null);
-                game.Wait(0.1f);
-                Assert.True(broken == null);
-                Assert.Equal(100, Enumerable.Range(0, manager.transform.childCount).Count(i => manager.transform.GetChild(i).gameObject.activeSelf && manager.transform.GetChild(i).name.StartsWith("sp_")));
+                Assert.Null(Device.Find("Broken"));
+                Assert.Equal(100, Enumerable.Range(0, manager.childCount).Count(i => manager.GetChild(i).gameObject.activeSelf && manager.GetChild(i).name.StartsWith("sp_")));
 
-                var cut = Sample("Cut", typeof(SpriteRenderer), typeof(LoadMultipleSprite));
-                cut.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Wall");
-                Device.Call(cut, "LoadSprite", null);
+                Call("Cut", "LoadSprite");
+                var cut = Device.Find("Cut");
                 Assert.Equal(25, cut.transform.childCount);
                 Assert.False(cut.transform.GetChild(0).gameObject.activeSelf);
                 Assert.True(cut.GetComponent<LoadMultipleSprite>().CreateFragment(1, 2).gameObject.activeSelf);
 
-                var trail = Sample("Trail", typeof(TestTrail)).GetComponent<TestTrail>();
-                var effect = Sample("Effect", typeof(EffectTest)).GetComponent<EffectTest>();
-                effect.effect01 = trail;
-                effect.spine = Sample("Hero", typeof(Spine.Unity.SkeletonAnimation));
-                game.Wait(0.1f);
-                Device.Call(effect.gameObject, "PlayAnimation", null);
-                var hero = effect.spine.GetComponent<Spine.Unity.SkeletonAnimation>();
+                Call("Effect", "PlayAnimation");
+                var hero = Device.Find("Hero").GetComponent<Spine.Unity.SkeletonAnimation>();
                 Assert.NotNull(hero.AnimationState.GetCurrent(0));
                 Assert.Equal(0.33333334f, hero.AnimationState.GetCurrent(1).Alpha);
+                var trail = Device.Find("Trail").GetComponent<TestTrail>();
                 trail.Play(new Vector2(5, 0));
                 game.Wait(0.5f);
                 Assert.True(trail.transform.position.x > 0.5f, "the trail did not fly");
 
-                var tools = Sample("Tools", typeof(UnloadUnusedAssets));
-                Device.Call(tools, "Starts", null);
-                Device.Call(tools, "LoadSSS", null);
-                Assert.True(game.Run(() => game.InScene("empty"), 5), "the empty scene did not load");
+                Call("Tools", "Starts");
+                Call("Tools", "LoadSS");
+                Assert.True(game.Run(() => game.InScene("empty2"), 5), "the second scene did not load");
             }
         }
 
