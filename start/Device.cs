@@ -97,8 +97,8 @@ public static class Device
     }
 
     /// <summary>
-    /// The active objects under the canvases, one line each: its path, and the text of its Text or
-    /// InputField.
+    /// The active objects under the canvases, one line each: its path, the text of its Text or
+    /// InputField, and a Slider's value out of its maximum.
     /// </summary>
     public static List<string> Show()
     {
@@ -154,6 +154,11 @@ public static class Device
             if (input != null)
             {
                 line += " \"" + Escape(input.text) + "\"";
+            }
+            var slider = Get<Slider>(t.gameObject);
+            if (slider != null)
+            {
+                line += " [" + slider.value + "/" + slider.maxValue + "]";
             }
             lines.Add(line);
         }
