@@ -142,6 +142,14 @@ namespace Ara.Tests
 
             // The computer shoots on its own.
             Assert.True(game.Run(() => enemyShot |= enemy.arrows.Count > 0, 45), "the computer did not shoot");
+
+            // Once the merge points are full (here at once), a merge button shows; a tap on it spends them on its rune.
+            FightTopUI top = GameWidget.instance.fightTopUI;
+            me.roleMage.magePoint = me.roleMage.myNeedPoint;
+            Assert.True(game.Run(() => top.margeBtns.Exists(b => b.gameObject.activeInHierarchy), 3), "no merge button");
+            float points = me.roleMage.magePoint;
+            Device.Click(top.margeBtns.Find(b => b.gameObject.activeInHierarchy).gameObject);
+            Assert.True(me.roleMage.magePoint < points, "no merge");
         }
 
         [Fact]
