@@ -404,16 +404,18 @@ public static class Scenes
             {
                 continue;
             }
-            // The left map sits at x -MapPos0 (-50) and the right one, mirrored, at +50: the cells'
-            // x of 34..46 put the two sides on screen, the ground below, two platforms above.
-            Part("roleCreatePos", map.transform).localPosition = new Vector3(40, -3, 0);
+            // The left map sits at x -MapPos0 (-50) and the right one, mirrored, at +50 (a stage's
+            // box shrinks to 0.8 of the cell's): the ground's surface at y -2, over the hero a middle
+            // platform (surface 1) and, half over its outer end, the top one (surface 3, at x ±13.9),
+            // each a jump above the last, where the new-player guide's fights place and send the heroes.
+            Part("roleCreatePos", map.transform).localPosition = new Vector3(40, -2, 0);
             Add<RoleCreatePos>(map.transform.Find("roleCreatePos"));
             Transform stage = Part("stage", map.transform);
             Add<LoadStage>(stage);
-            map.downCell = Cell(stage, "down", new Vector2(40, -6), new Vector2(16, 2));
+            map.downCell = Cell(stage, "down", new Vector2(40, -2.8f), new Vector2(16, 2));
             map.downCells = new LoadStageCell[] { map.downCell };
-            Cell(stage, "up1", new Vector2(37, -1), new Vector2(4, 0.5f));
-            Cell(stage, "up2", new Vector2(44, 2), new Vector2(4, 0.5f));
+            Cell(stage, "up1", new Vector2(39, 0.8f), new Vector2(5, 0.5f));
+            Cell(stage, "up2", new Vector2(36.1f, 2.8f), new Vector2(4, 0.5f));
             PlayerHost.Complete(map.gameObject);
         }
         foreach (Hashtable servant in GamePara.skillServant.Values)
