@@ -386,7 +386,8 @@ public class NewGuiderController : MonoBehaviour
         // stored stage of zero or below falls back to startNewGuiderNum. Any stage of 1000000 or
         // more leaves the tutorial off, including the completion mark 100000 * 1000 that
         // UpdateGuiderID writes. Otherwise the guide overlay opens, the "1Tutorial" fight type is
-        // added and Update is enabled so stage pages start running.
+        // added before the tutorial fights end (page 342 saves 350) and Update is enabled so stage
+        // pages start running.
         if (IsLogin && GamePara.STARTNEWGUIDE)
         {
             guiderNum = ZUserData.instance.userInfo.GetVal<int>("guide", 0);
@@ -401,7 +402,7 @@ public class NewGuiderController : MonoBehaviour
                 ZUITool.instance.OpenNewGuide();
                 startNewGuider = true;
                 canCallNext = true;
-                if (!GamePara.FIGHT_SINGLE_TYPES.Contains("1Tutorial")) GamePara.FIGHT_SINGLE_TYPES.Add("1Tutorial");
+                if (guiderNum < 350 && !GamePara.FIGHT_SINGLE_TYPES.Contains("1Tutorial")) GamePara.FIGHT_SINGLE_TYPES.Add("1Tutorial");
                 enabled = true;
             }
         }
@@ -479,11 +480,11 @@ public class NewGuiderController : MonoBehaviour
         if (IsScene(mainScene))   // 进入主场景后根据条件调整新手引导
         {
             // 旧引导转新引导
-            if (guiderNum > 10000 && guiderNum < 100000)
+            if (guiderNum > 10000 && guiderNum < 99998)
             {
-                // Stage numbers between 10000 and 100000 are divided by 100; for example 23100
+                // Stage numbers between 10000 and 99998 are divided by 100; for example 23100
                 // becomes 231. The range checks below then apply to the result, so 231 is pulled
-                // back to 230.
+                // back to 230. The closing stages 99998 and 99999 stay as they are.
                 guiderNum /= 100;
             }
 

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -37,6 +39,24 @@ namespace Ara.Tests
         }
 
         /// <summary>
+        /// GamePara's statics as the program starts with them, the fight types' list copied: a type's
+        /// initializer runs once in a process, so Restart puts these back itself.
+        /// </summary>
+        static readonly Dictionary<FieldInfo, object> StartStatics = new Dictionary<FieldInfo, object>();
+
+        static Game()
+        {
+            foreach (var field in typeof(GamePara).GetFields(BindingFlags.Static | BindingFlags.Public))
+            {
+                if (!field.IsLiteral)
+                {
+                    var types = field.GetValue(null) as List<string>;
+                    StartStatics[field] = types != null ? new List<string>(types) : field.GetValue(null);
+                }
+            }
+        }
+
+        /// <summary>
         /// A fresh engine, as a new run of the program has: the objects are gone, GamePara's statics are as the
         /// program starts with them (the guide's "1Tutorial" fight type gone), and so are the handlers that the
         /// last run's objects left on FightController's static events.
@@ -44,7 +64,11 @@ namespace Ara.Tests
         public static void Restart()
         {
             PlayerHost.Reset();
-            typeof(GamePara).TypeInitializer.Invoke(null, null);
+            foreach (var field in StartStatics)
+            {
+                var types = field.Value as List<string>;
+                field.Key.SetValue(null, types != null ? new List<string>(types) : field.Value);
+            }
             foreach (var field in typeof(FightController).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
             {
                 if (typeof(Delegate).IsAssignableFrom(field.FieldType))

@@ -347,5 +347,33 @@ namespace Ara.Tests
                 Assert.Equal(1, Tutorials());
             }
         }
+
+        [Fact]
+        public void APracticeFightAfterTheLastTapLeavesTheFightButtonToEndTheGuide()
+        {
+            using (var game = new Game())
+            {
+                // Logged in again after the tutorial fights: the practice fights are the usual ones.
+                Register(game, "guide03");
+                KServer.current.manager.Call("SetGuide", new object[] { 100000 });
+                game.Wait(1);
+                Relaunch(game, "guide03");
+                Tap(game, "有个坏消息\n咱们城邦破产啦\n隔壁领主劳埃王就要打进来了！");
+                Tap(game, "王国的未来全靠你了\n尽快拿到国王头衔\n成为卢瑟之王吧！");
+
+                // The mask is closed: a practice fight instead of the fight button, whose computer side moves.
+                game.Click(Main + "/practiseBtn");
+                Assert.True(game.Run(() => game.InScene("fightScene3D 003") && FightController.current != null && FightController.current.showEntra, 30), "the fight did not start");
+                RoleController enemy = FightController.current.teamR.GetRole();
+                Assert.True(game.Run(() => enemy.roleTrans.blnJumping, 10), "the computer did not move");
+                Finish(game);
+
+                // Back on the main screen the guide still waits for the fight button.
+                game.Shown(Main);
+                game.Wait(1);
+                game.Click(Main + "/fightBtn");
+                Assert.True(game.Run(() => Saved() == 100000000, 5), "the end was not saved");
+            }
+        }
     }
 }
