@@ -136,12 +136,12 @@ namespace Ara.Tests
                 {
                     Tap(fight, enemy.myCollider.coll.bounds.center);
                 }
-                enemyShot |= enemy.arrows.Count > 0;
+                enemyShot |= enemy.arrows.Exists(arrow => arrow.skillId == enemy.attackSkill);
                 return enemy.hpSlider.value < enemy.hpSlider.maxValue;
             }, 15), "no damage");
 
-            // The computer shoots on its own.
-            Assert.True(game.Run(() => enemyShot |= enemy.arrows.Count > 0, 45), "the computer did not shoot");
+            // The computer shoots its normal attack on its own (the crossbows' arrows are its too).
+            Assert.True(game.Run(() => enemyShot |= enemy.arrows.Exists(arrow => arrow.skillId == enemy.attackSkill), 45), "the computer did not shoot");
 
             // Once the merge points are full (here at once), a merge button shows; a tap on it spends them on its rune.
             FightTopUI top = GameWidget.instance.fightTopUI;
