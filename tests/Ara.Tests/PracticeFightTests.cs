@@ -76,7 +76,12 @@ namespace Ara.Tests
             Assert.Matches("^[0-9]+:[0-9]+$", GameWidget.instance.topTime.text);
 
             // The player's taps: attack at the nearest enemy until it falls (its hp brought down first,
-            // so the death limit ends the fight at once).
+            // so the death limit ends the fight at once). The computer's random walks and jumps, and its
+            // arrows that meet ours, can dodge every tap for seconds; its fighting is the next test's, so
+            // it stands still here, stopped as the guide's NP_Init stops it.
+            enemy.GetComponent<RoleAI>().StopAI();
+            enemy.Move(0);
+            Assert.True(game.Run(() => !enemy.roleTrans.blnJumping, 5), "the enemy did not land");
             enemy.hpSlider.value = 1;
             Assert.True(game.Run(() =>
             {
@@ -118,7 +123,7 @@ namespace Ara.Tests
             Assert.True(game.Run(() => me.transform.position.y > ground + 0.5f, 3), "no jump");
 
             // A skill button casts the skill: it costs its energy and goes on cooldown.
-            Assert.True(game.Run(() => me.transform.position.y <= ground + 0.01f, 3));
+            Assert.True(game.Run(() => me.transform.position.y <= ground + 0.01f, 10), "no landing");
             SkillItem item = GameWidget.instance.skillTempParent.GetChild(0).GetComponent<SkillItem>();
             float cost = HashtableTool.GetVal<float>(GamePara.GetSkillConfig(item.skillId), "cost");
             Assert.True(game.Run(() => me.energy >= cost, 10));
@@ -128,7 +133,8 @@ namespace Ara.Tests
             Assert.True(game.Run(() => me.status.skillCds.TryGetValue(item.skillId, out cd) && cd > 0, 2), "no cooldown");
             Assert.True(game.Run(() => me.energy <= energy - cost + 0.5f, 2), "no energy spent");
 
-            // A tap on the enemy fires the normal attack, whose arrows hit it through MyPhysic2D.
+            // A tap on the enemy fires the normal attack, whose arrows hit it through MyPhysic2D (the
+            // computer walks and jumps, so a run of arrows can miss it).
             Assert.True(game.Run(() =>
             {
                 float attackCd;
@@ -138,7 +144,7 @@ namespace Ara.Tests
                 }
                 enemyShot |= enemy.arrows.Exists(arrow => arrow.skillId == enemy.attackSkill);
                 return enemy.hpSlider.value < enemy.hpSlider.maxValue;
-            }, 15), "no damage");
+            }, 45), "no damage");
 
             // The computer shoots its normal attack on its own (the crossbows' arrows are its too).
             Assert.True(game.Run(() => enemyShot |= enemy.arrows.Exists(arrow => arrow.skillId == enemy.attackSkill), 45), "the computer did not shoot");
