@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Net.Sockets;
 
 public class CzfNetClient : MonoBehaviour
@@ -19,7 +20,7 @@ public class CzfNetClient : MonoBehaviour
     /// <summary>
     /// 线程使用的队列
     /// </summary>
-    protected Queue<NetMessage> queue = new Queue<NetMessage>();
+    protected ConcurrentQueue<NetMessage> queue = new ConcurrentQueue<NetMessage>();
 
     /// <summary>
     /// 队列数量
@@ -37,10 +38,9 @@ public class CzfNetClient : MonoBehaviour
     protected virtual void Update()
     {
         queueCount = queue.Count;
-        while(queue.Count > 0)
+        NetMessage msg;
+        while(queue.TryDequeue(out msg))
         {
-            var msg = queue.Dequeue();
-
             if (msg == null)
                 continue;
 
