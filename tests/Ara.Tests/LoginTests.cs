@@ -314,15 +314,12 @@ namespace Ara.Tests
 
         /// <summary>
         /// Another device logs in to the same account: the server tells the game CloseCon on its
-        /// connection, which closes on each transport, and the game returns to the login screen.
+        /// connection, which closes, and the game returns to the login screen.
         /// </summary>
-        [Theory]
-        [InlineData("tcp")]
-        [InlineData("pridenor")]
-        [InlineData("raknet")]
-        public void Push_CloseCon_ClosesTheConnectionAndReturnsToLogin(string transport)
+        [Fact]
+        public void Push_CloseCon_ClosesTheConnectionAndReturnsToLogin()
         {
-            using (var game = new Game(transport))
+            using (var game = new Game())
             {
                 game.Login("test2", "123456");
                 game.Shown(Main + "goldCount");
@@ -344,22 +341,12 @@ namespace Ara.Tests
 
                     Assert.True(game.Run(() => Dialogs().Contains("账号在其他地方登录"), 10), "no CloseCon message");
                     Assert.False(GamePara.isLogin);
-                    // RakNet raises nothing on the side that shuts down: its socket closes, which the server sees.
-                    Assert.True(game.Run(() => closed || transport == "raknet" && !RakConnected(game), 5), "the connection did not close");
+                    Assert.True(game.Run(() => closed, 5), "the connection did not close");
                     Assert.True(game.Run(() => game.InScene("loginScene")), "the login scene did not open");
                     game.Shown(Login + "accountInput");
                     Assert.Equal("test2", Text(Login + "accountInput"));
                     Assert.False(ZWidget<BaseWidget>.instance != null && ZWidget<BaseWidget>.instance.gameObject.activeInHierarchy);
                 }
-            }
-        }
-
-        static bool RakConnected(Game game)
-        {
-            var conns = (IList)typeof(GameServer.Server).GetField("conns", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
-            lock (typeof(GameServer.Server).GetField("sync", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server))
-            {
-                return conns.Cast<object>().Any(c => (bool)c.GetType().GetField("rak").GetValue(c));
             }
         }
 

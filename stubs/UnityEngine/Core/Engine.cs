@@ -271,7 +271,7 @@ namespace UnityEngine
                     if (mb.m_Awoken && !c.m_GameObject.m_IsAsset)
                         Messages.Send(mb, Message.OnDestroy);
                     Coroutines.StopAll(mb);
-                    Invokes.Cancel(mb, null);
+                    Invokes.Cancel(mb);
                 }
                 c.m_GameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
@@ -293,7 +293,7 @@ namespace UnityEngine
                 if (mb.m_Awoken && !mb.m_Destroyed && !go.m_IsAsset)
                     Messages.Send(mb, Message.OnDestroy);
                 Coroutines.StopAll(mb);
-                Invokes.Cancel(mb, null);
+                Invokes.Cancel(mb);
             }
             if (go.m_Transform.m_Parent != null)
                 go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);

@@ -90,8 +90,6 @@ namespace UnityEngine
                 Engine.HierarchyActiveChanged(this, !before);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             return new GameObject(type.ToString());

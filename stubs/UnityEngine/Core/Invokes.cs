@@ -1,4 +1,4 @@
-// Part of the stand-in for Unity's engine (UnityEngine): MonoBehaviour.Invoke and InvokeRepeating on the player loop.
+// Part of the stand-in for Unity's engine (UnityEngine): MonoBehaviour.Invoke on the player loop.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,35 +10,24 @@ namespace UnityEngine
             internal MonoBehaviour owner;
             internal string method;
             internal float time;
-            internal float repeat;
             internal bool cancelled;
         }
 
         private static readonly List<Entry> s_Entries = new List<Entry>();
 
-        internal static void Add(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Add(MonoBehaviour owner, string method, float time)
         {
-            s_Entries.Add(new Entry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+            s_Entries.Add(new Entry { owner = owner, method = method, time = Time.time + time });
         }
 
-        internal static void Cancel(MonoBehaviour owner, string method)
+        internal static void Cancel(MonoBehaviour owner)
         {
             foreach (Entry e in s_Entries)
             {
-                if (e.owner == owner && (method == null || e.method == method))
+                if (e.owner == owner)
                     e.cancelled = true;
             }
             s_Entries.RemoveAll(e => e.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (Entry e in s_Entries)
-            {
-                if (e.owner == owner && e.method == method && !e.cancelled)
-                    return true;
-            }
-            return false;
         }
 
         internal static void Run()
@@ -54,10 +43,7 @@ namespace UnityEngine
                 }
                 if (!e.owner.m_GameObject.activeInHierarchy)
                     continue;
-                if (e.repeat > 0f)
-                    e.time += e.repeat;
-                else
-                    e.cancelled = true;
+                e.cancelled = true;
                 Messages.CallByName(e.owner, e.method);
             }
             s_Entries.RemoveAll(e => e.cancelled);

@@ -17,7 +17,6 @@ namespace UnityEngine
         OnDisable,
         OnDestroy,
         OnApplicationFocus,
-        OnApplicationPause,
         OnApplicationQuit,
         Count
     }
@@ -50,7 +49,7 @@ namespace UnityEngine
                 for (int i = 0; i < methods.Length; i++)
                 {
                     Message m = (Message)i;
-                    int count = m == Message.OnApplicationFocus || m == Message.OnApplicationPause ? 1 : 0;
+                    int count = m == Message.OnApplicationFocus ? 1 : 0;
                     methods[i] = Find(type, m.ToString(), count);
                 }
                 s_Cache[type] = methods;

@@ -41,11 +41,6 @@ namespace UnityEngine
             Engine.SendToAll(Message.OnApplicationFocus, focus);
         }
 
-        public static void SetPause(bool pause)
-        {
-            Engine.SendToAll(Message.OnApplicationPause, pause);
-        }
-
         public static void SetMouse(Vector3 position, bool pressed)
         {
             Input.s_MousePosition = position;

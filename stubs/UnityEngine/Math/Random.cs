@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private static System.Random s_Random = new System.Random();
 
-        public static void InitState(int seed) { s_Random = new System.Random(seed); }
-
         public static float value { get { return (float)s_Random.NextDouble(); } }
 
         // Inclusive of max, as Unity's float Range.

@@ -29,7 +29,7 @@ namespace UnityEngine
             {
                 foreach (Camera c in FindObjectsOfType<Camera>())
                 {
-                    if (c.enabled && c.CompareTag("MainCamera"))
+                    if (c.enabled && c.tag == "MainCamera")
                     {
                         return c;
                     }

@@ -22,9 +22,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return m_Name; } }
         public int handle { get { return m_Handle; } }
-        public bool isLoaded { get { return m_Handle != 0 && SceneManager.IsLoaded(this); } }
-
-        public bool IsValid() { return m_Handle != 0; }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
         public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_Handle != rhs.m_Handle; }

@@ -27,7 +27,7 @@ namespace UnityEngine.SceneManagement
         {
             get
             {
-                if (!s_DontDestroyOnLoad.IsValid())
+                if (s_DontDestroyOnLoad.m_Handle == 0)
                     s_DontDestroyOnLoad = new Scene(s_NextHandle++, "DontDestroyOnLoad");
                 return s_DontDestroyOnLoad;
             }
@@ -35,18 +35,13 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene()
         {
-            if (!s_Active.IsValid())
+            if (s_Active.m_Handle == 0)
             {
                 // Objects made before any scene loads live in an untitled first scene.
                 s_Active = new Scene(s_NextHandle++, "");
                 s_Loaded.Add(s_Active);
             }
             return s_Active;
-        }
-
-        internal static bool IsLoaded(Scene scene)
-        {
-            return s_Loaded.Contains(scene);
         }
 
         // Loads at the start of the next frame, as Unity does.

@@ -1,6 +1,6 @@
 // Part of the stand-in for Unity's engine: UnityEngine.UI.ScrollRect. A drag moves the content along
-// the enabled axes and keeps it within the view (clamped, with no elastic or inertia); the positions
-// read and set as in Unity, and onValueChanged is raised in LateUpdate when the content has moved.
+// the enabled axes and keeps it within the view (clamped, with no elastic or inertia); the position
+// read as in Unity, and onValueChanged is raised in LateUpdate when the content has moved.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -38,12 +38,6 @@ namespace UnityEngine.UI
         {
             get { return m_Content; }
             set { m_Content = value; }
-        }
-
-        public bool horizontal
-        {
-            get { return m_Horizontal; }
-            set { m_Horizontal = value; }
         }
 
         public bool vertical
@@ -91,17 +85,6 @@ namespace UnityEngine.UI
         public Vector2 normalizedPosition
         {
             get { return new Vector2(GetNormalizedPosition(0), GetNormalizedPosition(1)); }
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { return GetNormalizedPosition(1); }
-            set { SetNormalizedPosition(value, 1); }
         }
 
         private float GetNormalizedPosition(int axis)
@@ -119,27 +102,6 @@ namespace UnityEngine.UI
                 return view.min[axis] > content.min[axis] ? 1f : 0f;
             }
             return (view.min[axis] - content.min[axis]) / hidden;
-        }
-
-        private void SetNormalizedPosition(float value, int axis)
-        {
-            if (m_Content == null)
-            {
-                return;
-            }
-            Rect view;
-            Rect content;
-            GetBounds(out view, out content);
-            float hidden = content.size[axis] - view.size[axis];
-            float contentMin = view.min[axis] - value * hidden;
-            Vector3 local = m_Content.localPosition;
-            float newLocal = local[axis] + contentMin - content.min[axis];
-            if (Mathf.Abs(local[axis] - newLocal) > 0.01f)
-            {
-                local[axis] = newLocal;
-                m_Content.localPosition = local;
-                m_Velocity[axis] = 0f;
-            }
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
