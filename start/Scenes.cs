@@ -35,7 +35,7 @@ public static class Scenes
         Transport = transport;
         PlayerHost.RegisterScene(First, BuildLaunch);
         PlayerHost.RegisterScene("loading", BuildLoading);
-        PlayerHost.RegisterScene("loginScene", () => Add<LoginUIManager>(Root("LoginUIManager")));
+        PlayerHost.RegisterScene("loginScene", BuildLogin);
         PlayerHost.RegisterScene("mainScene", BuildMain);
         PlayerHost.RegisterScene("fightScene3D 003", BuildFight);
         PlayerHost.RegisterScene("empty", BuildTools);
@@ -134,6 +134,20 @@ public static class Scenes
     }
 
     /// <summary>
+    /// "loginScene": LoginUIManager, which opens LoginWidget. The widget's register form is saved
+    /// hidden (its button opens it), each check text on the background that the form shows and hides.
+    /// </summary>
+    static void BuildLogin()
+    {
+        var register = CzfSingleton<ZAssetBundle>.current.GetAsset<GameObject>("UI", "ZWidget", "LoginWidget").GetComponent<LoginWidget>().registerWgt;
+        register.checkName.transform.SetParent(register.checkNameBg.transform, false);
+        register.checkAccount.transform.SetParent(register.checkAccountBg.transform, false);
+        register.checkPassword.transform.SetParent(register.checkPasswordBg.transform, false);
+        register.gameObject.SetActive(false);
+        Add<LoginUIManager>(Root("LoginUIManager"));
+    }
+
+    /// <summary>
     /// "mainScene": MainUIManager. The hero figures that BaseWidget shows (Resources RoleSpine02/id)
     /// name their Spine animations in the prefab; here one name each. MainWidge tells its tab
     /// buttons apart by their object names in the prefab (from the bundle the loading scene loaded).
@@ -155,8 +169,8 @@ public static class Scenes
             }
         }
         BuildHeroScreens(main);
-        // The mail, chat and player-info dialogs are saved hidden; a prefab's button opens them.
-        foreach (Component dialog in new Component[] { main.mailDialog, main.chatDialog, main.playerMessageBg })
+        // The mail, chat, player-info and setting dialogs are saved hidden; a prefab's button opens them.
+        foreach (Component dialog in new Component[] { main.mailDialog, main.chatDialog, main.playerMessageBg, main.settingWidget })
         {
             dialog.gameObject.SetActive(false);
         }
@@ -168,8 +182,8 @@ public static class Scenes
     /// attribute templates are prefabs of their own (not children that run with the screen), the
     /// dialogs and the skill page start hidden, the skill badge counts (MainWidge's and a hero
     /// tile's) sit in badges that their screens show and hide, a skill card's fragment count sits in
-    /// its fragment bar, and the ranking list scrolls a viewport of rows (NewRankListTemp, the rows
-    /// GetRankInfos gives).
+    /// its fragment bar and its in-use mark starts hidden, and the ranking list scrolls a viewport of
+    /// rows (NewRankListTemp, the rows GetRankInfos gives).
     /// </summary>
     static void BuildHeroScreens(MainWidge main)
     {
@@ -190,6 +204,7 @@ public static class Scenes
         MargeSkill card = hero.skillPanel.margeSkillTemp;
         card.margeChipsSlider.transform.SetParent(card.chipSliderBg.transform, false);
         card.chipsNum.transform.SetParent(card.chipSliderBg.transform, false);
+        card.usingImg.gameObject.SetActive(false);
         foreach (Component template in new Component[] { hero.heroTemp, hero.heroSkinTemp, hero.castleSkinTemp, hero.roleInfo.attribute,
             hero.skillPanel.heroSkillTemp, hero.skillPanel.margeSkillTemp, hero.skillInfoDialog.attributesTemp, hero.skillInfoDialog.matirialTemp,
             heroList.heroListTemp, heroList.heroBg, shop.boughtDialog.margeTemp, shop.boughtDialog.materialTemp, main.rankDialog.rankTemp })
@@ -204,7 +219,13 @@ public static class Scenes
         view.sizeDelta = new Vector2(700, 400);
         view.SetParent(list.transform, false);
         list.scrollRect = view.gameObject.AddComponent<ScrollRect>();
+        // A vertical list's content and rows hang from their tops: LoopScrollViewV lays the rows
+        // downward from the content's top, which starts at the view's top.
+        RectTransform content = list.scrollRect.content;
+        content.anchorMin = content.anchorMax = content.pivot = new Vector2(0.5f, 1);
+        content.anchoredPosition = Vector2.zero;
         RectTransform row = Asset<RectTransform>("NewRankListTemp");
+        row.anchorMin = row.anchorMax = row.pivot = new Vector2(0.5f, 1);
         row.sizeDelta = new Vector2(700, 80);
         list.prefab = row.gameObject.AddComponent<NewRankListTemp>();
     }
@@ -246,7 +267,7 @@ public static class Scenes
         BuildScreens(MakeCanvas("Screens", ui.transform, ui.uiCamera).transform);
 
         Transform console = UIChild("DebugConsole", ui.transform);
-        Add<Canvas>(console);
+        Add<Canvas>(console).worldCamera = ui.uiCamera;
         ui.console = Add<DebugConsole>(console);
         ui.console.myCamera = ui.uiCamera;
         ui.console.scrollRect = Add<ScrollRect>(UIChild("ScrollView", console));
@@ -274,6 +295,9 @@ public static class Scenes
             guide.modelClickButton.transform.SetParent(guide.modelSelectPanel, false);
             guide.modelSelectPanel.gameObject.SetActive(false);
             guide.mark.gameObject.SetActive(false);
+            // The speech bubble moves and hides with the ghost, and the text grows with the bubble.
+            guide.tipLabelBg1.SetParent(guide.ghostImg1, false);
+            guide.tipLabel.transform.SetParent(guide.tipLabelBg1, false);
         }
     }
 

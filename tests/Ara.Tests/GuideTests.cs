@@ -17,6 +17,7 @@ namespace Ara.Tests
         const string Shop = "KLaunch/ZUITool/ACanvas/ShopWidget";
         const string Hero = "KLaunch/ZUITool/ACanvas/HeroWidget";
         const string Guide = "KLaunch/ZUITool/SCanvas/NewGuide(Clone)";
+        const string Label = Guide + "/ghostImg1/tipLabelBg1/tipLabel";
         const string Hud = "KLaunch/ZUITool/ACanvas/GameWidget";
 
         static void Register(Game game, string account)
@@ -48,7 +49,7 @@ namespace Ara.Tests
         {
             Assert.True(game.Run(() =>
             {
-                GameObject label = Device.Find(Guide + "/tipLabel");
+                GameObject label = Device.Find(Label);
                 return label != null && label.activeInHierarchy && label.GetComponent<UnityEngine.UI.Text>().text == text;
             }, seconds), "the guide did not say: " + text);
             game.Wait(0.5f);
@@ -188,7 +189,7 @@ namespace Ara.Tests
             Vector2 enemy = new Vector2(13.39f, 3.775f);
             DragTo(game, game.Shown(Hud + "/canClickArea"), enemy, () => false, 0.5f);
             Says(game, "英雄的普通攻击之间\n有一定间隔,现在按住\n屏幕连续发动普通攻击");
-            DragTo(game, game.Shown(Hud + "/canClickArea"), enemy, () => Device.Find(Guide + "/tipLabel").GetComponent<UnityEngine.UI.Text>().text.StartsWith("哦不"), 10);
+            DragTo(game, game.Shown(Hud + "/canClickArea"), enemy, () => Device.Find(Label).GetComponent<UnityEngine.UI.Text>().text.StartsWith("哦不"), 10);
 
             // The enemy's whirlwind, then skill 80010 tapped (it aims itself) and 80023 slid onto the enemy.
             Says(game, "哦不，旋风术吹开了我们的攻击\n等旋风消失后再发动攻击吧");
@@ -199,7 +200,7 @@ namespace Ara.Tests
 
             // The energy ball shot down, then the fight finished.
             Says(game, "能量不太够了\n射击这些发亮的光球\n击破它们可以回复能量");
-            DragTo(game, game.Shown(Hud + "/canClickArea"), Vector2.zero, () => Device.Find(Guide + "/tipLabel").GetComponent<UnityEngine.UI.Text>().text.StartsWith("现在"), 10);
+            DragTo(game, game.Shown(Hud + "/canClickArea"), Vector2.zero, () => Device.Find(Label).GetComponent<UnityEngine.UI.Text>().text.StartsWith("现在"), 10);
             Tap(game, "现在能量充足\n一口气终结战斗");
             Assert.True(game.Run(() => Saved() == 200, 5), "the fight's end was not saved");
 
@@ -258,6 +259,7 @@ namespace Ara.Tests
                 Tap(game, "嗨！醒一醒！从今天开始\n你就是这个卢瑟城的新领主了\n快去训练场看看");
                 Says(game, "卢瑟第一勇士兼厨师长\n兼花匠的黄金骑士还在等你呢");
                 game.Click(Main + "/practiseBtn");
+                Assert.True(game.Run(() => !Device.Find(Label).activeInHierarchy, 5), "the guide's text stays after its mask closed");
                 PlayFirstFight(game);
 
                 // Chapter 2: the shop's ten-skill box, then the hero screen: unlock 80013, level 80010 up.

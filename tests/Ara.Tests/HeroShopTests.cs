@@ -154,6 +154,7 @@ namespace Ara.Tests
                 game.Shown(cards + "/margeSkillTemp(Clone)#2");
                 game.Wait(0.5f);
                 Transform meteor = Children(cards).First(c => c.Find("margeName").GetComponent<Text>().text == "流星");
+                Assert.Equal("战意", Children(cards).Single(c => c.Find("usingImg").gameObject.activeSelf).Find("margeName").GetComponent<Text>().text);
                 Device.Click(meteor.Find("useBtn").gameObject);
                 Assert.Equal("流星", Text(Skills + "/generalSkill/skillName"));
 
@@ -311,12 +312,12 @@ namespace Ara.Tests
                 }
 
                 game.Click(Main + "/rankingBtn");
-                Device.Drag(game.Shown(view), 0, 800, () => game.Wait(Game.StepTime));
+                Device.Drag(game.Shown(view), 0, 2000, () => game.Wait(Game.StepTime));
                 game.Wait(0.5f);
                 var shown = Children(view + "/m_Content").Select(r => r.Find("rankNum").GetComponent<Text>().text).ToList();
                 Assert.Equal(6, shown.Count);
                 Assert.DoesNotContain("No.1", shown);
-                Assert.Contains(shown, n => int.Parse(n.Substring(3)) > 6);
+                Assert.Contains("No.22", shown);
             }
         }
     }

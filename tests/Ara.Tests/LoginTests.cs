@@ -194,19 +194,21 @@ namespace Ara.Tests
         {
             using (var game = new Game())
             {
+                game.Shown(Login + "registerBtn");
+                Assert.False(Device.Find(Login + "registerWgt").activeSelf);
                 game.Click(Login + "registerBtn");
                 game.Click(Register + "registerBtn");
-                Assert.Equal("昵称不能为空", Text(Register + "checkName"));
-                Assert.Equal("账号不符合规定", Text(Register + "checkAccount"));
-                Assert.Equal("密码不符合规定", Text(Register + "checkPassword"));
+                Assert.Equal("昵称不能为空", Text(Register + "checkNameBg/checkName"));
+                Assert.Equal("账号不符合规定", Text(Register + "checkAccountBg/checkAccount"));
+                Assert.Equal("密码不符合规定", Text(Register + "checkPasswordBg/checkPassword"));
 
                 game.Type(Register + "nickName", "十二三四五六七八");
                 game.Type(Register + "account", "abc");
                 game.Type(Register + "password", "123");
                 game.Click(Register + "registerBtn");
-                Assert.Equal("昵称不得超过5个字符", Text(Register + "checkName"));
-                Assert.Equal("账号不得少于6字符", Text(Register + "checkAccount"));
-                Assert.Equal("密码不得少于6字符", Text(Register + "checkPassword"));
+                Assert.Equal("昵称不得超过5个字符", Text(Register + "checkNameBg/checkName"));
+                Assert.Equal("账号不得少于6字符", Text(Register + "checkAccountBg/checkAccount"));
+                Assert.Equal("密码不得少于6字符", Text(Register + "checkPasswordBg/checkPassword"));
 
                 // Another player took the account "taken01" a moment ago.
                 using (var http = new System.Net.Http.HttpClient())
@@ -218,13 +220,14 @@ namespace Ara.Tests
                 game.Type(Register + "account", "taken01");
                 game.Type(Register + "password", "123456");
                 game.Click(Register + "registerBtn");
-                Assert.True(game.Run(() => Text(Register + "checkAccount") == "账号已注册", 10));
+                Assert.True(game.Run(() => Text(Register + "checkAccountBg/checkAccount") == "账号已注册", 10));
                 Assert.True(Device.Find(Register + "checkAccountBg").activeSelf);
 
                 game.Type(Register + "nickName", "测试员二");
                 game.Type(Register + "account", "newplayer1");
                 game.Click(Register + "registerBtn");
-                Assert.True(game.Run(() => Text(Register + "checkName") == "昵称已存在", 10));
+                Assert.True(game.Run(() => Text(Register + "checkNameBg/checkName") == "昵称已存在", 10));
+                Assert.False(Device.Find(Register + "checkAccountBg/checkAccount").activeInHierarchy);
 
                 game.Type(Register + "nickName", "新玩家");
                 game.Click(Register + "registerBtn");
@@ -269,6 +272,9 @@ namespace Ara.Tests
             using (var game = new Game())
             {
                 game.Login("test2", "123456");
+                // MainWidge wires its buttons once it has opened.
+                game.Wait(1);
+                Assert.False(Device.Find(Main + "settingWidget").activeSelf);
                 game.Click(Main + "settingBtn");
                 game.Wait(0.5f);
                 var setting = ZWidget<MainWidge>.instance.settingWidget;

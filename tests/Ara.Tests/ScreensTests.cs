@@ -350,6 +350,11 @@ namespace Ara.Tests
                 Assert.True(Active(console + "/OpenBtn"));
                 Assert.False(Active(console + "/ScrollView"));
                 Text label = Get<Text>(console + "/ScrollView/Content");
+                Vector3 from = Device.Find(console + "/OpenBtn").transform.position;
+                Device.Drag(Device.Find(console + "/OpenBtn"), 200, 100, () => game.Wait(Game.StepTime));
+                Vector3 moved = Device.Find(console + "/OpenBtn").transform.position - from;
+                Assert.InRange(moved.x, 199f, 201f);
+                Assert.InRange(moved.y, 99f, 101f);
                 game.Click(console + "/OpenBtn");
                 Assert.True(Active(console + "/ScrollView"));
                 Assert.False(Active(console + "/OpenBtn"));
