@@ -1,7 +1,7 @@
 /*
  * The device's screen and touch: finds objects by their path from the scene root, lists the active
- * widgets, and delivers a touch, a drag, typing or a prefab button's call to an object as the
- * player's input would.
+ * widgets, and delivers a touch, a drag, typing, a key press or a prefab button's call to an object
+ * as the player's input would.
  */
 using System;
 using System.Collections.Generic;
@@ -275,6 +275,16 @@ public static class Device
             PlayerHost.SetMouse(data.position, false);
             Message(go, "OnMouseUp");
         }
+    }
+
+    /// <summary>
+    /// A key press: the key is down for one frame.
+    /// </summary>
+    public static void Key(KeyCode key, Action frame)
+    {
+        Input.SetKeyDown(key);
+        frame();
+        Input.SetKeyDown(KeyCode.None);
     }
 
     /// <summary>

@@ -5,6 +5,7 @@
  *   click PATH            a touch on the object at PATH (pointer down, up, click)
  *   drag PATH X Y         a touch that moves by X, Y screen pixels
  *   type PATH TEXT        typing TEXT into the InputField at PATH
+ *   key NAME              the key of that KeyCode name down for one frame
  *   call PATH METHOD [ARG] a public method (or context menu) of a script there, as a prefab's button calls it
  *   focus on|off          the application gains or loses focus
  *   show                  the active objects under the canvases, with their texts
@@ -128,6 +129,9 @@ public static class Program
                 case "type":
                     GameObject input = Target(rest, out tail);
                     Device.Type(input, tail);
+                    break;
+                case "key":
+                    Device.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest), Frame);
                     break;
                 case "call":
                     GameObject target = Target(rest, out tail);

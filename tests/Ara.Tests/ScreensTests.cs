@@ -398,14 +398,13 @@ namespace Ara.Tests
                 Assert.False(cut.transform.GetChild(0).gameObject.activeSelf);
                 Assert.True(cut.GetComponent<LoadMultipleSprite>().CreateFragment(1, 2).gameObject.activeSelf);
 
-                Call("Effect", "PlayAnimation");
+                Device.Key(KeyCode.Space, () => PlayerHost.Step(Game.StepTime));
                 var hero = Device.Find("Hero").GetComponent<Spine.Unity.SkeletonAnimation>();
                 Assert.NotNull(hero.AnimationState.GetCurrent(0));
                 Assert.Equal(0.33333334f, hero.AnimationState.GetCurrent(1).Alpha);
-                var trail = Device.Find("Trail").GetComponent<TestTrail>();
-                trail.Play(new Vector2(5, 0));
+                var trail = Device.Find("Trail").transform;
                 game.Wait(0.5f);
-                Assert.True(trail.transform.position.x > 0.5f, "the trail did not fly");
+                Assert.True(trail.position.magnitude > 0.5f, "the trail did not fly");
 
                 Call("Tools", "Starts");
                 Call("Tools", "LoadSS");

@@ -1,4 +1,4 @@
-// Part of the stand-in for Unity's engine (UnityEngine): Screen and Input, with fixed values and the host's pointer.
+// Part of the stand-in for Unity's engine (UnityEngine): Screen and Input, with fixed values and the host's pointer and key.
 namespace UnityEngine
 {
     public static class Screen
@@ -17,10 +17,13 @@ namespace UnityEngine
     {
         internal static Vector3 s_MousePosition;
         internal static bool s_MousePressed;
+        private static KeyCode s_KeyDown;
 
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
-        // No keyboard on the device.
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        // The host's key press (not a Unity member): the key it holds down for a frame, None when it holds none.
+        public static void SetKeyDown(KeyCode key) { s_KeyDown = key; }
+
+        public static bool GetKeyDown(KeyCode key) { return key == s_KeyDown; }
     }
 }
