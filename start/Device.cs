@@ -282,9 +282,9 @@ public static class Device
     /// </summary>
     public static void Key(KeyCode key, Action frame)
     {
-        Input.SetKeyDown(key);
+        PlayerHost.SetKeyDown(key);
         frame();
-        Input.SetKeyDown(KeyCode.None);
+        PlayerHost.SetKeyDown(KeyCode.None);
     }
 
     /// <summary>

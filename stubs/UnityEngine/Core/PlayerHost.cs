@@ -41,6 +41,11 @@ namespace UnityEngine
             Engine.SendToAll(Message.OnApplicationFocus, focus);
         }
 
+        public static void SetKeyDown(KeyCode key)
+        {
+            Input.s_KeyDown = key;
+        }
+
         public static void SetMouse(Vector3 position, bool pressed)
         {
             Input.s_MousePosition = position;

@@ -17,13 +17,11 @@ namespace UnityEngine
     {
         internal static Vector3 s_MousePosition;
         internal static bool s_MousePressed;
-        private static KeyCode s_KeyDown;
+        internal static KeyCode s_KeyDown;
 
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
-        // The host's key press (not a Unity member): the key it holds down for a frame, None when it holds none.
-        public static void SetKeyDown(KeyCode key) { s_KeyDown = key; }
-
+        // The key the host holds down for a frame.
         public static bool GetKeyDown(KeyCode key) { return key == s_KeyDown; }
     }
 }
