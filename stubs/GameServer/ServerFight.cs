@@ -185,11 +185,14 @@ namespace GameServer
             return all;
         }
 
-        /// <summary>FightController.SendSyncFrame: Call(null, roomId, frame), the frame's tables keyed by role index.</summary>
+        /// <summary>
+        /// FightController.SendSyncFrame: Call(null, roomId, frame), the frame's tables keyed by role index. Frames sent
+        /// before the room started are dropped: Relay takes one a tick, so they would hold every later frame back.
+        /// </summary>
         void Upload(Conn c, object[] args)
         {
             var room = c.room;
-            if (room != null && c.user != null && args.Length > 1 && I(args[0]) == room.id && args[1] is Hashtable)
+            if (room != null && room.started && c.user != null && args.Length > 1 && I(args[0]) == room.id && args[1] is Hashtable)
             {
                 room.uploads[c.user.id].Enqueue((Hashtable)args[1]);
             }
