@@ -351,7 +351,7 @@ namespace GameServer
                     continue;
                 }
                 int isWin = winTeam < 0 ? 2 : i % 2 == winTeam ? 1 : 0;
-                var end = new Hashtable { { (byte)254, room.id }, { "isWin", isWin }, { "prize", Settle(u, isWin) }, { "boxscore", box } };
+                var end = new Hashtable { { (byte)254, room.id }, { "isWin", isWin }, { "prize", Settle(u, isWin, S(room.table["type"]) == "1v1") }, { "boxscore", box } };
                 Conn c;
                 if (room.conns.TryGetValue(u.id, out c))
                 {
@@ -363,9 +363,10 @@ namespace GameServer
 
         /// <summary>
         /// The prize as SettlementStartDialog reads it: {0 coin won, 1 rank points won, 2 coin won today, 3 rank points now}.
-        /// A win earns arenaprize's winnergetgold for the tier, up to duanweitb's daymaxcoin a day.
+        /// A win earns arenaprize's winnergetgold for the tier, up to duanweitb's daymaxcoin a day. Only 1v1 moves the rank
+        /// points and the record ("2V2胜负不影响威望", MainWidge).
         /// </summary>
-        Hashtable Settle(User u, int isWin)
+        Hashtable Settle(User u, int isWin, bool ranked)
         {
             if (u.coinDay != DateTime.Now.Date)
             {
@@ -383,10 +384,13 @@ namespace GameServer
                 {
                     coin = Math.Max(0, Math.Min(coin, dayMax - u.todayCoin));
                 }
-                points = I(data["winWeiwang"]);
-                u.win++;
+                if (ranked)
+                {
+                    points = I(data["winWeiwang"]);
+                    u.win++;
+                }
             }
-            else if (isWin == 0)
+            else if (isWin == 0 && ranked)
             {
                 points = -Math.Min(I(data["loseWeiwang"]), u.weiwang);
                 u.lose++;

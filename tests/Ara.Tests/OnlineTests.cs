@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -58,6 +59,35 @@ namespace Ara.Tests
                 Assert.True(game.Run(() => settlement.bgBtn.interactable, 10));
                 game.Click(Hud + "/settlementStartDialog/bgBtn");
                 Assert.True(game.Run(() => game.InScene("mainScene") && MainWidge.instance != null && MainWidge.instance.gameObject.activeInHierarchy, 30), "not back on the main screen");
+            }
+        }
+
+        /// <summary>
+        /// 2v2 as test (500 points): the match screen's button matches, the server fills the three other places with
+        /// computer players, and the fight ends when the other team's two are down (their hp held down as above) or at
+        /// normalFightTime. The settlement leaves the points as they were ("2V2胜负不影响威望").
+        /// </summary>
+        [Fact]
+        public void TwoVersusTwoToItsSettlement()
+        {
+            using (var game = new Game())
+            {
+                game.Login("test", "123456");
+                game.Wait(1);
+                game.Click(Main + "/manyMansBtn");
+                game.Click(Match + "/matchBtn");
+                Assert.True(game.Run(() => FightController.current != null && FightController.current.showEntra, 60), "no frames came");
+                var data = FightController.data;
+                Assert.Equal("2v2", data["type"]);
+                var fight = FightController.current;
+                var enemies = fight.allRoles.Values.Where(r => r.team != fight.roleController.team).ToList();
+                Assert.Equal(2, enemies.Count);
+                Assert.True(game.Run(() =>
+                {
+                    enemies.ForEach(r => r.hpSlider.value = Mathf.Min(r.hpSlider.value, 1));
+                    return data.ContainsKey("isWin");
+                }, 600), "no EndFight");
+                Assert.Equal("0", game.Shown(Hud + "/settlementStartDialog/cupNum2", 20).GetComponent<Text>().text);
             }
         }
 
