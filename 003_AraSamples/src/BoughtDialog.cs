@@ -23,7 +23,7 @@ public class BoughtDialog : MonoBehaviour
         List<int> blues = config.GetValList<int>("blue");
         List<int> purples = config.GetValList<int>("purple");
 
-        int tu = config.GetVal<int>("di");
+        int tu = config.GetVal<int>("tu");
         int huo = config.GetVal<int>("huo");
         int shui = config.GetVal<int>("shui");
         int feng = config.GetVal<int>("feng");

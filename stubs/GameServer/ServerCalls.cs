@@ -272,6 +272,7 @@ namespace GameServer
         /// <summary>
         /// A shop draw (type 0 skills, 1 elements; shopId 0 one, 1 ten) at the price prizeguizetb gives for the
         /// user's rank tier. A drawn skill is a fragment: a new skill joins at level 0, ready to activate.
+        /// The reply names the earth won "tu", as BoughtDialog reads it (the user's own count is "di").
         /// </summary>
         Hashtable BuyShopItem(Conn c, User u, int type, int shopId)
         {
@@ -288,7 +289,7 @@ namespace GameServer
             }
             u.coin -= price;
             int count = shopId == 0 ? 1 : 10;
-            var got = new Hashtable { { "di", 0 }, { "shui", 0 }, { "huo", 0 }, { "feng", 0 } };
+            var got = new Hashtable { { "tu", 0 }, { "shui", 0 }, { "huo", 0 }, { "feng", 0 } };
             var drawn = new List<int>[] { new List<int>(), new List<int>(), new List<int>() };
             var pool = skills.Values.Where(s => I(s["quality"]) >= 1 && I(s["quality"]) <= 3 && margeLv.ContainsKey(I(s["id"]) + "_1")
                 && (I(s["roleid"]) == 0 || u.roles.Exists(r => I(r["roleid"]) == I(s["roleid"])))).ToList();
@@ -311,11 +312,11 @@ namespace GameServer
                 }
                 else
                 {
-                    string element = new[] { "di", "shui", "huo", "feng" }[random.Next(4)];
+                    string element = new[] { "tu", "shui", "huo", "feng" }[random.Next(4)];
                     got[element] = (int)got[element] + random.Next(5, 16);
                 }
             }
-            u.di += (int)got["di"];
+            u.di += (int)got["tu"];
             u.shui += (int)got["shui"];
             u.huo += (int)got["huo"];
             u.feng += (int)got["feng"];

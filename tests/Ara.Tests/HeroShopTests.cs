@@ -254,7 +254,7 @@ namespace Ara.Tests
                 int elements = UserVal("di") + UserVal("shui") + UserVal("huo") + UserVal("feng");
                 int di = UserVal("di");
 
-                // Ten element draws: every element drawn is listed with its count, 土 from the reply's di.
+                // Ten element draws: every element drawn is listed with its count, 土 from the reply's tu.
                 game.Click(Shop + "/buyType04");
                 game.Shown(Shop + "/boughtDialog/dialogBtn", 10);
                 Assert.True(game.Run(() => UserVal("coin") == 800 && UserVal("di") + UserVal("shui") + UserVal("huo") + UserVal("feng") > elements, 10), "the coin and elements did not change");
