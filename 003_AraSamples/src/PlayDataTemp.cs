@@ -26,7 +26,7 @@ public class PlayDataTemp : MonoBehaviour {
         roleheads.Clear();
         singeDamages.Clear();
         skills.Clear();
-        List<Hashtable> list = HashtableTool.GetVal<List<Hashtable>>(ht, "roles", new List<Hashtable> { ht });
+        List<Hashtable> list = HashtableTool.GetVal<List<Hashtable>>(ht, "roles");
         playerName.text = HashtableTool.GetVal<string>(ht, "name");
         float point = HashtableTool.GetVal<float>(ht, "KDA");
         playerPoint.text = point.ToString("F1");

@@ -337,7 +337,8 @@ namespace GameServer
                     { "userid", id }, { "team", i % 2 }, { "kill", kill }, { "death", death }, { "damage", 0 },
                     { "mvp", winTeam >= 0 && id == best ? 1 : 0 }, { "KDA", (float)kill / Math.Max(1, death) },
                     { "name", ((Hashtable)users[id])["name"] }, { "roleId", form["roleid"] }, { "roleLv", form["rolelv"] },
-                    { "skills", form["skills"] }
+                    { "skills", form["skills"] },
+                    { "roles", new object[] { new Hashtable { { "roleId", form["roleid"] }, { "skills", form["skills"] }, { "damage", 0 } } } }
                 };
             }
             for (int i = 0; i < room.ids.Count; i++)

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -54,6 +55,10 @@ namespace Ara.Tests
                 Assert.Equal(npc.death ? 1 : me.death ? 0 : 2, isWin);
                 Assert.Equal(FightController.roomId, HashtableTool.GetVal<int>(data, (byte)254, 0));
                 Assert.NotNull(HashtableTool.GetVal<Hashtable>(data, "prize", null));
+                foreach (Hashtable row in HashtableTool.GetVal<Hashtable>(data, "boxscore").Values)
+                {
+                    Assert.Equal(HashtableTool.GetVal<int>(row, "roleId"), HashtableTool.GetVal<int>(HashtableTool.GetValList<Hashtable>(row, "roles").Single(), "roleId"));
+                }
                 var settlement = game.Shown(Hud + "/settlementStartDialog", 20).GetComponent<SettlementStartDialog>();
                 Assert.True(game.Run(() => settlement.bgBtn.interactable, 10));
                 game.Click(Hud + "/settlementStartDialog/bgBtn");

@@ -219,13 +219,14 @@ namespace Ara.Tests
 
         /// <summary>
         /// A 1v1 fight's end as FightController leaves it: the match data (type, users, formations)
-        /// merged with the EndFight push (isWin, boxscore) in ZUserData's game-over data, and the
+        /// merged with the EndFight push (isWin, boxscore with each player's roles) in ZUserData's game-over data, and the
         /// fight's GameWidget still open with the time it kept.
         /// </summary>
         static void EndedFight(int me)
         {
             const int other = -1;
             Hashtable formation = ZUserData.instance.GetCurrentFormation();
+            var roles = new List<Hashtable> { new Hashtable { { "roleId", 100008 }, { "skills", formation["skills"] }, { "damage", 0 } } };
             FightController.data = new Hashtable
             {
                 { "type", "1v1" },
@@ -237,8 +238,8 @@ namespace Ara.Tests
                 { "isWin", 1 },
                 { "boxscore", new Hashtable
                     {
-                        { me, new Hashtable { { "userid", me }, { "team", 0 }, { "kill", 3 }, { "death", 1 }, { "damage", 0 }, { "mvp", 1 }, { "KDA", 3f }, { "name", "我" }, { "roleId", 100008 }, { "roleLv", 1 }, { "skills", formation["skills"] } } },
-                        { other, new Hashtable { { "userid", other }, { "team", 1 }, { "kill", 1 }, { "death", 3 }, { "damage", 0 }, { "mvp", 0 }, { "KDA", 0.33f }, { "name", "陪练阿甲" }, { "roleId", 100008 }, { "roleLv", 1 }, { "skills", formation["skills"] } } }
+                        { me, new Hashtable { { "userid", me }, { "team", 0 }, { "kill", 3 }, { "death", 1 }, { "damage", 0 }, { "mvp", 1 }, { "KDA", 3f }, { "name", "我" }, { "roleId", 100008 }, { "roleLv", 1 }, { "skills", formation["skills"] }, { "roles", roles } } },
+                        { other, new Hashtable { { "userid", other }, { "team", 1 }, { "kill", 1 }, { "death", 3 }, { "damage", 0 }, { "mvp", 0 }, { "KDA", 0.33f }, { "name", "陪练阿甲" }, { "roleId", 100008 }, { "roleLv", 1 }, { "skills", formation["skills"] }, { "roles", roles } } }
                     }
                 }
             };
