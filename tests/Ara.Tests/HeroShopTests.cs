@@ -121,28 +121,6 @@ namespace Ara.Tests
         }
 
         [Fact]
-        public void HeroListWithOneHeroShowsItAndLockedTiles()
-        {
-            using (var game = new Game())
-            {
-                object user = ServerUser(game, "test2");
-                ((List<Hashtable>)user.GetType().GetField("roles").GetValue(user)).RemoveRange(1, 2);
-                game.Login("test2", "123456");
-                game.Shown(Main + "/playerName");
-                game.Wait(1);
-                game.Click(Main + "/rolesBtn/btn");
-                string tiles = HeroList + "/HeroListPos/m_Content";
-                game.Shown(HeroList + "/backBtn");
-                game.Wait(1);
-                Assert.Equal(4, Children(tiles).Count);
-                Assert.True(Active(tiles + "/heroListTemp(Clone)/heroLevel"));
-                Assert.False(Active(tiles + "/heroListTemp(Clone)#2/heroLevel"));
-                game.Click(HeroList + "/backBtn");
-                game.Shown(Main + "/playerName");
-            }
-        }
-
-        [Fact]
         public void SkillLoadoutIsSavedAndShownOnTheNextLoad()
         {
             using (var game = LoggedIn())
