@@ -27,7 +27,7 @@ public class NameShow : MonoBehaviour
 		go.transform.position = vec;
 		go.gameObject.SetActive(gameObject.activeSelf);
 
-		Text text = go.GetComponentInChildren<Text>(true);
+		Text text = go.GetComponentInChildren<Text>();
 		text.text = role.accountName;
 		FightController.current.StartCoroutine(MyStartTask(text));
 	}

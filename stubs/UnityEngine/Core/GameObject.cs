@@ -152,15 +152,16 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            Component found = FindInChildren(m_Transform, type, includeInactive);
+            // As in Unity, the object called on is searched whatever its active state; its children only when active.
+            Component found = FindInChildren(m_Transform, type, includeInactive, true);
             if (found == null && (includeInactive || activeInHierarchy))
                 found = Placeholders.Grow(this, type);
             return found;
         }
 
-        private static Component FindInChildren(Transform t, Type type, bool includeInactive)
+        private static Component FindInChildren(Transform t, Type type, bool includeInactive, bool self = false)
         {
-            if (!includeInactive && !t.m_GameObject.activeInHierarchy)
+            if (!self && !includeInactive && !t.m_GameObject.activeInHierarchy)
                 return null;
             foreach (Component c in t.m_GameObject.m_Components)
             {
