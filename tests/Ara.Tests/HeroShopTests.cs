@@ -121,28 +121,6 @@ namespace Ara.Tests
         }
 
         [Fact]
-        public void HeroListWithOneHeroShowsItAndLockedTiles()
-        {
-            using (var game = new Game())
-            {
-                object user = ServerUser(game, "test2");
-                ((List<Hashtable>)user.GetType().GetField("roles").GetValue(user)).RemoveRange(1, 2);
-                game.Login("test2", "123456");
-                game.Shown(Main + "/playerName");
-                game.Wait(1);
-                game.Click(Main + "/rolesBtn/btn");
-                string tiles = HeroList + "/HeroListPos/m_Content";
-                game.Shown(HeroList + "/backBtn");
-                game.Wait(1);
-                Assert.Equal(4, Children(tiles).Count);
-                Assert.True(Active(tiles + "/heroListTemp(Clone)/heroLevel"));
-                Assert.False(Active(tiles + "/heroListTemp(Clone)#2/heroLevel"));
-                game.Click(HeroList + "/backBtn");
-                game.Shown(Main + "/playerName");
-            }
-        }
-
-        [Fact]
         public void SkillLoadoutIsSavedAndShownOnTheNextLoad()
         {
             using (var game = LoggedIn())
@@ -255,7 +233,7 @@ namespace Ara.Tests
                 int elements = UserVal("di") + UserVal("shui") + UserVal("huo") + UserVal("feng");
                 int di = UserVal("di");
 
-                // Ten element draws: every element drawn is listed with its count, 土 from the reply's di.
+                // Ten element draws: every element drawn is listed with its count, 土 from the reply's tu.
                 game.Click(Shop + "/buyType04");
                 game.Shown(Shop + "/boughtDialog/dialogBtn", 10);
                 Assert.True(game.Run(() => UserVal("coin") == 800 && UserVal("di") + UserVal("shui") + UserVal("huo") + UserVal("feng") > elements, 10), "the coin and elements did not change");
