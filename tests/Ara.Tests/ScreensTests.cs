@@ -102,6 +102,14 @@ namespace Ara.Tests
                 game.Wait(0.5f);
                 Call(mail, "Open");
                 Assert.True(game.Run(() => Children(mail + "/mailItemPos/m_Content").Count == 2 && Children(mail + "/mailItemPos/m_Content")[0].GetComponent<MailItem>().title.text == "技能碎片", 10));
+                // The skill fragments taken, the login's refresh of the skills and the user still goes through.
+                Device.Click(Children(mail + "/mailItemPos/m_Content")[0].GetComponent<MailItem>().mailBtn.gameObject);
+                game.Click(mail + "/receiveBtn");
+                Assert.True(game.Run(() => Active(mail + "/deleteBtn"), 5), "the fragments were not received");
+                bool refreshed = false;
+                ZResTool.instance.OnSkillIdListChange += () => refreshed = true;
+                ZUserData.instance.FlushMargeInfos(ZUserData.instance.FlushUserInfo);
+                Assert.True(game.Run(() => refreshed, 10), "the skills were not refreshed");
                 Device.Click(Children(mail + "/mailItemPos/m_Content")[1].GetComponent<MailItem>().mailBtn.gameObject);
                 Assert.False(Active(mail + "/enclosure"));
                 Assert.True(Active(mail + "/deleteBtn"));
