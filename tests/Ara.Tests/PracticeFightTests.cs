@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -107,6 +108,9 @@ namespace Ara.Tests
         public void PlayerJumpsAttacksAndCastsWhileTheComputerFightsBack()
         {
             FightController fight = StartFight();
+            var errors = new List<string>();
+            Application.LogCallback watch = (condition, stack, type) => errors.Add(condition);
+            Application.logMessageReceived += watch;
             RoleController me = fight.roleController;
             RoleController enemy = Enemy(fight);
             Assert.True(game.Run(() => !me.roleTrans.blnJumping, 5), "the hero did not land");
@@ -156,6 +160,10 @@ namespace Ara.Tests
             float points = me.roleMage.magePoint;
             Device.Click(top.margeBtns.Find(b => b.gameObject.activeInHierarchy).gameObject);
             Assert.True(me.roleMage.magePoint < points, "no merge");
+
+            // Each skill's affixes sit where their abilities read them, and none that starts once is started again.
+            Application.logMessageReceived -= watch;
+            Assert.DoesNotContain(errors, e => e.StartsWith("挂载错误") || e.StartsWith("重复启动"));
         }
 
         [Fact]
