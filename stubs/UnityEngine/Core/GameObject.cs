@@ -150,7 +150,7 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            // As in Unity, the object called on is searched whatever its active state; its children only when active.
+            // The object called on is searched whatever its active state (NameShow reads the Text of its hidden copy); its children only when active.
             Component found = FindInChildren(m_Transform, type, includeInactive, true);
             if (found == null && (includeInactive || activeInHierarchy))
                 found = Placeholders.Grow(this, type);
