@@ -23,6 +23,7 @@ namespace WelviTor
         public byte[] ObjectToBytes(object obj)
         {
             this.obj = obj;
+            this.BaseStream.SetLength(0);
             this.BaseStream.Position = 0;
             WriteObject(obj);
             byte[] resDatas = ((MemoryStream)this.BaseStream).ToArray();
@@ -132,10 +133,10 @@ namespace WelviTor
             if (type == typeof(DateTime)) { Write(((DateTime)obj).Ticks); return; }
             if (type.IsArray)
             {
-                object[] array = (object[])obj;
+                Array array = (Array)obj;
                 WriteInt32L(array.Length);
                 for (int index = 0; index < array.Length; ++index)
-                    WriteObject(array[index]);
+                    WriteObject(array.GetValue(index));
                 return;
             }
             if (obj is IList)
