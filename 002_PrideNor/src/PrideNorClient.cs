@@ -251,7 +251,10 @@ namespace PrideNor
                                     }
                                     item.retryTimes++;
                                     item.ticks = ticks;
-                                    packets.Enqueue(item);
+                                    lock (packets_lock)
+                                    {
+                                        packets.Enqueue(item);
+                                    }
                                 }
                             }
                         }
@@ -276,7 +279,11 @@ namespace PrideNor
                     }
                     while (open && packets.Count > 0)
                     {
-                        Packet packet = packets.Dequeue();
+                        Packet packet;
+                        lock (packets_lock)
+                        {
+                            packet = packets.Dequeue();
+                        }
                         Send(packet);
                         sleep(1);
                     }
@@ -372,7 +379,10 @@ namespace PrideNor
             {//只有数据的时候才需要这个编号
                 if (!open)
                 {//还没有打开，先放入发送队列
-                    packets.Enqueue(packet);
+                    lock (packets_lock)
+                    {
+                        packets.Enqueue(packet);
+                    }
                     return;
                 }
             }
@@ -751,7 +761,7 @@ namespace PrideNor
             lock (sendNum_lock)
             {
                 sendNum++;
-                if (sendNum >= uint.MaxValue)
+                if (sendNum == 0)
                 {
                     sendNum = 1;
                 }
