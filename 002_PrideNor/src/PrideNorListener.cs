@@ -94,9 +94,9 @@ namespace PrideNor
             {
                 throw new Exception("重复启动");
             }
+            IPEndPoint ipep = new IPEndPoint(IPAddress.Parse(host), port);
             started = true;
             sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            IPEndPoint ipep = new IPEndPoint(IPAddress.Parse(host), port);
             sock.Connect(ipep);
             PrideNorClient client = new PrideNorClient(0, mtu - 5, (byte)client_type, newThread, sleep);
             client.OnSend += ClientSend;
@@ -107,6 +107,8 @@ namespace PrideNor
             }
             else
             {
+                started = false;
+                sock.Close();
                 return null;
             }
         }
@@ -114,17 +116,18 @@ namespace PrideNor
         {
             try
             {
-                sock.BeginReceive(bytes, 0, bytes.Length, SocketFlags.None, new AsyncCallback(EndReceive), null);
+                sock.BeginReceive(bytes, 0, bytes.Length, SocketFlags.None, new AsyncCallback(EndReceive), sock);
             }
             catch (ObjectDisposedException) { }//socket已关闭，停止接收
         }
         private void EndReceive(IAsyncResult ar)
         {
+            Socket s = (Socket)ar.AsyncState;
             int ircount = 0;
             byte[] bts = null;
             try
             {
-                ircount = this.sock.EndReceive(ar);
+                ircount = s.EndReceive(ar);
                 bts = PrideNorTool.Sub(bytes, 0, ircount);
             }
             catch (Exception ex)
@@ -136,7 +139,8 @@ namespace PrideNor
             }
             finally
             {
-                this.BeginReceive();
+                if (started && s == this.sock)
+                    this.BeginReceive();
             }
             if (bts != null)
             {
