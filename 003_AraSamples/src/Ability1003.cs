@@ -25,7 +25,7 @@ public class Ability1003 : AbilityBase {
     public override void LoadConfig(Hashtable config) {
         base.LoadConfig(config);
         string[] arr = HashtableTool.GetVal<string>(config, "abilitynumber").Split('|');
-        speed = Convert.ToInt32(arr[0]);
+        speed = Convert.ToSingle(arr[0]);
         isRange = Convert.ToBoolean(arr[1]);
         if (arr.Length >= 3) {
             offset = Convert.ToSingle(arr[2]);
