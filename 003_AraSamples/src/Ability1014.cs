@@ -6,6 +6,8 @@ using UnityEngine;
 public class Ability1014 : AbilityBase {
     RoleController role;
     SkillCreated created;
+    List<RoleController> roles = new List<RoleController>();
+    List<SkillCreated> createds = new List<SkillCreated>();
 
 
     public override void Execute(TAEventPara para) {
@@ -14,11 +16,13 @@ public class Ability1014 : AbilityBase {
             role = (RoleController)para.target;
 
             role.status.frozen.Add(true);
+            roles.Add(role);
         }
         else if (para.target is SkillCreated) {
             created = (SkillCreated)para.target;
 
             created.status.frozen.Add(true);
+            createds.Add(created);
         }
         else {
             Debug.LogError("目标错误:" + para.target.name);
@@ -33,11 +37,17 @@ public class Ability1014 : AbilityBase {
 
     public override void MyStop() {
         base.MyStop();
-        if (role != null) {
-            role.status.frozen.Remove(true);
+        foreach (RoleController r in roles) {
+            if (r != null) {
+                r.status.frozen.Remove(true);
+            }
         }
-        if (created != null) {
-            created.status.frozen.Remove(true);
+        roles.Clear();
+        foreach (SkillCreated c in createds) {
+            if (c != null) {
+                c.status.frozen.Remove(true);
+            }
         }
+        createds.Clear();
     }
 }
