@@ -56,7 +56,9 @@ public class Ability1017 : AbilityBase {
 
     IEnumerator MyTask(float harmRate, float harm) {
         SkillCreated sc = sa.GetComponentInParent<SkillCreated>();
-        harm = harm * sc.owner.status.GetHarmRate();
+        if (sc != null && sc.owner != null) {
+            harm = harm * sc.owner.status.GetHarmRate();
+        }
         float time = 0;
         while (true) {
             yield return CzfFixedUpdateManager.wait;
