@@ -32,6 +32,8 @@ public class Ability1026 : AbilityBase
         if (servant == null)
         {
             Debug.Log("错误的目标");
+            started = false;
+            return;
         }
         MonoBehaviourTool.StartCzfTask(sa, MyTask());
     }
