@@ -23,7 +23,7 @@ public class Ability1044 : AbilityBase
         if (started) { Debug.LogError("重复启动!"); return; }
         started = true;
         var sc = para.target.GetComponentInParent<SkillCreated>();
-        if (sc == null) { Debug.Log("错误的目标"); }
+        if (sc == null) { Debug.Log("错误的目标"); return; }
         sa.StartCzfTask(MyTask(sc));
     }
     private IEnumerator MyTask(SkillCreated sc)
