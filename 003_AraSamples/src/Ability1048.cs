@@ -15,7 +15,7 @@ public class Ability1048 : AbilityBase
     {
         base.Execute(para);
         var created = sa.GetComponentInParent<SkillCreated>();
-        harm *= created.owner.status.GetHarmRate();
+        var harm = this.harm * created.owner.status.GetHarmRate();
         if (para.target is HarmAble)
         {
             var role = (HarmAble)para.target;
