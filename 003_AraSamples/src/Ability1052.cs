@@ -13,9 +13,9 @@ public class Ability1052 : AbilityBase
         if (started) { Debug.LogError("重复启动!"); return; }
         started = true;
         role = para.target.GetComponentInParent<RoleController>();
-        if (role == null) { Debug.Log("错误的目标"); }
+        if (role == null) { Debug.Log("错误的目标"); return; }
         var sc = sa.GetComponentInParent<SkillCreated>();
-        if (sc == null) { Debug.Log("错误的挂载"); }
+        if (sc == null) { Debug.Log("错误的挂载"); role = null; return; }
         owner = sc.owner;
         owner.roleTrans.OnJump -= Jump;
         owner.roleTrans.OnJump += Jump;
@@ -28,7 +28,7 @@ public class Ability1052 : AbilityBase
     public override void MyStop()
     {
         base.MyStop();
-        owner.roleTrans.OnJump -= Jump;
+        if (owner != null) owner.roleTrans.OnJump -= Jump;
         if (role != null)
         {
             role.status.cantControl.Remove(true);
