@@ -40,9 +40,13 @@ public class Ability1065 : AbilityBase {
 			ss.OnAttack (_arrow.target);
 		}
 		var tarRoles = role.team.otherTeam.GetAllRole ();
+		int fired = 0;
 		foreach (var tarRole in tarRoles) {
 			if (tarRole.death)
 				continue;
+			if (fired >= count)
+				break;
+			fired++;
 			var arrow = SkillArrowManager.current.GetArrow (arrowId, ss.charge, ss.skillId, role);
 			arrow.Init (role, ss.attackPos.position, tarRole.transform.position);
 			arrow.MyStart (role);
