@@ -67,11 +67,12 @@ public class Ability1086 : AbilityBase
                 }
             }
             time = 0f;
-            while (time < this.gapTime)
+            do
             {
                 yield return CzfFixedUpdateManager.wait;
                 time += CzfFixedUpdateManager.deltaTime;
             }
+            while (time < this.gapTime);
         }
     }
 }
