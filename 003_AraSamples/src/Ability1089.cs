@@ -22,7 +22,7 @@ public class Ability1089 : AbilityBase
         Vector2 startPos;
         if (this.number % 2 == 0)
         {
-            startPos = new Vector2(ownerPos.x - (this.distance / 2f + (float)(this.number / 2) * this.distance), ownerPos.y);
+            startPos = new Vector2(ownerPos.x - ((float)(this.number / 2) * this.distance - this.distance / 2f), ownerPos.y);
         }
         else
         {
