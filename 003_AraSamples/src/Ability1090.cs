@@ -14,6 +14,8 @@ public class Ability1090 : AbilityBase
 
     private float frozentimer;
 
+    private bool effectApplied;
+
     public float beforeFrozentime;
 
     public float allfrozentime;
@@ -58,6 +60,7 @@ public class Ability1090 : AbilityBase
     private IEnumerator MyTask()
     {
         this.role.status.moveRate.Add(1f);
+        this.effectApplied = true;
         Debug.Log("开始减速");
         while (this.tempSpeed >= 0f)
         {
@@ -77,6 +80,7 @@ public class Ability1090 : AbilityBase
         }
         this.role.status.moveRate.Remove(0f);
         this.role.status.frozen.Remove(true);
+        this.effectApplied = false;
         Debug.Log("移除冻结");
     }
 
@@ -84,5 +88,18 @@ public class Ability1090 : AbilityBase
     {
         base.MyStop();
         MonoBehaviourTool.StopCzfTask(this.servant, this.cor);
+        if (this.effectApplied && this.role != null)
+        {
+            this.effectApplied = false;
+            if (this.tempSpeed >= 0f)
+            {
+                this.role.status.moveRate.Remove(this.tempSpeed);
+            }
+            else
+            {
+                this.role.status.moveRate.Remove(0f);
+                this.role.status.frozen.Remove(true);
+            }
+        }
     }
 }
