@@ -73,13 +73,16 @@ public class Ability1091 : AbilityBase
                         Debug.LogError("特效：" + pullEffect + "== null");
                     }
                 }
-                StickyEffect stickECom = effect.GetComponent<StickyEffect>();
-                if (stickECom == null)
+                StickyEffect stickECom = effect != null ? effect.GetComponent<StickyEffect>() : null;
+                if (effect != null && stickECom == null)
                 {
                     throw new System.Exception("StickyEffect == null");
                 }
-                stickECom.Init(servant.transform, role.transform, false, false);
-                rolesEffect.Add(stickECom);
+                if (stickECom != null)
+                {
+                    stickECom.Init(servant.transform, role.transform, false, false);
+                    rolesEffect.Add(stickECom);
+                }
             }
         }
     }
@@ -176,6 +179,7 @@ public class Ability1091 : AbilityBase
         foreach (var role in roles)
         {
             role.status.moveRate.Remove(roleSpeed[role]);//恢复角色速度
+            role.status.jumpRate.Remove(1);//恢复跳跃速度
         }
         for (int i = 0; i < rolesEffect.Count; i++)
         {
