@@ -226,6 +226,14 @@ public class Ability1092 : AbilityBase
         myTask = null;
         myChangeEnergyTask = null;
         myChangeHPTask = null;
+        for (int i = 0; i < targets.Count; i++)
+        {
+            RoleController creep = targets[i];
+            if (creep != null && creep.status.skillCdsRate.Contains(value_SkillCD))
+            {
+                creep.status.skillCdsRate.Remove(value_SkillCD);
+            }
+        }
         targets = null;
     }
 }
