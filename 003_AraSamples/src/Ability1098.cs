@@ -56,7 +56,7 @@ public class Ability1098 : AbilityBase
             yield return CzfFixedUpdateManager.wait;
             if (skillCreated.status.IsFrozen())
                 continue;
-            skillCreated.transform.Translate(tarPos * speed);
+            skillCreated.transform.Translate(tarPos * speed, Space.World);
         }
     }
 
