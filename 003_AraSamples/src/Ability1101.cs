@@ -126,7 +126,7 @@ public class Ability1101 : AbilityBase
 	public override void MyStop()
 	{
 		base.MyStop();
-        MonoBehaviourTool.StopCzfTask(servant, myTask);
-        myTask = null;
+        MonoBehaviourTool.StopCzfTask(servant, task);
+        task = null;
 	}
 }
