@@ -65,7 +65,7 @@ public class Ability1103 : AbilityBase
     void Damage(SkillServant ser,float val)
     {
 		val*=owner.status.GetHarmRate();
-        ser.harmAble.Harm(val, ser);
+        ser.harmAble.Harm(val, servant);
     }
 
     void BornEffect( MonoBehaviour tar)
