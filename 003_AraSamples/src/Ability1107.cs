@@ -128,7 +128,11 @@ public class Ability1107 : AbilityBase
             {
                 if (_servant.GetComponent<EnergyBall>() != null)
                 {
-                    _servant.RemoveAction(dic[_servant]);
+                    CzfCoroutine _coro;
+                    if (dic.TryGetValue(_servant, out _coro))
+                    {
+                        _servant.RemoveAction(_coro);
+                    }
                     _servant.OnMyDestroy -= OnSkillCreatedDestroy;
                     dic.Remove(_servant);
                 }
@@ -154,6 +158,7 @@ public class Ability1107 : AbilityBase
                 {
                     targets.RemoveAt(i);
                     servant.RemoveCheck(a);
+                    i--;
                 }
                 else
                 {
@@ -211,6 +216,11 @@ public class Ability1107 : AbilityBase
                     if (_hp <= hp)
                     {
                         a.MyDestroy(a.owner, true);
+                        if (_hp < hp)
+                        {
+                            servants.RemoveAt(i);
+                            i--;
+                        }
                     }
 
                     if (_hp == hp)
