@@ -14,6 +14,8 @@ public class Ability1109 : AbilityBase
     public float ang = 0;
     public float height=0;
     Vector3 speed = Vector3.zero;
+    Dictionary<RoleController, Vector3> roleSpeeds = new Dictionary<RoleController, Vector3>();
+    private bool timerStarted;
     private float timer1;
     private float coolTimer;
     private float tempAllMoveTime;
@@ -56,10 +58,12 @@ public class Ability1109 : AbilityBase
         {
             throw new System.Exception("目标错误");
         }
-
-        role.StartCzfTask(MyTask(role));
       
-        role.StartCzfTask(MyTimeTask());
+        if (!timerStarted)
+        {
+            timerStarted = true;
+            role.StartCzfTask(MyTimeTask());
+        }
     }
 
     private void MyTrigger(RoleController role)
@@ -111,6 +115,8 @@ public class Ability1109 : AbilityBase
         }
 
         Damage(role);
+        roleSpeeds[role] = speed;
+        role.StartCzfTask(MyTask(role));
     }
 
     void Damage(RoleController role)
@@ -136,6 +142,7 @@ public class Ability1109 : AbilityBase
 
     IEnumerator MyTask(RoleController role)
     {
+        Vector3 roleSpeed = roleSpeeds[role];
         role.status.frozen.Add(true);
         SkillServant[] ss = role.team.servants.ToArray();
         foreach (var VARIABLE in ss)
@@ -154,12 +161,12 @@ public class Ability1109 : AbilityBase
                 tempAllMoveTime += CzfFixedUpdateManager.deltaTime;
                 if (FightController.current.CheckMyControl(role))
                 {
-                    speed += Vector3.down * G * CzfFixedUpdateManager.deltaTime;
-                    role.transform.localPosition += speed * CzfFixedUpdateManager.deltaTime;
+                    roleSpeed += Vector3.down * G * CzfFixedUpdateManager.deltaTime;
+                    role.transform.localPosition += roleSpeed * CzfFixedUpdateManager.deltaTime;
                     //向下移动时进行着地和穿透检测
-                    if (speed.y < 0)
+                    if (roleSpeed.y < 0)
                     {
-                        float st = Mathf.Max(-speed.y * CzfFixedUpdateManager.deltaTime * 2, 0.3f);
+                        float st = Mathf.Max(-roleSpeed.y * CzfFixedUpdateManager.deltaTime * 2, 0.3f);
                         var me = role.team.CheckStage(role.transform.position, st);
                         if (me != null)
                         {
@@ -176,6 +183,7 @@ public class Ability1109 : AbilityBase
         }
 
         role.status.frozen.Remove(true);
+        roleSpeeds.Remove(role);
     }
 
 
