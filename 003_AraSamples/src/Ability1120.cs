@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -21,14 +22,20 @@ public class Ability1120 : AbilityBase
         if (para.target is RoleController)
         {
             role = para.target as RoleController;
+            if (role.status.seal.Count>2)//选取技能数量大于三时不选取
+            {
+                role = null;
+                return;
+            }
+            if (!role.skills.Any(s => s.modelId != 0 && !role.status.seal.Contains(s.modelId)))
+            {
+                role = null;
+                return;
+            }
             do
             {
                 num = FightController.Rand(0, role.skills.Count);
             } while (role.status.seal.Contains(role.skills[num].modelId)||role.skills[num].modelId==0);//排除主动技能和已经封印的技能所需数字
-            if (role.status.seal.Count>2)//选取技能数量大于三时不选取
-            {
-                return;
-            }
             if (!role.status.seal.Contains(role.skills[num].modelId))
             {
                 role.status.seal.Add(role.skills[num].modelId);
