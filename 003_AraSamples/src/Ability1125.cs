@@ -59,6 +59,7 @@ public class Ability1125 : AbilityBase
 		while (true)
 		{
 			yield return CzfFixedUpdateManager.wait;
+			pos = servant.transform.position;
 
 			if (pos.x > down.myCollider.bounds.max.x)
 			{
@@ -75,6 +76,7 @@ public class Ability1125 : AbilityBase
 				pos = VectorTool.SetY(pos, down.myCollider.bounds.max.y);
 			}
 	
+			servant.transform.position = pos;
 			servant.transform.Translate((targetPos - (Vector2)pos).normalized * speed * CzfFixedUpdateManager.deltaTime);
 		}
 	}
