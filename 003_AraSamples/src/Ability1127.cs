@@ -41,6 +41,7 @@ public class Ability1127 : AbilityBase
 	public override void MyStart(){
 		base.MyStart();
 		servantIntoCzfs.Clear();
+		servants.Clear();
 		servant = sa.GetComponentInParent<SkillServant>();
 		if(servant == null || servant.owner == null){
 			Debug.LogError("挂载错误");
