@@ -28,6 +28,9 @@ public class Ability1128 : AbilityBase
 	public override void MyStart(){
 		base.MyStart();
 		servantIntoCzfs.Clear();
+		servants.Clear();
+		servantUpSpeeds.Clear();
+		servantOutSpeeds.Clear();
 		servant = sa.GetComponentInParent<SkillServant>();
 		if(servant == null || servant.owner == null){
 			Debug.LogError("挂载错误");
@@ -106,7 +109,7 @@ public class Ability1128 : AbilityBase
 
 				if(!servant.CheckInRange(arrow)){
 					arrow.OnFly -= Fly;
-					arrows.Remove(arrow);
+					arrows.RemoveAt(i--);
 					servant.RemoveCheck(arrow);
 					continue;
 				}else{
