@@ -8,6 +8,8 @@ public class Ability1129 : AbilityBase
 	private SkillServant servant;
 	private RoleController role;
 	private CzfCoroutine coroutine;
+	private CzfCoroutine stopCoroutine;
+	private bool isFrozen;
 	private Stage down;
 
 	public Ability1129(){
@@ -27,10 +29,15 @@ public class Ability1129 : AbilityBase
 	public override void Execute(TAEventPara para){
 		base.Execute(para);
 		if(para.target is RoleController){
+			if(role != null && isFrozen){
+				role.status.frozen.Remove(true);
+				isFrozen = false;
+			}
 			role = (RoleController)para.target;
 			MonoBehaviourTool.StopCzfTask(servant,coroutine);
 			coroutine = MonoBehaviourTool.StartCzfTask(servant,MyAbility());
-			MonoBehaviourTool.StartCzfTask(servant,StopCo(role));
+			MonoBehaviourTool.StopCzfTask(servant,stopCoroutine);
+			stopCoroutine = MonoBehaviourTool.StartCzfTask(servant,StopCo(role));
 			if(role.team.left){
 				down = FightMap.current.leftDown;
 			}else{
@@ -44,8 +51,10 @@ public class Ability1129 : AbilityBase
 		
 		if(servant != null){
 			MonoBehaviourTool.StopCzfTask(servant,coroutine);
-			if(role != null){
+			MonoBehaviourTool.StopCzfTask(servant,stopCoroutine);
+			if(role != null && isFrozen){
 				role.status.frozen.Remove(true);
+				isFrozen = false;
 			}
 		}
 	}
@@ -61,6 +70,7 @@ public class Ability1129 : AbilityBase
 			if(isControl){
 				//锁扫把柄
 				role.status.frozen.Add(true);
+				isFrozen = true;
 				isControl = false;
 			}
 		}
@@ -73,12 +83,20 @@ public class Ability1129 : AbilityBase
 			if(!role.team.left){
 				if(role.transform.position.x > down.myCollider.bounds.max.x){
 					MonoBehaviourTool.StopCzfTask(servant,coroutine);
-					role.status.frozen.Remove(true);
+					if(isFrozen){
+						role.status.frozen.Remove(true);
+						isFrozen = false;
+					}
+					yield break;
 				}
 			}else{
 				if(role.transform.position.x < down.myCollider.bounds.min.x){
 					MonoBehaviourTool.StopCzfTask(servant,coroutine);
-					role.status.frozen.Remove(true);
+					if(isFrozen){
+						role.status.frozen.Remove(true);
+						isFrozen = false;
+					}
+					yield break;
 				}
 			}
 		}
