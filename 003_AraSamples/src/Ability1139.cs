@@ -233,6 +233,10 @@ public class Ability1139 : AbilityBase
 
                 startCount++;
             }
+            else
+            {
+                yield return CzfFixedUpdateManager.wait;
+            }
         }
     }
     private void SetServantArm(Vector2 armVec)
