@@ -202,7 +202,7 @@ public class Ability1144 : AbilityServantBaseMoveAI
                 moveMax = opponentStage.myCollider.bounds.max.x;
             }
             moveBounds.center = new Vector3((moveMin + moveMax) / 2, opponentStage.myCollider.bounds.max.y + 25);
-            moveBounds.size = new Vector3((moveMax - moveMin) / 2, 50);
+            moveBounds.size = new Vector3(moveMax - moveMin, 50);
 
             outBounds.center = new Vector3(opponentStage.myCollider.bounds.center.x, opponentStage.myCollider.bounds.max.y + 25, 0);
             outBounds.size = new Vector3(opponentStage.myCollider.bounds.size.x, 50);
@@ -634,9 +634,12 @@ public class Ability1144 : AbilityServantBaseMoveAI
                         servant.transform.position += (Vector3)moveVec;
                     }
 
-                    servant.transform.position = attack_Role.transform.position + Vector3.up * flappingHight;
+                    if (startAttackStated && isAttack)
+                    {
+                        servant.transform.position = attack_Role.transform.position + Vector3.up * flappingHight;
 
-                    SetStateAttackRole(attack_Role);
+                        SetStateAttackRole(attack_Role);
+                    }
 
                     float _crawlTime = crawlTime;
                     float harmTargetTime = 0;
