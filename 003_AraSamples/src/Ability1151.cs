@@ -13,7 +13,7 @@ public class Ability1151 : AbilityBase {
     public override void LoadConfig(Hashtable config) {
         base.LoadConfig(config);
         string[] outPuts = HashtableTool.GetVal<string>(config, "abilitynumber").Split('|');
-        speed = Convert.ToInt32(outPuts[0]);
+        speed = Convert.ToSingle(outPuts[0]);
     }
 
     public override void Execute(TAEventPara para) {
