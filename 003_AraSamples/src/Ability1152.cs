@@ -11,6 +11,7 @@ public class Ability1152 : AbilityBase {
     private SkillServant servant;
     private CzfCoroutine czf;
     private CzfCoroutine coroutine;
+    private Dictionary<SkillCreated, CzfCoroutine> arrowTasks = new Dictionary<SkillCreated, CzfCoroutine>();
 
     public override void LoadConfig(Hashtable config) {
         base.LoadConfig(config);
@@ -38,6 +39,7 @@ public class Ability1152 : AbilityBase {
                     float durable = HashtableTool.GetVal<float>(arrow.info, "durable");
                     if (durable < value_harm) {
                         coroutine = MonoBehaviourTool.StartCzfTask(arrow, ArrowMove(arrow), null);
+                        arrowTasks[arrow] = coroutine;
                         arrow.OnMyDestroy -= ArrowDestroy;
                         arrow.OnMyDestroy += ArrowDestroy;
                     }
@@ -111,7 +113,11 @@ public class Ability1152 : AbilityBase {
     private void ArrowDestroy(SkillCreated arrow, RoleController role) {
         arrow.GetComponent<BoxCollider2D>().enabled = true;
         arrow.GetComponent<MyCollider2D>().enabled = true;
-        MonoBehaviourTool.StopCzfTask(arrow, coroutine);
+        CzfCoroutine task;
+        if (arrowTasks.TryGetValue(arrow, out task)) {
+            MonoBehaviourTool.StopCzfTask(arrow, task);
+            arrowTasks.Remove(arrow);
+        }
     }
 
     private IEnumerator ServantMove(SkillServant servant) {
