@@ -46,7 +46,7 @@ public class Ability1155 : AbilityBase {
         int i = 0;
         float delay_time=0;
         float waitTime = 0;
-        while (true) {
+        while (i < count) {
             yield return CzfFixedUpdateManager.wait;
             time += CzfFixedUpdateManager.deltaTime;
             waitTime += CzfFixedUpdateManager.deltaTime;
@@ -109,7 +109,7 @@ public class Ability1155 : AbilityBase {
             Renderer[] rArr = arrow.GetComponents<Renderer>();
             materials = new List<Material>(rArr.Length);
             foreach (Renderer r in rArr) {
-                materials.Add(r.sharedMaterial);
+                materials.Add(r.material);
             }
         }
         while (true) {
