@@ -310,6 +310,7 @@ public class Ability1156 : AbilityBase
                             var sj = temp.transform.gameObject.AddComponent<Servant_Attenuation>();
                             sj.attenuationRate = harmRate;
                             sj.effectTarget = temp;
+                            servant_attenuations.Add(sj);
                         }
 
                     }
