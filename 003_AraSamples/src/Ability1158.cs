@@ -158,6 +158,11 @@ public class Ability1158 : AbilityBase
     public override void MyStop()
     {
         base.MyStop();
+        if (servant != null)
+        {
+            MonoBehaviourTool.StopCzfTask(servant, taskCoro);
+        }
+        taskCoro = null;
         foreach (var item in runTimeDataDic)
         {
             if (item.Value.linkObj!=null)
