@@ -80,9 +80,9 @@ public class Ability1159 :AbilityBase
                     var temps = servant.GetComponents<Servant_Attenuation>();
                     foreach (var item in temps)
                     {
-                        if ((item.effectTarget = servant))
+                        if (item.effectTarget == servant)
                         {
-                            attenuation = servant.GetComponent<Servant_Attenuation>();
+                            attenuation = item;
                             break;
                         }
                     }
