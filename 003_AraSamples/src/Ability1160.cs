@@ -70,9 +70,9 @@ public class Ability1160 : AbilityBase
                     Servant_Attenuation[] attenuations = servant.GetComponents<Servant_Attenuation>();
                     for (int i = 0; i < attenuations.Length; i++)
                     {
-                        if (attenuations[i].effectTarget = servant)
+                        if (attenuations[i].effectTarget == servant)
                         {
-                            attenuation = servant.GetComponent<Servant_Attenuation>();
+                            attenuation = attenuations[i];
                             break;
                         }
                     }
@@ -104,7 +104,7 @@ public class Ability1160 : AbilityBase
                     var canvas = FightController.current.beforeCanvas;
                     Vector3 pos = TrasformTool.WorldPostionToCanvas(target.harmAble.harmPos.position, canvas);
                     var num = NumColor.gray;
-                    HarmNumberManager.current.ShowNums(target.ToString(), canvas.transform, pos, num);
+                    HarmNumberManager.current.ShowNums(_lostEnergy.ToString(), canvas.transform, pos, num);
                 }
             }
         }
