@@ -103,9 +103,9 @@ public class Ability1161 : AbilityBase
                     Servant_Attenuation[] attenuations = servant.GetComponents<Servant_Attenuation>();
                     for (int i = 0; i < attenuations.Length; i++)
                     {
-                        if (attenuations[i].effectTarget = servant)
+                        if (attenuations[i].effectTarget == servant)
                         {
-                            attenuation = servant.GetComponent<Servant_Attenuation>();
+                            attenuation = attenuations[i];
                             break;
                         }
                     }
