@@ -18,6 +18,7 @@ public class Ability1163 : AbilityBase
     private SkillCreated sc;
     private Vector3 defaultScale;
     private CzfCoroutine coro;
+    private bool running;
     public override void LoadConfig(System.Collections.Hashtable config)
     {
         base.LoadConfig(config);
@@ -30,6 +31,12 @@ public class Ability1163 : AbilityBase
     public override void Execute(TAEventPara para)
     {
         base.Execute(para);
+        if (running && servant!=null && sc!=null)
+        {
+            servant.StopCzfTask(coro);
+            sc.transform.localScale = defaultScale;
+        }
+        running = false;
         servant = null;
         sc = null;
         defaultScale = Vector3.one;
@@ -56,6 +63,7 @@ public class Ability1163 : AbilityBase
         }
         defaultScale = sc.transform.localScale;
         servant.StopCzfTask(coro);
+        running = true;
         coro=servant.StartCzfTask(MyTask());
     }
     public override void MyStop()
@@ -66,6 +74,7 @@ public class Ability1163 : AbilityBase
             sc.transform.localScale = defaultScale;
             servant.StopCzfTask(coro);
         }
+        running = false;
     }
     private IEnumerator MyTask()
     {
@@ -95,5 +104,6 @@ public class Ability1163 : AbilityBase
                 sc.transform.localScale = nowScale;
             }
         }
+        running = false;
     }
 }
