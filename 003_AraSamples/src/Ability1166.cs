@@ -176,10 +176,12 @@ public class Ability1166 : AbilityBase
         if (servant!=null)
         {
             servant.StopCzfTask(searchCoro);
+            servant.OnAddToTarget -= AddToTarget;
         }
         if (RemoveStatuAction!=null)
         {
             RemoveStatuAction();
+            RemoveStatuAction = null;
         }
         if (overlayBuff!=null)
         {
