@@ -71,8 +71,8 @@ public class Ability1167 : AbilityBase
             Vector3 lastTarget = role.lastTarget;
             Vector3 center = (lastTarget + lastArrowPos) / 2f;
             List<SkillArrow> arrowsGroup = new List<SkillArrow>();
-            speed = (lastArrowPos - lastTarget).magnitude / (lastArrowPos - bornPos).magnitude * speed;
-            float time = (lastTarget - lastArrowPos).magnitude / speed;
+            float shotSpeed = (lastArrowPos - lastTarget).magnitude / (lastArrowPos - bornPos).magnitude * speed;
+            float time = (lastTarget - lastArrowPos).magnitude / shotSpeed;
             for (int i = 0; i < arrowCount; i++)
             {
                 Vector3 _centerPos = center + startOffset * Vector3.up + i * everyOffset * Vector3.up;
