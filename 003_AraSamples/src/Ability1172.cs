@@ -69,8 +69,11 @@ public class Ability1172 : AbilityBase
             Vector2 offset = new Vector2(offsetX1, offsetY1);
             Vector2 size = new Vector2(sizeX1, sizeY1);
 
-            collider.offset = offset;
-            collider.size = size;
+            if (collider != null)
+            {
+                collider.offset = offset;
+                collider.size = size;
+            }
         }
     }
 
