@@ -285,7 +285,7 @@ public class Ability1173 : AbilityBase
             if(roleDistance < servantDistance)
                 followTarget = new FollowData<RoleController>(
                     nearRole,
-                    _role => _role.hpSlider.value > 0f,
+                    _role => _role.hpSlider.value <= 0f,
                     _role => _role.myCollider.coll.bounds.center);
             else
                 followTarget = new FollowData<SkillServant>(
