@@ -73,6 +73,8 @@ public class Ability1174 : AbilityBase
             arrow = para.target.GetComponentInParent<SkillArrow>();
         if(arrow == null)
             return;
+        if(servant == null || servant.harmAble == null)
+            return;
         float newHp = HashtableTool.GetVal<float>(arrow.info, "sharp");
         float oldHp = servant.harmAble.slider.value;
         if(!arrow.HitDiff(oldHp))
