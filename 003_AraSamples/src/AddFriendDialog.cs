@@ -9,12 +9,17 @@ public class AddFriendDialog : MonoBehaviour {
     public Transform addFriendDialog;
 	
 	public void Open () {
+        addFriendDialog.DOKill();
         if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
             addFriendDialog.localScale = Vector3.zero;
             addFriendDialog.DOScale(1, 0.3f);
             friendInputField.text = string.Empty;
+        }
+        else
+        {
+            addFriendDialog.DOScale(1, 0.3f);
         }
         sureAddBtn.onClick.RemoveListener(OnClickSureAddBtn);
         sureAddBtn.onClick.AddListener(OnClickSureAddBtn);

@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the DO* shortcuts the game calls on Transform, RectTransform and
-// Image. Each makes a Tweener that reads its start value when it starts and writes the tweened value.
+// Image, and DOKill. Each DO* makes a Tweener that reads its start value when it starts and writes the tweened value.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -30,6 +30,11 @@ namespace DG.Tweening
         static float Snap(float v, bool snapping)
         {
             return snapping ? Mathf.Round(v) : v;
+        }
+
+        public static int DOKill(this Component target)
+        {
+            return DOTween.Kill(target);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

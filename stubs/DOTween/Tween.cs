@@ -172,7 +172,7 @@ namespace DG.Tweening
 
     public sealed class Tweener : Tween
     {
-        readonly UnityEngine.Object target;
+        internal readonly UnityEngine.Object target;
         readonly Action startup;
         readonly Action<float, int> setter;
 
