@@ -44,7 +44,7 @@ public class AnimyTemp : MonoBehaviour
         string name = userData.GetVal("name", null);
         if (name.Length > 6)
         {
-            name = name.TrimEnd();
+            name = name.Substring(0, 6).TrimEnd();
             animyName.text = name + "…";
         }
         else
