@@ -37,7 +37,7 @@ public class ArcWay : MonoBehaviour {
 
             addV = center + addPos;
             if (FightController.Rand(100) < 50) {//随机翻转弧线方向
-                addV = -addV;
+                addV = center - addPos;
             }
             
             totalTime = (toPos - fromPos).magnitude / arrow.nowSpeed.magnitude;
