@@ -4,6 +4,7 @@ using System.Collections;
 public class AttackPosWithAim : MonoBehaviour
 {
     SkillServant servant;
+    System.Action unsubscribeAim;
     void Awake()
     {
         servant = GetComponent<SkillServant>();
@@ -13,9 +14,18 @@ public class AttackPosWithAim : MonoBehaviour
 
     void ServentStart(SkillCreated sc)
     {
-        servant.owner.OnAim -= AttackAction;
-        servant.owner.OnAim += AttackAction;
+        if (unsubscribeAim != null) unsubscribeAim();
+        var aimOwner = servant.owner;
+        aimOwner.OnAim -= AttackAction;
+        aimOwner.OnAim += AttackAction;
+        unsubscribeAim = () => aimOwner.OnAim -= AttackAction;
         MonoBehaviourTool.StartCzfTask(this, Task());
+    }
+
+    void OnDestroy()
+    {
+        if (unsubscribeAim != null) unsubscribeAim();
+        unsubscribeAim = null;
     }
 
     void AttackAction(Vector2 t)
