@@ -55,7 +55,7 @@ public class AttributesTemp : MonoBehaviour
                 fUpVal = fUpVal - float.Parse(val.TrimEnd('s'));
                 if (fUpVal > 0)
                 {
-                    attriburteUpValue.text = "+" + fUpVal + "s";
+                    attriburteUpValue.text = "+" + GetVal(fUpVal) + "s";
                 }
                 else if (fUpVal < 0)
                 {
@@ -67,11 +67,11 @@ public class AttributesTemp : MonoBehaviour
                 fUpVal = fUpVal - float.Parse(val.TrimEnd('%'));
                 if (fUpVal > 0)
                 {
-                    attriburteUpValue.text = "+" + fUpVal + "%";
+                    attriburteUpValue.text = "+" + GetVal(fUpVal) + "%";
                 }
                 else if (fUpVal < 0)
                 {
-                    attriburteUpValue.text = fUpVal + "%";
+                    attriburteUpValue.text = GetVal(fUpVal) + "%";
                 }
             }
         }
