@@ -35,6 +35,9 @@ public class CzfFixedUpdateManager : MonoBehaviour
     //所有执行中的任务
     List<CzfCoroutine> myTasks = new List<CzfCoroutine>();
 
+    //MyFixedUpdate当前遍历到的下标
+    int stepIndex = -1;
+
     Dictionary<string, TimeLog> timeLogs;
 
     /// <summary>
@@ -113,10 +116,24 @@ public class CzfFixedUpdateManager : MonoBehaviour
 
         // Pausing takes the task out of the list without ending it, so its enumerator keeps its
         // place for RestartTask, and OnEnd doesn't fire.
-        myTasks.Remove(coro);
+        RemoveTask(coro);
         if(coro.OnPause!=null)
         {
             coro.OnPause(coro);
+        }
+    }
+
+    private void RemoveTask(CzfCoroutine coro)
+    {
+        int idx = myTasks.IndexOf(coro);
+        if (idx < 0)
+        {
+            return;
+        }
+        myTasks.RemoveAt(idx);
+        if (idx <= stepIndex)
+        {
+            stepIndex--;
         }
     }
     public void RestartTask(CzfCoroutine coro)
@@ -241,6 +258,7 @@ public class CzfFixedUpdateManager : MonoBehaviour
         time += deltaTime;
         for (int i = 0; i < myTasks.Count; i++)
         {
+            stepIndex = i;
             var task = myTasks[i];
 
             //加载内存后防止强引用
@@ -270,8 +288,7 @@ public class CzfFixedUpdateManager : MonoBehaviour
                             task.totalRunTime += (DateTime.Now - t).TotalMilliseconds;
                             TaskDestory(task);
                         }
-                        myTasks.RemoveAt(i);
-                        i--;
+                        RemoveTask(task);
                         // Count is read again on every pass, so tasks that OnEnd or other tasks
                         // start are appended and also stepped in this same pass.
                         if (task.OnEnd != null)
@@ -289,6 +306,7 @@ public class CzfFixedUpdateManager : MonoBehaviour
                 {
                     Debug.LogError(ex);
                 }
+                i = stepIndex;
             }
             else
             {
