@@ -203,7 +203,7 @@ public class CzfNetManager : MonoBehaviour
         }
         if (error != 0 && OnError != null)
         {
-            OnError(this, error, parameters[0]);
+            OnError(this, error, parameters != null && parameters.Length > 0 ? parameters[0] : null);
         }
     }
 
@@ -232,7 +232,7 @@ public class CzfRequest : CustomYieldInstruction
         complate = true;
         if (code != 0)
         {
-            ZUITool.instance.DialogOpen(data.ToString());
+            ZUITool.instance.DialogOpen(Convert.ToString(data));
         }
         if (OnComplate != null)
             OnComplate(code, data);
