@@ -48,11 +48,8 @@ public class CzfRakNetClient : CzfNetClient {
 
             Thread thread = new Thread(Receive);
             thread.Start();
-            OnPreRecive += delegate (CzfNetClient target, byte[] bytes)
-            {
-                if (debugBytes)
-                    DebugBytes("receive:", bytes);
-            };
+            OnPreRecive -= DebugReceive;
+            OnPreRecive += DebugReceive;
             return 0;
         }
         else if(result == ConnectionAttemptResult.INVALID_PARAMETER)
@@ -66,7 +63,7 @@ public class CzfRakNetClient : CzfNetClient {
 
     void MyDebug(string str)
     {
-        if (debugBytes)
+        if (debug)
         {
             Debug.Log(str);
         }
@@ -74,10 +71,11 @@ public class CzfRakNetClient : CzfNetClient {
     
     void Receive()
     {
+        RakPeerInterface peer = client;
         while (!closed)
         {
             Thread.Sleep(50);
-            Packet p=client.Receive();
+            Packet p=peer.Receive();
             while (p != null)
             {
                 byte packetIdentifier = GetPacketIdentifier(p);
@@ -120,7 +118,7 @@ public class CzfRakNetClient : CzfNetClient {
                         {
                             // p->systemAddress is the ip and port of the server
                             MyDebug("ID_CONNECTION_REQUEST_ACCEPTED to %s "+ p.systemAddress.ToString() + "with GUID " + p.guid.ToString());
-                            MyDebug("My external address is:"+client.GetExternalID(p.systemAddress).ToString());
+                            MyDebug("My external address is:"+peer.GetExternalID(p.systemAddress).ToString());
                             //异步发送
                             queue.Enqueue(new NetMessage { type = NetMessageType.open });
                         }
@@ -133,8 +131,8 @@ public class CzfRakNetClient : CzfNetClient {
                         ReciveData(p.data);
                         break;
                 }
-                client.DeallocatePacket(p);
-                p = client.Receive();
+                peer.DeallocatePacket(p);
+                p = peer.Receive();
             }
         }
     }
@@ -171,6 +169,8 @@ public class CzfRakNetClient : CzfNetClient {
 
             } catch (Exception e) {
                 queue.Enqueue(new NetMessage() { type = NetMessageType.close });
+                closed = true;
+                client.Shutdown(300);
                 client = null;
                 throw e;
             }
@@ -179,6 +179,11 @@ public class CzfRakNetClient : CzfNetClient {
     void DebugBytes(string str,byte[] bytes)
     {
         Debug.Log(str + bytes.Length);
+    }
+    private void DebugReceive(CzfNetClient target, byte[] bytes)
+    {
+        if (debugBytes)
+            DebugBytes("receive:", bytes);
     }
     void ReciveData(byte[] data)
     {
