@@ -46,6 +46,11 @@ public class DebugConsole : MonoBehaviour
         openBtn.gameObject.SetActive(true);
     }
 
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= MyLog;
+    }
+
     void MyLog(string str1, string str2, LogType type)
     {
         string res;
