@@ -236,6 +236,8 @@ public class EffectManager : MonoBehaviour
     private System.Collections.IEnumerator LoadTask(MyLoadAsync myAsync, MyAssetInfoGroup myGroup)
     {
         transform.ClearChildren();
+        effectPool.Clear();
+        trailPool.Clear();
 
         var maxCount = myGroup.effects.Count + myGroup.trails.Count;
         float nowCount = 0;
@@ -289,6 +291,7 @@ public class EffectManager : MonoBehaviour
         transform.ClearChildren();
 
         effectPool.Clear();
+        trailPool.Clear();
         showEffects.Clear();
         resourcePrefabs.Clear();
     }
