@@ -89,7 +89,7 @@ public class EffectTest : MonoBehaviour {
 
     public void PlayAnimation()
     {
-        if(spine != null)
+        if(spine != null && hero != null)
         {
             hero.AnimationState.SetAnimation(0, "attack_down", false);
 
