@@ -80,8 +80,8 @@ public class EnergyBallCreater : MonoBehaviour
             {
                 timeNow = 0;
             }
-            // timeNow is reset inside the loop, so each trigger runs a single wave.
-            while(timeNow >= waveTime)
+            // timeNow is reset when the wave starts, so each trigger runs a single wave.
+            if(timeNow >= waveTime)
             {
                 timeNow = 0;
                 int count = FightController.Rand(min, max + 1);
