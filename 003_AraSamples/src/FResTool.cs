@@ -49,4 +49,10 @@ public class FResTool : CzfSingleton<FResTool> {
     {
         Resources.UnloadUnusedAssets();
     }
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        OnDestory();
+    }
 }
