@@ -645,10 +645,6 @@ public class FightController :CzfMonoBehaviour
         {
             OnMyRoleJump();
         }
-        if (OnMyRoleJump != null)
-        {
-            OnMyRoleJump();
-        }
         if (GamePara.DEBUG_FRAME)
         {
             FrameSync.current.SetSyncFrameData((byte)FightController.K_Test, 99, roleController.aiIndex);
@@ -728,10 +724,6 @@ public class FightController :CzfMonoBehaviour
             return;
         }
         roleController.Move(moveType);
-        if (OnMyRoleMove != null)
-        {
-            OnMyRoleMove(moveType);
-        }
         if (OnMyRoleMove != null)
         {
             OnMyRoleMove(moveType);
