@@ -218,10 +218,10 @@ public class FightMap : MonoBehaviour
                     slider.value = slider.maxValue = hp;
                     rightHp += hp;
                     Stage stag = s.GetComponent<Stage>();
-                    stag.hitEffect = loadL.hitEffect;
-                    stag.destroyEffect = loadL.destroyEffect;
-                    stag.hitSound = loadL.hitSound;
-                    stag.destroySound = loadL.destroySound;
+                    stag.hitEffect = loadR.hitEffect;
+                    stag.destroyEffect = loadR.destroyEffect;
+                    stag.hitSound = loadR.hitSound;
+                    stag.destroySound = loadR.destroySound;
                     //换父物体
                     stag.transform.SetParent(stage.transform);
                     stag.transform.localPosition = cell.transform.localPosition;
