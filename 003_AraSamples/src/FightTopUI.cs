@@ -16,7 +16,7 @@ public class FightTopUI : MonoBehaviour {
 
 	public RectTransform effectPos;
 
-	private int lastTime = 4;
+	private int lastTime = 0;
 
 	private RectTransform zhunXinLoop;
 
