@@ -36,6 +36,7 @@ public class HeroListTemp : MonoBehaviour,IPointerClickHandler
         {
             heroLevel.text = "Lv." + HashtableTool.GetVal<int>(data, "lv");
             heroPainting.material = null;
+            heroPainting.gameObject.SetActive(true);
             getHeroConditionBg.gameObject.SetActive(false);
             bg2.gameObject.SetActive(false);
             bg1.gameObject.SetActive(true);
