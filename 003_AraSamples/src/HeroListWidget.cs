@@ -54,7 +54,7 @@ public class HeroListWidget : ZWidget<HeroListWidget>
         for (int i = 0; i < 3; i++)
         {
             HeroListTemp createHeroListTemp = Instantiate(heroListTemp);
-            int currentRoleId = HashtableTool.GetVal<int>(roleIdList[i], "roleid");
+            int currentRoleId = HashtableTool.GetVal<int>(roleIdList[i % roleIdList.Count], "roleid");
             createHeroListTemp.Load(currentRoleId, null);
             createHeroListTemp.transform.SetParent(HeroListPos.content, false);
             createHeroListTemp.OnClick -= OnClickHeroListTemp;
