@@ -198,6 +198,7 @@ public class HeroSkillTemp : MonoBehaviour,IPointerClickHandler
 				if(qCost > holdQu){
 					continue;
 				}
+				margeSkillLvUpRemind.gameObject.SetActive(true);
 				break;
 			}
 		}
@@ -227,6 +228,7 @@ public class HeroSkillTemp : MonoBehaviour,IPointerClickHandler
 	/// </summary>
 	/// <param name="isOpen">If set to <c>true</c> is open.</param>
 	public void Animation(bool isOpen){
+		skillMargeIcon.transform.DOKill ();
 		Tweener tweener = skillMargeIcon.transform.DOLocalMoveX (5f, 1)
 			.SetDelay(index*0.1f);
 		if (isOpen) {
