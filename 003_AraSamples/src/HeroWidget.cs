@@ -614,7 +614,7 @@ public class HeroWidget : ZWidget<HeroWidget>
         backBtn2.onClick.RemoveListener(OnClickBackBtn);
 
         roleSkinBtn.onValueChanged.RemoveListener(OnClickRoleSkinBtn);
-        castelSkinBtn.onValueChanged.RemoveListener(OnClickRoleSkinBtn);
+        castelSkinBtn.onValueChanged.RemoveListener(OnClickCastelSkinBtn);
     }
 
     private void OnClickAddGoldBtn2()
