@@ -24,7 +24,7 @@ public class KUIFx : MonoBehaviour
     private int _soundFxIndex = -1;
 
     public int soundFxIndex
-    { set { this._soundFxIndex = Mathf.Clamp(value, -1, this.soundFxClips.Length); } }
+    { set { this._soundFxIndex = Mathf.Clamp(value, -1, this.soundFxClips.Length - 1); } }
 
     public float fxPlayDelay = 0f;
 
