@@ -277,6 +277,8 @@ public static class LoadingConfig
         CzfSingleton<KServer>.current.fightServer.OnOpen += FightServerOpen;
         if (CzfSingleton<KServer>.current.fightServer.Connect(host, port) != CzfErrorCode.NO_ERROR)
         {
+            CzfSingleton<KServer>.current.mainServer.StopMatchFight(CzfSingleton<KServer>.current.userId, type);
+            Close();
             yield break;
         }
 
