@@ -18,10 +18,10 @@ public class LoopEffetSize : MonoBehaviour
     {
         if (!isColling)
         {
-            // The step per call is the size range divided by changeTime, scaled by the fixed
+            // The step per call is the size range divided by changeTime, scaled by the frame
             // delta; for example, min 0, max 1, changeTime 0.5 and deltaTime 0.02 give 0.04 per
             // call, so about 25 calls per grow.
-            float changeVal = ((maxSize - minSize) / changeTime) / (1 / CzfFixedUpdateManager.deltaTime);
+            float changeVal = ((maxSize - minSize) / changeTime) * Time.deltaTime;
             transform.localScale = Vector3.one * currentSize;
             if (currentSize >= maxSize)
             {
@@ -45,7 +45,7 @@ public class LoopEffetSize : MonoBehaviour
             }
             else
             {
-                collTimer += CzfFixedUpdateManager.deltaTime;
+                collTimer += Time.deltaTime;
             }
         }
         sprite.color = sprite.color.SetA(currentSize / maxSize);
