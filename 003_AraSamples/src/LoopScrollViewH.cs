@@ -29,6 +29,7 @@ public class LoopScrollViewH : MonoBehaviour
 	List<TempBase> prefabsList = new List<TempBase>();
 	float postionX;
 	float scrollRectWidth;
+	int maxItemCount = -1;
 
     public void Load(IList data)
     {
@@ -45,9 +46,16 @@ public class LoopScrollViewH : MonoBehaviour
 
     void InitScrollview(IList data)
     {
+		foreach (TempBase item in prefabsList) {
+			Destroy (item.gameObject);
+		}
 		prefabsList.Clear();
 		itemWidth = prefab.GetComponent<RectTransform>().sizeDelta.x + spacing.x;
 
+		if (maxItemCount < 0) {
+			maxItemCount = itemCount;
+		}
+		itemCount = maxItemCount;
 		if (data.Count < itemCount) {
 			itemCount = data.Count;
 		}
@@ -65,7 +73,9 @@ public class LoopScrollViewH : MonoBehaviour
             temp.Load(data[i]);
 		}
 
+		leftIndex = 0;
 		rightIndex = instantiatCount - 1;
+		scrollRect.content.anchoredPosition = new Vector2 (0, scrollRect.content.anchoredPosition.y);
 		postionX = scrollRect.content.anchoredPosition.x;
 		oldMoveIndex = Mathf.FloorToInt (Mathf.Abs (scrollRect.content.anchoredPosition.x / itemWidth));
 	}
