@@ -16,6 +16,7 @@ public class LoopScrollViewV : MonoBehaviour
     public TempBase prefab;
 
     IList data;
+	const int maxItemCount = 200;
 	int itemCount = 200;
     //实例化数量
     int instantiatCount;
@@ -56,6 +57,7 @@ public class LoopScrollViewV : MonoBehaviour
 		prefabsList.Clear();
 		itemHeight = prefab.GetComponent<RectTransform>().sizeDelta.y + spacing.y;
 
+		itemCount = maxItemCount;
 		if (data.Count < itemCount) {
 			itemCount = data.Count;
 		}
