@@ -47,6 +47,7 @@ public class MargeBtn : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
             if (skillConfig == null)
             {
                 Debug.LogError("没有这个符文:" + skillId);
+                return;
             }
             this.skillId = skillId;
             int modelId = skillConfig.GetVal<int>("modelid");
@@ -103,7 +104,7 @@ public class MargeBtn : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
                 Cancel(this);
             }
         }
-        lastOuted = contians;
+        lastOuted = !contians;
     }
     public void OnPointerUp(PointerEventData eventData)
     {
