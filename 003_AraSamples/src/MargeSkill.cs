@@ -130,6 +130,8 @@ public class MargeSkill : MonoBehaviour, IPointerClickHandler, IComparable<Marge
 			cost.GetComponent<Shadow>().enabled = false;
 			margeLevel.gameObject.SetActive(false);
 			useBtn.gameObject.SetActive(false);
+			activeBtn.gameObject.SetActive(true);
+			margeCanLvUpTip.gameObject.SetActive(false);
 			chipSliderBg.gameObject.SetActive(true);
 			// With the requirement fixed at 1, zero fragments show an empty bar and "0/1", and any
 			// fragment fills it.
@@ -272,6 +274,7 @@ public class MargeSkill : MonoBehaviour, IPointerClickHandler, IComparable<Marge
 		// Only a locked skill is unlocked; otherwise the coroutine just ends after one frame.
 		if (margeLv == 0)
 		{
+			activeBtn.gameObject.SetActive(false);
 			ZSoundTool.instance.PlaySound("skill_lvup",ZSoundTool.SoundType.ui);
 			// Each yield waits for its step, so the later flushes and the reload see the new level
 			// from the server.
@@ -282,7 +285,10 @@ public class MargeSkill : MonoBehaviour, IPointerClickHandler, IComparable<Marge
 			yield return new WaitForEndOfFrame();
 			LoadMargeSkill(data);
 			// Raises the use handler as if the new skill's use button had been tapped.
-			OnClickUseBtn();
+			if (margeLv > 0)
+			{
+				OnClickUseBtn();
+			}
 		}
 		else
 		{
