@@ -187,6 +187,9 @@ public class MyAssetInfo {
 
     public static MyAssetInfo Create(string n, string key, string tbName, string id, int sId)
     {
+        if (string.IsNullOrEmpty(n)) {
+            return null;
+        }
         return new MyAssetInfo() { name= n, tableName = tbName, tableId = id, skillId = sId, tableKey = key };
     }
 
@@ -399,7 +402,7 @@ public class MyAssetInfoGroup {
         }
         foreach (var effect in effects) {
             foreach (var ef in myGroup.effects) {
-                if(effect.name == ef.name) {
+                if(effect.name == ef.name && !ReferenceEquals(effect, ef)) {
                     effect.count += ef.count;
                     break;
                 }
@@ -407,7 +410,7 @@ public class MyAssetInfoGroup {
         }
         foreach (var sound in sounds) {
             foreach (var sd in myGroup.sounds) {
-                if (sound.name == sd.name) {
+                if (sound.name == sd.name && !ReferenceEquals(sound, sd)) {
                     sound.count += sd.count;
                     break;
                 }
@@ -415,7 +418,7 @@ public class MyAssetInfoGroup {
         }
         foreach (var trail in trails) {
             foreach (var tr in myGroup.trails) {
-                if (trail.name == tr.name) {
+                if (trail.name == tr.name && !ReferenceEquals(trail, tr)) {
                     trail.count += tr.count;
                     break;
                 }
