@@ -222,7 +222,8 @@ public class NewGuider : CzfSingleton<NewGuider>
             case 23402:
                 var skillRect2 = ZWidget<GameWidget>.instance.skillItems[80010].transform.position;
                 var skillEndPos2 = NewGuiderControllerTools.FWPosToUIWPos(NewGuiderController.param_Play2_Skill80013_AttackTo_Bounds.center);
-                SetTips(skillEndPos2.x, skillEndPos2.y, 100, 100 * myRect.rect.height / myRect.rect.width);
+                var guiEndPos2 = NewGuiderControllerTools.FWFUIWPosToGUIPos(skillEndPos2);
+                SetTips(guiEndPos2.x, guiEndPos2.y, 100, 100 * myRect.rect.height / myRect.rect.width);
                 DragFinger(skillRect2, skillEndPos2);
                 break;
             case 237:
@@ -253,7 +254,8 @@ public class NewGuider : CzfSingleton<NewGuider>
                 Animation(-308, -297, "圣光之枪!?\n快拖动释放水晶墙\n阻挡住它！", action);
                 var skillRect3 = ZWidget<GameWidget>.instance.skillItems[30012].transform.position;
                 var skillEndPos3 = NewGuiderControllerTools.FWPosToUIWPos(NewGuiderController.param_Play3_Skill30012_AttackTo_Bounds.center);
-                SetTips(skillEndPos3.x, skillEndPos3.y, 100, 100 * myRect.rect.height / myRect.rect.width);
+                var guiEndPos3 = NewGuiderControllerTools.FWFUIWPosToGUIPos(skillEndPos3);
+                SetTips(guiEndPos3.x, guiEndPos3.y, 100, 100 * myRect.rect.height / myRect.rect.width);
                 DragFinger(skillRect3, skillEndPos3);
                 break;
             case 337:
