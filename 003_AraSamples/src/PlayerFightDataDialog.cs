@@ -25,6 +25,7 @@ public class PlayerFightDataDialog : MonoBehaviour {
 
     public void Load()
     {
+        dateTime = System.DateTime.Now;
         date.text = dateTime.Year+"/" + dateTime.Month +"/" + dateTime.Day ;
         time.text = dateTime.Hour + " : " + dateTime.Minute;
         int seconds  =  ZWidget<GameWidget>.instance.keepTime;
@@ -32,11 +33,11 @@ public class PlayerFightDataDialog : MonoBehaviour {
         int sec = seconds % 60;
         if (sec>=10)
         {
-            keepTime.text ="0"+ min + " : " + sec;
+            keepTime.text =(min < 10 ? "0" : "")+ min + " : " + sec;
         }
         else
         {
-            keepTime.text = "0" + min + " : 0" + sec;
+            keepTime.text = (min < 10 ? "0" : "") + min + " : 0" + sec;
         }
         TrasformTool.ClearChildren(redTeamPos);
         TrasformTool.ClearChildren(blueTeamPos);
@@ -47,6 +48,10 @@ public class PlayerFightDataDialog : MonoBehaviour {
         Debug.Log(HashtableTool.ToJson(gameOverData));
         int isWin = HashtableTool.GetVal<int>(gameOverData, "isWin");
         Hashtable boxSource = HashtableTool.GetVal<Hashtable>(gameOverData, "boxscore");
+        if (boxSource == null)
+        {
+            boxSource = new Hashtable();
+        }
         Hashtable member = HashtableTool.GetVal<Hashtable>(boxSource, id);
         int team = 0;
         if (member!=null)
