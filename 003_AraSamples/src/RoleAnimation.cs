@@ -66,7 +66,7 @@ public class RoleAnimation : MonoBehaviour {
                 if (bone38 == null)
                 {
                     Debug.LogError("Bone not found: bone38" + bone, this);
-                    return;
+                    continue;
                 }
                 bone38.ScaleX = bone38.ScaleY = 0;
             }
