@@ -554,14 +554,14 @@ public class RoleController : CzfMonoBehaviour
         int aimType = HashtableTool.GetVal<int>(skill, "aimtype");
         angle = GetAngle(target, aimType);
         SetAngle(angle);
-        if (status.CantAttack() && skillId == 0)
+        if (status.CantAttack() && skillId == attackSkill)
         {
             UnSetTarget();
             return true;
         }
         if (status.CantSkill() || status.CantSkill2())
         {
-            if (skillId != 0)
+            if (skillId != attackSkill)
             {
                 UnSetTarget();
                 return true;
@@ -800,6 +800,10 @@ public class RoleController : CzfMonoBehaviour
     public void Attack(int skillId, Vector2 target, bool net, Vector2 arrowPos, Vector2 rolePos, float charge, int fromSkillID)
     {
         Skill skill = SkillManager.current.GetSkill(skillId);
+        if (skill == null)
+        {
+            return;
+        }
         Hashtable skillConfig = Skill.GetChargeInfo(GamePara.skillTemplate[skillId], charge);
         skillConfig = Skill.GetLvUpInfo(skillConfig, this, fromSkillID);
         if (!net)
