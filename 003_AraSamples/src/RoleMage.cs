@@ -82,7 +82,7 @@ public class RoleMage : MonoBehaviour
 
     public void CreateMage(int mageId)
     {
-        if (magePoint < needPoint)
+        if (magePoint < myNeedPoint)
         {
             return;
         }
