@@ -27,20 +27,20 @@ public class RoleMove : MonoBehaviour {
         {
             transform.localPosition -= new Vector3(1, 0, 0) * Time.deltaTime;
         }
-        if (time01 == 5)
+        if (time01 >= 5 && time01 - Time.deltaTime < 5)
         {
             spine.AnimationState.SetAnimation(1 , moveFoewordName, true);
         }
-        if (time01 == 8)
+        if (time01 >= 8 && time01 - Time.deltaTime < 8)
         {
             spine.AnimationState.SetAnimation(1, idelName, true);
             
         }
-        if (time01==11)
+        if (time01 >= 11 && time01 - Time.deltaTime < 11)
         {
-            spine.AnimationState.SetAnimation(0, moveBackName, true);
+            spine.AnimationState.SetAnimation(1, moveBackName, true);
         }
-        if (time01==14)
+        if (time01 >= 14)
         {
             spine.AnimationState.SetAnimation(1, idelName, true);
             time01 = 0;
