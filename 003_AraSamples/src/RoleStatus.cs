@@ -60,6 +60,7 @@ public class RoleStatus : CzfMonoBehaviour {
         skillInfo.Clear();
         cantBack.Clear();
         skillCds.Clear();
+        skillCdsRate.Clear();
         jumpRate.Clear();
         cantAim.Clear();
         isStopEnergy.Clear();
