@@ -22,6 +22,7 @@ public class Servant_JiGuan : MonoBehaviour
     FightEffect onStageEf;
     CzfCoroutine task;
     float progress;
+    GameObject standSoundGo;
 
     void Awake()
     {
@@ -76,11 +77,21 @@ public class Servant_JiGuan : MonoBehaviour
     {
         list.Remove(stage);
         MonoBehaviourTool.StopCzfTask(this, task);
+        if (standSoundGo != null)
+        {
+            Destroy(standSoundGo);
+            standSoundGo = null;
+        }
     }
 
     IEnumerator CheckStand()
     {
+        if (standSoundGo != null)
+        {
+            Destroy(standSoundGo);
+        }
         var standSound = ZSoundTool.instance.CreateSoundLoopFight("jiguan_stand");
+        standSoundGo = standSound.gameObject;
         standSound.transform.SetParent(transform);
         standSound.Stop();
         float s = 20;
@@ -131,7 +142,7 @@ public class Servant_JiGuan : MonoBehaviour
             }
             for(int i = 0; i < effects.Count; i++)
             {
-                if(progress >= i * 0.2f && !effects[i].gameObject.activeSelf)
+                if(progress > i * 0.2f && !effects[i].gameObject.activeSelf)
                 {
                     effects[i].gameObject.SetActive(true);
                     effects[i].MyStart();
