@@ -53,6 +53,7 @@ public class SettlementWidget : ZWidget<SettlementWidget>
     {
         ourKills = 0;
         animyKills = 0;
+        dateTime = System.DateTime.Now;
         battleData.text = dateTime.ToString("yyyy.MM.dd");
         battleDataTime.text = dateTime.ToString("HH:mm");
         int keepTime = ZWidget<GameWidget>.instance.keepTime;
@@ -60,11 +61,11 @@ public class SettlementWidget : ZWidget<SettlementWidget>
         int s = keepTime % 60;
         if (s >= 10)
         {
-            battleTime.text = "0" + m + " : " + s;
+            battleTime.text = m.ToString("00") + " : " + s;
         }
         else
         {
-            battleTime.text = "0" + m + " : 0" + s;
+            battleTime.text = m.ToString("00") + " : 0" + s;
         }
 
         userMessagePos.ClearChildren();
@@ -92,6 +93,8 @@ public class SettlementWidget : ZWidget<SettlementWidget>
             }
         }
 
+        if (boxscore == null)
+            boxscore = new Hashtable();
         Hashtable selfData = boxscore.GetVal<Hashtable>(userId);
         int team = 0;
         if (selfData != null)
