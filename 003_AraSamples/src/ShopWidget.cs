@@ -179,6 +179,8 @@ public class ShopWidget : ZWidget<ShopWidget>
     /// <param name="shopId"></param>
     private void Check(int type, int shopId)
     {
+        if (!blnServerComplate)
+            return;
         int nowGold = HashtableTool.GetVal<int>(ZUserData.instance.GetUser(), "coin", 0);
 
         skillIds.Clear();
@@ -217,6 +219,7 @@ public class ShopWidget : ZWidget<ShopWidget>
         blnEffectComplate = blnServerComplate = false;//没有播放动画
         ZServer.instance.CallWithoutMask("BuyShopItem", (arg1, arg2) =>
         {
+            blnServerComplate = true;
             if (arg1 == 0)
             {
                 config = (Hashtable)arg2;
@@ -226,6 +229,7 @@ public class ShopWidget : ZWidget<ShopWidget>
             {
                 //调用服务器失败
                 Debug.Log("调用服务器失败");
+                goldCount.text = nowGold.ToString();
             }
         }, type, shopId);
     }
