@@ -156,7 +156,7 @@ public class SkillArrow : SkillCreated {
         this.transform.SetParent(FightController.current.transform);
         this.transform.position = pos;
         this.transform.localScale=Vector3.one*(float)info.GetVal<float>("scalingfactory");
-        owner.arrows.Add(this);
+        if (owner != null) owner.arrows.Add(this);
         //绑定碰撞回调
         OnTrigger -= ArrowTrigger;
         OnTrigger += ArrowTrigger;
@@ -467,13 +467,14 @@ public class SkillArrow : SkillCreated {
             //分段检测
             if (maxPerLen < perLen)
             {
-                Vector3 normal = (this.transform.position - pos0).normalized*maxPerLen;
+                Vector3 end = this.transform.position;
+                Vector3 normal = (end - pos0).normalized*maxPerLen;
                 float len0 = 0;
                 transform.position = pos0;
                 while (len0 < perLen)
                 {
                     len0 += maxPerLen;
-                    transform.position += normal;
+                    transform.position = len0 < perLen ? transform.position + normal : end;
                     MyPhysic2D.current.CheckCollider(myCollider);
                     myCollider.PhysicTriggerOnce(true);
                 }
