@@ -186,11 +186,16 @@ public class SkillInfoDialog : MonoBehaviour {
         matirial04.text = feng.ToString();
 
         #region 弹出动画
+        dialog.DOKill();
         if (transform.gameObject.activeSelf == false)
         {
             ZSoundTool.instance.PlaySound("dialog_open", ZSoundTool.SoundType.ui);
             transform.gameObject.SetActive(true);
 
+            dialog.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
+        }
+        else
+        {
             dialog.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
         }
         #endregion
@@ -666,7 +671,7 @@ public class SkillInfoDialog : MonoBehaviour {
         {
             item.DOLocalMove(goalPos, 1.5f, true).SetDelay(t * 0.2f).SetEase(Ease.InCubic).OnComplete(() =>
             {
-                item.gameObject.SetActive(false);
+                Destroy(item.gameObject);
                 item.localPosition = startPos;
                 lvUpEffPos6.Play();
                 lvUpEffPos5.Play();
