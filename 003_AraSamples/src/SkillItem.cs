@@ -119,7 +119,7 @@ public class SkillItem : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointe
                 Cancel(this);
             } 
         }
-        lastOuted = isIn;
+        lastOuted = !isIn;
     }
 
     public void OnPointerUp(PointerEventData eventData)
@@ -234,7 +234,7 @@ public class SkillItem : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointe
             lockEffect.gameObject.SetActive(false);
             skillCost.material = null;
             costBg.material = null;
-            skillIcon.material = null;
+            skillIcon.material = cost > nowEnergy ? ZResTool.instance.uiGray : null;
         }
     }
 
