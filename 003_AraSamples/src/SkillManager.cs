@@ -19,6 +19,7 @@ public class SkillManager : CzfMonoBehaviour
         if(!_skills.ContainsKey(id))
         {
             Debug.LogError("不存在的技能,id:" + id);
+            return null;
         }
         return _skills[id];
     }
