@@ -73,9 +73,11 @@ public class SkillUnique : MonoBehaviour, IPointerDownHandler {
             }
         } else {
             mask.fillAmount = current / max;
-            if ((canvasGroup == null || canvasGroup.alpha >= 0.99f) && !addEnergyEff.gameObject.activeSelf) {
-                addEnergyEff.gameObject.SetActive(true);
-                addEnergyEff.Play();
+            if (canvasGroup == null || canvasGroup.alpha >= 0.99f) {
+                if (!addEnergyEff.gameObject.activeSelf) {
+                    addEnergyEff.gameObject.SetActive(true);
+                    addEnergyEff.Play();
+                }
             } else {
                 addEnergyEff.gameObject.SetActive(false);
                 addEnergyEff.Stop();
