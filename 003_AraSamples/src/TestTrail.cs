@@ -85,7 +85,7 @@ public class TestTrail : MonoBehaviour
         {
             yield return new WaitForSeconds(0.04f);
             t += 0.04f;
-            transform.Translate(v * 0.04f);
+            transform.Translate(v * 0.04f, Space.World);
             if (paowuxian)
             {
                v +=(Vector2.down * a *0.04f);
