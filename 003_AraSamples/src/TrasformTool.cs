@@ -143,6 +143,8 @@ public static class TrasformTool
         Vector2 sizeOld = rect.rect.size;
         Vector2 anchoredPositionOld = rect.anchoredPosition;
         Vector2 pivotOld = rect.pivot;
+        Vector2 anchorMinOld = rect.anchorMin;
+        Vector2 anchorMaxOld = rect.anchorMax;
         //先设置布局
         rect.anchorMax = layout.anchorMax;
         rect.anchorMin = layout.anchorMin;
@@ -156,11 +158,17 @@ public static class TrasformTool
         {
             //在保持位置不变
             Vector2 pivotOffest = layout.pivot - pivotOld;
+            // anchoredPosition is measured from the anchor reference point, so its move inside the
+            // parent is added as well.
+            Vector2 parentSize = rect.parent is RectTransform prect ? prect.rect.size : Vector2.zero;
+            Vector2 refOld = anchorMinOld + Vector2.Scale(anchorMaxOld - anchorMinOld, pivotOld);
+            Vector2 refNew = layout.anchorMin + Vector2.Scale(layout.anchorMax - layout.anchorMin, layout.pivot);
+            Vector2 anchorShift = Vector2.Scale(refOld - refNew, parentSize);
             // Shifting by the pivot change times the old size keeps the rect where the old pivot
             // put it; e.g. pivot x 0.5 to 0, width 100 and anchoredPosition.x 20 gives −30, the
             // old left edge.
-            float offestX = pivotOffest.x * sizeOld.x + anchoredPositionOld.x;
-            float offestY = pivotOffest.y * sizeOld.y + anchoredPositionOld.y;
+            float offestX = pivotOffest.x * sizeOld.x + anchoredPositionOld.x + anchorShift.x;
+            float offestY = pivotOffest.y * sizeOld.y + anchoredPositionOld.y + anchorShift.y;
             rect.anchoredPosition = new Vector2(offestX, offestY);
         }
     }
@@ -196,9 +204,8 @@ public static class TrasformTool
     /// </summary>
     public static void SetLayer(this Transform transform, int layer)
     {
-        // Includes this transform itself but, by default, skips inactive descendants, which keep
-        // their old layer.
-        Transform[] transforms = transform.GetComponentsInChildren<Transform>();
+        // Includes this transform itself and all descendants, inactive ones as well.
+        Transform[] transforms = transform.GetComponentsInChildren<Transform>(true);
         foreach (Transform trans in transforms)
         {
             trans.gameObject.layer = layer;
