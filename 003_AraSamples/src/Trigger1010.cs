@@ -64,7 +64,7 @@ public class Trigger1010 : TriggerBase
         bool contain = false;
         foreach (string tag in myTags)
         {
-            if (tagStr.IndexOf(tag) >= 0)
+            if (System.Array.IndexOf(tagStr.Split(','), tag) >= 0)
             {
                 contain = true;
                 break;
