@@ -77,6 +77,7 @@ public class Trigger1019 : TriggerBase {
         base.MyStop();
         if (servant != null) {
             servant.OnTrigger -= MyTrigger;
+            servant = null;
         }
     }
 
