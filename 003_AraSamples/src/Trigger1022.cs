@@ -69,7 +69,6 @@ public class Trigger1022 : TriggerBase {
             default:
                 break;
         }
-        targets.Add(collider.owner);
     }
 
     IEnumerator MyTriggerTask() {
@@ -115,6 +114,7 @@ public class Trigger1022 : TriggerBase {
         base.MyStop();
         if (ss != null) {
 			ss.StopCzfTask (coro);
+			ss.OnTrigger -= MyTrigger;
         }
     }
 
