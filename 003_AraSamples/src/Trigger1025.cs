@@ -9,6 +9,7 @@ public class Trigger1025 : TriggerBase {
     public float interval;
     public float rate;
     public Stage stage;
+    public CzfCoroutine coro;
 
     public Trigger1025()
         : base() {
@@ -28,6 +29,7 @@ public class Trigger1025 : TriggerBase {
 
 
         if (stage != null) {
+            stage.OnMyStart -= MyStartTask;
             stage.OnMyStart += MyStartTask;
         }
         else {
@@ -38,8 +40,17 @@ public class Trigger1025 : TriggerBase {
         }
     }
 
+    public override void MyStop() {
+        base.MyStop();
+        if (stage != null) {
+            stage.OnMyStart -= MyStartTask;
+            stage.StopCzfTask(coro);
+        }
+    }
+
     void MyStartTask(Stage sc) {
-        stage.StartCzfTask(MyTriggerTask());
+        stage.StopCzfTask(coro);
+        coro = stage.StartCzfTask(MyTriggerTask());
     }
 
     IEnumerator MyTriggerTask() {
