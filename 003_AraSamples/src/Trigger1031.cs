@@ -7,6 +7,7 @@ public class Trigger1031 : TriggerBase
     public List<MonoBehaviour> targets = new List<MonoBehaviour>();
     SkillCreated ss;
     public CzfCoroutine coro;
+    int taskVersion;
     public override void MyStart()
     {
         if (target != 1)
@@ -19,6 +20,7 @@ public class Trigger1031 : TriggerBase
         if (ss != null)
         {
             ss.OnTrigger += MyTrigger;
+            taskVersion++;
             coro = MonoBehaviourTool.StartCzfTask(ss, MyTriggerTask());
         }
         else
@@ -34,6 +36,7 @@ public class Trigger1031 : TriggerBase
     public override void MyStop()
     {
         base.MyStop();
+        taskVersion++;
         if (ss != null)
         {
             ss.OnTrigger -= MyTrigger;
@@ -42,11 +45,16 @@ public class Trigger1031 : TriggerBase
 
     IEnumerator MyTriggerTask()
     {
-        while (true)
+        int version = taskVersion;
+        while (version == taskVersion)
         {
             for (int i = 0; i < 10; i++)
             {
                 yield return CzfFixedUpdateManager.wait;
+            }
+            if (version != taskVersion)
+            {
+                yield break;
             }
             for (int i = 0; i < targets.Count; i++)
             {
