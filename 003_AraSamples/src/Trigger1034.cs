@@ -37,6 +37,7 @@ public class Trigger1034 : TriggerBase
         if (ss != null)
         {
             ss.OnTrigger -= MyTrigger;
+            ss.StopCzfTask(coro);
         }
     }
 
