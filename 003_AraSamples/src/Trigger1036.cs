@@ -7,6 +7,7 @@ public class Trigger1036 : TriggerBase
 {
     public float interval;
     public SkillCreated sc;
+    private float lastTriggerTime = float.NegativeInfinity;
     public override void LoadConfig(Hashtable config)
     {
         base.LoadConfig(config);
@@ -18,6 +19,7 @@ public class Trigger1036 : TriggerBase
     public override void MyStart()
     {
         base.MyStart();
+        lastTriggerTime = float.NegativeInfinity;
         sc = sa.GetComponentInParent<SkillCreated>();
         if (sc != null)
         {
@@ -70,6 +72,11 @@ public class Trigger1036 : TriggerBase
             if (rc.team == sc.GetTeam())
                 return;
         }
+        if (CzfFixedUpdateManager.time - lastTriggerTime < interval)
+        {
+            return;
+        }
+        lastTriggerTime = CzfFixedUpdateManager.time;
         switch (target)
         {
             case 0:
