@@ -184,7 +184,7 @@ public class Trigger1040 : TriggerBase {
 				Trigger(new TAEventPara(skillCreated, skillCreated.charge, skillCreated.skillId, skillCreated.owner));
 				break;
 			case 1://技能对象
-				if (isHarm) {
+				if (isHarm && harmAble != null) {
 					Trigger(new TAEventPara(harmAble, skillCreated.charge, skillCreated.skillId, skillCreated.owner));
 				}else {
 					Trigger(new TAEventPara(collider, skillCreated.charge, skillCreated.skillId, skillCreated.owner));
