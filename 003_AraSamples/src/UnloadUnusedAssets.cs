@@ -17,7 +17,7 @@ public class UnloadUnusedAssets : MonoBehaviour
     [ContextMenu("CheckStaticFields")]
     void CheckStaticFields()
     {
-        var assem = Assembly.GetCallingAssembly();
+        var assem = Assembly.GetExecutingAssembly();
         var types = assem.GetTypes();
         foreach (var t in types)
         {
@@ -50,7 +50,7 @@ public class UnloadUnusedAssets : MonoBehaviour
     [ContextMenu("ClearStaticFields")]
     void ClearStaticFields()
     {
-        var assem = Assembly.GetCallingAssembly();
+        var assem = Assembly.GetExecutingAssembly();
         var types = assem.GetTypes();
         foreach (var t in types)
         {
