@@ -21,6 +21,7 @@ public class UseHeroTemp : MonoBehaviour
         if (data != null)
         {
             this.data = data;
+            lvBg.gameObject.SetActive(true);
             deleteBtn.gameObject.SetActive(true);
             heroHead.gameObject.SetActive(true);
             this.roleId = HashtableTool.GetVal<int>(data, "roleid", 0);
