@@ -75,6 +75,10 @@ public class UseSkillTemp : MonoBehaviour {
                 skillMargeFrame.sprite = ZResTool.instance.GetSprite(ZResTool.AtlasType.SkillQualityUI,"_"+ margequality);
                 margeSkillCost.text = HashtableTool.GetVal<int>(skillMargeInfo, "cost", 0).ToString();
             }
+            else
+            {
+                HideMarge();
+            }
             
         }
         else
