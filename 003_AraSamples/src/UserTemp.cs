@@ -70,7 +70,15 @@ public class UserTemp : MonoBehaviour
 
         //英雄头像加载
         usedRoleConfig = myData;
+        for (int i = 0; i < heads.Count; i++)
+        {
+            if (heads[i] != null)
+            {
+                Destroy(heads[i].gameObject);
+            }
+        }
         heads.Clear();
+        currentHeadTemp = null;
         HeroHeadTemp headTemp = Instantiate(heroHeadTemp);
         headTemp.transform.SetParent(heroHeadPos, false);
 
