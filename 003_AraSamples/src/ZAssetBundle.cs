@@ -37,6 +37,8 @@ public class ZAssetBundle : CzfSingleton<ZAssetBundle>
     //所有加载的ab
     Dictionary<string, AssetBundle> _assetBundles = new Dictionary<string, AssetBundle>();
     List<string> lazyBundleNames = new List<string>();
+    //正在加载的ab
+    List<string> loadingBundleNames = new List<string>();
 
     /// <summary>
     /// 加载AssetBundleManifest
@@ -84,19 +86,35 @@ public class ZAssetBundle : CzfSingleton<ZAssetBundle>
         {
             myAsync.progress = 1.0f / bdCount;
         }
-        else
+        else if (loadingBundleNames.Contains(name))
         {
-            WWW request = new WWW(path);
-            while (!request.isDone)
+            while (loadingBundleNames.Contains(name))
             {
-                myAsync.progress = request.progress / bdCount;
                 yield return null;
             }
+            myAsync.progress = 1.0f / bdCount;
+        }
+        else
+        {
+            loadingBundleNames.Add(name);
+            try
+            {
+                WWW request = new WWW(path);
+                while (!request.isDone)
+                {
+                    myAsync.progress = request.progress / bdCount;
+                    yield return null;
+                }
 
-            _assetBundles.Add(request.assetBundle.name, request.assetBundle);
+                _assetBundles.Add(request.assetBundle.name, request.assetBundle);
 
-            if (isDebug)
-                Debug.Log("load assetbundle: " + request.assetBundle.name + " type:" + loadType);
+                if (isDebug)
+                    Debug.Log("load assetbundle: " + request.assetBundle.name + " type:" + loadType);
+            }
+            finally
+            {
+                loadingBundleNames.Remove(name);
+            }
         }
 
 
@@ -358,7 +376,7 @@ public class ZAssetBundle : CzfSingleton<ZAssetBundle>
         List<string> delKey = new List<string>();
         int count = _assetBundleFolders.Count;
         int index = 0;
-        foreach (string abName in _assetBundleFolders.Keys)
+        foreach (string abName in new List<string>(_assetBundleFolders.Keys))
         {
             Dictionary<string, Dictionary<string, UnityEngine.Object>> keys = _assetBundleFolders[abName];
             foreach (string folderName in keys.Keys)
