@@ -60,7 +60,7 @@ public class ZFindRoad
         startStageR.isPach = true;
         List<Stage> thisStages = new List<Stage>();
         thisStages.Add(startStage);
-        while (thisStages.Count>0)//如果目标地点已经找到，则退出
+        while (thisStages.Count>0 && !thisStages.Contains(targetStage))//如果目标地点已经找到，则退出
         {
             thisStages = PachNextRoad(thisStages, tempRelation, ref findCount);
             if (thisStages.Contains(targetStage))
@@ -82,7 +82,7 @@ public class ZFindRoad
                 Stage lastStage = addR.lastStage;
                 if (lastStage == null || lastStage == startStage)
                 {
-                    findRoadData.roadList.Add(lastStage);
+                    findRoadData.roadList.Add(startStage);
                 }
                 else
                 {
