@@ -163,7 +163,7 @@ public static class ZMethodTool
         for (int i = 0; i < newVs.Length; i++)
         {
             int new1 = System.Convert.ToInt32(newVs[i]);
-            int old1 = System.Convert.ToInt32(oldVs[i]);
+            int old1 = i < oldVs.Length ? System.Convert.ToInt32(oldVs[i]) : 0;
             if (new1 < old1)
             {
                 return true;
