@@ -119,8 +119,10 @@ public class ZResTool : MonoBehaviour {
         // Loaded from Resources, not from a bundle; the path is the folder plus the numeric id, so
         // role 5 gives RoleSpine02/5.
         RectTransform source = Resources.Load<RectTransform>(path);
-        if (source == null)
+        if (source == null) {
             Debug.LogError("角色不存在:" + path);
+            return null;
+        }
         RectTransform newT = Instantiate(source) as RectTransform;
         newT.name = source.name;
         return newT;
@@ -218,6 +220,7 @@ public class ZResTool : MonoBehaviour {
         if (prefab == null)
         {
             Debug.LogError("Prefab not found at path " + StringTool.CzfFormat("{0}/{1}/{2}", effectAssertName, effectFolderName, name));
+            return null;
         }
         // An empty wrapper object carries the UIParticalEffect and the prefab copy becomes its
         // child, so order, auto-destroy and layer settings act on the wrapper.
@@ -402,11 +405,13 @@ public class ZResTool : MonoBehaviour {
         // Reads the skill template's aimeffect field and loads ZhunXinEffect/<value> from
         // Resources; when the field is empty the method returns null without loading.
         string aim = HashtableTool.GetVal<string>(GamePara.skillTemplate[skillId], "aimeffect", null);
-        if (aim == string.Empty) {
+        if (string.IsNullOrEmpty(aim)) {
             return null;
         }
         string path = aimEffect + aim;
         UnityEngine.Object source = Resources.Load(path);
+        if (source == null)
+            return null;
         UnityEngine.Object newAim = Instantiate(source);
         newAim.name = source.name;
         // The clone is cast with as, so a Resources asset that is not a GameObject gives null
@@ -423,8 +428,10 @@ public class ZResTool : MonoBehaviour {
         // Taizi/7, and come back as a renamed copy.
         string path = taizi + roleId;
         GameObject source = Resources.Load<GameObject>(path);
-        if (source == null)
+        if (source == null) {
             Debug.LogError("台子不存在:" + path);
+            return null;
+        }
         GameObject newT = Instantiate(source) as GameObject;
         newT.name = source.name;
         return newT;
@@ -473,8 +480,10 @@ public class ZResTool : MonoBehaviour {
         int id = HashtableTool.GetVal<int>(ht, "id", 0);
         string path = "RankAnimation/RankImage" + id;
         Transform source = Resources.Load<Transform>(path);
-        if (source == null)
+        if (source == null) {
             Debug.LogError("资源不存在:" + path);
+            return null;
+        }
         Transform newT = Instantiate(source) as Transform;
         newT.name = source.name;
         return newT;
