@@ -135,6 +135,8 @@ public class ZSoundTool : MonoBehaviour {
             return;
 
         AudioClip clip = GetSound(name, type);
+        if (clip == null)
+            return;
         sound.PlayOneShot(clip);
         // The clip length becomes this play's remaining time.
         plays.Add(clip.length);
