@@ -219,5 +219,29 @@ namespace Ara.Tests
             Assert.True(game.Run(() => dialog.GetComponent<SettlementStartDialog>().lose.gameObject.activeSelf, 5), "no loss shown");
             Assert.Equal(0, HashtableTool.GetVal<int>(FightController.data, "isWin", -1));
         }
+
+        [Fact]
+        public void EachHitOfASpearDealsTheSameHarm()
+        {
+            FightController fight = StartFight();
+            RoleController me = fight.roleController;
+            RoleController enemy = Enemy(fight);
+            HarmAble target = enemy.harmAble;
+            float hp = target.slider.value = 300;
+            fight.frameCount = HashtableTool.GetVal<int>(me.info, "critical") + 1;
+
+            // JS_80023's AF_J80023B (XG_1048) harms what the spear passes through, scaled by its owner's harm rate.
+            me.status.harmRate.Add(2f);
+            SkillArrow arrow = SkillArrowManager.current.GetArrow("JS_80023", 0, 80023, me);
+            arrow.Init(me, me.transform.position, enemy.transform.position);
+            arrow.MyStart(me);
+            AbilityBase ability = arrow.allAffix.Find(a => a.ablility is Ability1048).ablility;
+            ability.Execute(new TAEventPara(target, 0, 80023, me));
+            float first = hp - target.slider.value;
+            Assert.True(first > 0, "no harm");
+            ability.Execute(new TAEventPara(target, 0, 80023, me));
+            Assert.Equal(hp - 2 * first, target.slider.value);
+            me.status.harmRate.Remove(2f);
+        }
     }
 }
