@@ -29,7 +29,7 @@ public class SkillArrow40001 : SkillArrow
         materials = new List<Material>(rs.Length);
         foreach (Renderer r in rs)
         {
-            materials.Add(r.sharedMaterial);
+            materials.Add(r.material);
         }
 
         nowAnim["Normal"].wrapMode = WrapMode.Once;
