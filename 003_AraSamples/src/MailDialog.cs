@@ -26,6 +26,7 @@ public class MailDialog : MonoBehaviour
     private List<Hashtable> mailList;
     public void Open()
     {
+        dialog.DOKill();
         if (!gameObject.activeSelf)
         {
             ZSoundTool.instance.PlaySound("dialog_open", ZSoundTool.SoundType.ui);
@@ -34,6 +35,10 @@ public class MailDialog : MonoBehaviour
             dialog.DOScale(1, 0.3f);
             ClearMessage();
             Load();
+        }
+        else
+        {
+            dialog.DOScale(1, 0.3f);
         }
     }
 
