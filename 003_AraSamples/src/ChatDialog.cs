@@ -31,10 +31,15 @@ public class ChatDialog : MonoBehaviour
     private List<Hashtable> friendChatList;
     public void OpenChatDialog()
     {
+        chatWindow.DOKill();
         if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
             chatWindow.localScale = Vector3.zero;
+            chatWindow.DOScale(1, 0.3f);
+        }
+        else
+        {
             chatWindow.DOScale(1, 0.3f);
         }
 
