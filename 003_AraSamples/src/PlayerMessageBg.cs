@@ -23,11 +23,16 @@ public class PlayerMessageBg : MonoBehaviour
 
     public void OpenPlayerMessageBg()
     {
+        playerMessage.DOKill();
         if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
 
             playerMessage.localScale = Vector3.zero;
+            playerMessage.DOScale(1, 0.3f);
+        }
+        else
+        {
             playerMessage.DOScale(1, 0.3f);
         }
 
