@@ -91,6 +91,7 @@ public class Setting : MonoBehaviour
     {
         ZSoundTool.instance.PlaySound("dialog_open", ZSoundTool.SoundType.ui);
         this.transform.gameObject.SetActive(true);
+        dialog.DOKill();
         dialog.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
     }
 }
