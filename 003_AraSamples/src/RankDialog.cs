@@ -43,6 +43,7 @@ public class RankDialog : MonoBehaviour
     {
         ZSoundTool.instance.PlaySound("dialog_open", ZSoundTool.SoundType.ui);
         transform.gameObject.SetActive(true);
+        dialog.DOKill();
         dialog.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
         Load();
     }
