@@ -34,6 +34,7 @@ public class NoticeDialog : MonoBehaviour
         scrollView.content.gameObject.SetActive(false);
         ZSoundTool.instance.PlaySound("dialog_open", ZSoundTool.SoundType.ui);
         transform.gameObject.SetActive(true);
+        dialog.DOKill();
         dialog.localScale = Vector3.zero;
         dialog.DOScale(Vector3.one, 0.3f).OnComplete(()=> {
             scrollView.velocity = Vector2.zero;
