@@ -22,6 +22,7 @@ public class ZExitDialog : MonoBehaviour
     {
         ZSoundTool.instance.PlaySound("dialog_open", ZSoundTool.SoundType.ui);
         this.transform.gameObject.SetActive(true);
+        dialog.DOKill();
         dialog.DOScale(Vector3.one, 0.3f);
     }
 
