@@ -24,6 +24,7 @@ public class Widget02 : MonoBehaviour {
     {
         this.type = type;
         transform.gameObject.SetActive(true);
+        dialog.DOKill();
         dialog.DOScale(Vector3.one, 0.3f);
         Load();
     }
