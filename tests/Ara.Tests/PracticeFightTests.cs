@@ -243,5 +243,34 @@ namespace Ara.Tests
             Assert.Equal(hp - 2 * first, target.slider.value);
             me.status.harmRate.Remove(2f);
         }
+
+        [Fact]
+        public void ATaskPausingItselfLeavesTheNextTaskItsStep()
+        {
+            FightController fight = StartFight();
+            var manager = CzfFixedUpdateManager.current;
+            int before = 0, after = 0;
+            CzfCoroutine pausing = null;
+            System.Collections.IEnumerator Count(Action step)
+            {
+                while (true)
+                {
+                    yield return CzfFixedUpdateManager.wait;
+                    step();
+                }
+            }
+            // As SkillServant.AddAction pauses the running action from inside a step.
+            System.Collections.IEnumerator PauseSelf()
+            {
+                yield return CzfFixedUpdateManager.wait;
+                manager.PauseTask(pausing);
+                yield return CzfFixedUpdateManager.wait;
+            }
+            manager.StartTask(Count(() => before++), fight);
+            pausing = manager.StartTask(PauseSelf(), fight);
+            manager.StartTask(Count(() => after++), fight);
+            Assert.True(game.Run(() => before > 5, 10), "the tasks did not run");
+            Assert.Equal(before, after);
+        }
     }
 }
