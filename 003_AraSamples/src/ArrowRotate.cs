@@ -8,6 +8,6 @@ public class ArrowRotate : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        transform.Rotate(speed * CzfFixedUpdateManager.deltaTime, 0, 0);
+        transform.Rotate(speed * Time.deltaTime, 0, 0);
 	}
 }
