@@ -298,5 +298,22 @@ namespace Ara.Tests
                 Assert.Contains("No.22", shown);
             }
         }
+
+        [Fact]
+        public void ShopTwoQuickTapsBuyOnce()
+        {
+            using (var game = LoggedIn())
+            {
+                game.Click(Main + "/ShopBtn/btn");
+                game.Shown(Shop + "/buyType01");
+                int coin = UserVal("coin");
+                // A second tap before the server answers the first.
+                game.Click(Shop + "/buyType01");
+                game.Click(Shop + "/buyType01");
+                game.Shown(Shop + "/boughtDialog/dialogBtn", 10);
+                game.Wait(3);
+                Assert.Equal(coin - 100, UserVal("coin"));
+            }
+        }
     }
 }
