@@ -49,7 +49,7 @@ public class Trigger1024 : TriggerBase {
         }
 
         string ssTag = HashtableTool.GetVal<string>(ss.info, "tag");
-        if (ssTag.IndexOf(tag) == -1) {
+        if (System.Array.IndexOf(ssTag.Split(','), tag) == -1) {
             return;
         }
 
