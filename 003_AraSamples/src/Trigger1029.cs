@@ -51,7 +51,7 @@ public class Trigger1029 : TriggerBase {
         string scTag = HashtableTool.GetVal<string>(sc.info, "tag");
         for (int i = 0; i < checkTags.Count; i++) {
             string tag = checkTags[i].Trim();
-            if (tag != string.Empty && scTag.IndexOf(tag) >= 0) {
+            if (tag != string.Empty && System.Array.IndexOf(scTag.Split(','), tag) >= 0) {
                 flag = true;
                 break;
             }
