@@ -74,45 +74,45 @@ namespace WelviTor
             switch (velritecType)
             {
                 case WelviTorType.Byte:
-                    tar = (object)this.reader.ReadByte();
+                    tar = this.reader.ReadByte();
                     break;
                 case WelviTorType.Boolean:
-                    tar = (object)this.reader.ReadBoolean();
+                    tar = this.reader.ReadBoolean();
                     break;
                 case WelviTorType.Int16:
-                    tar = (object)this.ReadInt16L();
+                    tar = this.ReadInt16L();
                     break;
                 case WelviTorType.Int32:
-                    tar = (object)this.ReadInt32L();
+                    tar = this.ReadInt32L();
                     break;
                 case WelviTorType.UInt32:
-                    tar = (object)this.ReadUInt32L();
+                    tar = this.ReadUInt32L();
                     break;
                 case WelviTorType.Int64:
-                    tar = (object)this.ReadInt64L();
+                    tar = this.ReadInt64L();
                     break;
                 case WelviTorType.Float:
-                    tar = (object)this.reader.ReadSingle();
+                    tar = this.reader.ReadSingle();
                     break;
                 case WelviTorType.String:
-                    tar = (object)this.ReadString();
+                    tar = this.ReadString();
                     break;
                 case WelviTorType.DateTime:
-                    tar = (object)new DateTime(this.reader.ReadInt64());
+                    tar = new DateTime(this.reader.ReadInt64());
                     break;
                 case WelviTorType.Array:
-                    tar = (object)this.ReadArray();
+                    tar = this.ReadArray();
                     break;
                 case WelviTorType.Hashtable:
-                    tar = (object)this.ReadHashtable();
+                    tar = this.ReadHashtable();
                     break;
                 case WelviTorType.Null:
-                    tar = (object)null;
+                    tar = null;
                     break;
                 default:
-                    Exception ex = new Exception("Read Error!!! velritecType=" + (object)velritecType);
+                    Exception ex = new Exception("Read Error!!! velritecType=" + velritecType);
                     if (OnError != null)
-                        OnError((Exception)ex);
+                        OnError(ex);
                     throw ex;
             }
             return tar;
@@ -125,7 +125,7 @@ namespace WelviTor
             object tar = Assembly.Load(assemblyName).CreateInstance(typeName);
             if (tar == null)
             {
-                Exception e = (Exception)new Exception("undefined typename:" + typeName + "  assemblyName:" + assemblyName);
+                Exception e = new Exception("undefined typename:" + typeName + "  assemblyName:" + assemblyName);
                 if (OnError != null)
                     OnError(e);
                 throw e;
