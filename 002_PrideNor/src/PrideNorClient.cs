@@ -220,7 +220,7 @@ namespace PrideNor
             {
                 byte[] bytes = new byte[1] { (byte)netDeliveryMethod };
                 bytes = PrideNorTool.AddHead(bytes, id);
-                bytes = PrideNorTool.AddHead(bytes, (byte)0);
+                bytes = PrideNorTool.AddHead(bytes, PrideNorTool.SYN);
                 if (OnSend != null)
                     OnSend(null, bytes, 0);
                 state++;
@@ -356,7 +356,7 @@ namespace PrideNor
         /// 发送
         /// </summary>
         /// <param name="bytes"></param>
-        public void Send(byte[] bytes,byte type = 3)
+        public void Send(byte[] bytes,byte type = PrideNorTool.PSH)
         {
             if (netDeliveryMethod == NetDeliveryMethod.ReliableOrdered || netDeliveryMethod == NetDeliveryMethod.ReliableUnordered)
             {
@@ -367,15 +367,15 @@ namespace PrideNor
                 }
             }
             uint num = 0;
-            if (type == 3)
+            if (type == PrideNorTool.PSH)
             {//只有数据的时候才需要这个编号
                 num = GetSendNum();
             }
             Send(new Packet(num, bytes),type);
         }
-        public void Send(Packet packet, byte type = 3)
+        public void Send(Packet packet, byte type = PrideNorTool.PSH)
         {
-            if (type == 3)
+            if (type == PrideNorTool.PSH)
             {//只有数据的时候才需要这个编号
                 if (!open)
                 {//还没有打开，先放入发送队列
@@ -394,7 +394,7 @@ namespace PrideNor
             }
             else if (netDeliveryMethod == NetDeliveryMethod.UnreliableSequenced)
             {
-                if (type == 3)
+                if (type == PrideNorTool.PSH)
                 {
                     bytes = PrideNorTool.AddHead(bytes, packet.num);
                 }
@@ -403,7 +403,7 @@ namespace PrideNor
             }
             else if (netDeliveryMethod == NetDeliveryMethod.ReliableUnordered || netDeliveryMethod == NetDeliveryMethod.ReliableOrdered)
             {
-                if (type == 3)
+                if (type == PrideNorTool.PSH)
                 {
                     lock (retryPackets_lock)
                     {
@@ -430,7 +430,7 @@ namespace PrideNor
             lastRecTick = DateTime.Now.Ticks;//用于超时测试
             if (netDeliveryMethod == NetDeliveryMethod.Unreliable)
             {
-                if (type == 3)
+                if (type == PrideNorTool.PSH)
                 {
                     if (OnRecive != null)
                         OnRecive(this, GetAllBytes(ms));
@@ -442,7 +442,7 @@ namespace PrideNor
             }
             else if (netDeliveryMethod == NetDeliveryMethod.UnreliableSequenced)
             {
-                if (type == 3)
+                if (type == PrideNorTool.PSH)
                 {
                     uint num = ms.ReadUInt32();
                     lock (reciveNum_lock)
@@ -466,11 +466,11 @@ namespace PrideNor
             }
             else if (netDeliveryMethod == NetDeliveryMethod.ReliableUnordered)
             {
-                if (type == 3)
+                if (type == PrideNorTool.PSH)
                 {
                     uint num = ms.ReadUInt32();
                     byte[] bytes = BitConverter.GetBytes(num);
-                    Send(bytes, (byte)4);
+                    Send(bytes, PrideNorTool.ACK);
                     lock (actionPackets_lock)
                     {
                         if (actionPackets.ContainsKey(num))
@@ -484,7 +484,7 @@ namespace PrideNor
                     }
                     ReceiveReliablePSH(GetAllBytes(ms));
                 }
-                else if (type == 4)
+                else if (type == PrideNorTool.ACK)
                 {
                     ReceiveACK(ms);
                 }
@@ -495,15 +495,15 @@ namespace PrideNor
             }
             else if (netDeliveryMethod == NetDeliveryMethod.ReliableOrdered)
             {
-                if (type == 3)
+                if (type == PrideNorTool.PSH)
                 {
                     uint num = ms.ReadUInt32();
                     byte[] bytes = BitConverter.GetBytes(num);
-                    Send(bytes, (byte)4);
+                    Send(bytes, PrideNorTool.ACK);
                     ReceiveReliableOrderedPSH(GetAllBytes(ms), num);
 
                 }
-                else if (type == 4)
+                else if (type == PrideNorTool.ACK)
                 {
                     ReceiveACK(ms);
                 }

@@ -200,7 +200,7 @@ namespace PrideNor
                 {
                     byte type = ms.ReadByte();
                     PrideNorClient client;
-                    if (type == 5)//对方的连接已经断开
+                    if (type == PrideNorTool.CLOSE)//对方的连接已经断开
                     {
                         int remote_id = ms.ReadInt32();
                         client = PrideNorClient.GetClientByRemoteId(remote_id);
@@ -210,7 +210,7 @@ namespace PrideNor
                         }
                         return;
                     }
-                    if (type == 0)//客户端连接到服务器
+                    if (type == PrideNorTool.SYN)//客户端连接到服务器
                     {
                         int remote_id = ms.ReadInt32();
                         byte client_type = ms.ReadByte();
@@ -218,20 +218,20 @@ namespace PrideNor
                         client.OnSend += this.ClientSend;
                         client.remote_end = remote_end;
                         byte[] new_con = BitConverter.GetBytes(client.id);
-                        client.Send(new_con, (byte)1);
+                        client.Send(new_con, PrideNorTool.ACK_SYN);
                     }
-                    else if (type == 1)//服务器返回的新连接ID
+                    else if (type == PrideNorTool.ACK_SYN)//服务器返回的新连接ID
                     {
                         if (GetClient(ms, remote_end, out client))
                         {
                             int remote_id = ms.ReadInt32();
                             client.remote_id = remote_id;
                             byte[] re_con = new byte[0];
-                            client.Send(re_con, (byte)2);
+                            client.Send(re_con, PrideNorTool.ACK_ACK_SYN);
                             client.Open();
                         }
                     }
-                    else if (type == 2)//客户端返回已连接的反馈
+                    else if (type == PrideNorTool.ACK_ACK_SYN)//客户端返回已连接的反馈
                     {
                         if (GetClient(ms, remote_end, out client))
                         {
@@ -294,7 +294,7 @@ namespace PrideNor
             else
             {//主动告诉对方， 对方的client已经超时断开了
                 byte[] bytes = BitConverter.GetBytes(client_id);
-                bytes = PrideNorTool.AddHead(bytes, (byte)5);
+                bytes = PrideNorTool.AddHead(bytes, PrideNorTool.CLOSE);
                 Send(bytes, remote_end);
             }
             return client != null;

@@ -80,7 +80,7 @@ public class PrideNorClient : CzfNetClient {
     public override void Send(byte[] bytes) {
         if (client != null) {
             try {
-                client.Send(bytes, 3);
+                client.Send(bytes, PrideNorTool.PSH);
             } catch (Exception e) {
                 queue.Enqueue(new NetMessage() { type = NetMessageType.close });
                 client = null;

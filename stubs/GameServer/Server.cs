@@ -296,7 +296,7 @@ namespace GameServer
             {
                 if (c.udp != null)
                 {
-                    c.udp.Send(bytes, 3);
+                    c.udp.Send(bytes, PrideNorTool.PSH);
                 }
                 else if (c.rak)
                 {
