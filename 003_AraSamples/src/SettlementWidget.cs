@@ -126,10 +126,10 @@ public class SettlementWidget : ZWidget<SettlementWidget>
                 }
                 else
                 {
-                    AnimyTemp etamTemp = Instantiate(animyTemp);
-                    etamTemp.transform.SetParent(AnimyMessagePos, false);
-                    etamTemp.Load(temUserData);
-                    etamTemp.NameColor("FF3D66FF");
+                    AnimyTemp enemyTemp = Instantiate(animyTemp);
+                    enemyTemp.transform.SetParent(AnimyMessagePos, false);
+                    enemyTemp.Load(temUserData);
+                    enemyTemp.NameColor("FF3D66FF");
                     animyKills += temUserData.GetVal<int>("kill");
                 }
             }
