@@ -192,10 +192,10 @@ public class MargeSkill : MonoBehaviour, IPointerClickHandler, IComparable<Marge
 					Hashtable nextConfig = GamePara.GetSkillMargelv(skillId, margeLv + 1);//下一级升级信息
 					if (nextConfig != null)
 					{
-						string csot = nextConfig.GetVal<string>("lvpucost2");
+						string costs = nextConfig.GetVal<string>("lvpucost2");
 						// Four '|'-separated costs in order di, shui, huo, feng, e.g. "10|0|5|0"
 						// needs 10 di and 5 huo; fewer than four entries throws.
-						int[] matiralCost1 = ZMethodTool.Split<int>(csot, '|');
+						int[] matiralCost1 = ZMethodTool.Split<int>(costs, '|');
 						int costDi = matiralCost1[0];
 						int costShui =matiralCost1[1];
 						int costHuo = matiralCost1[2];
