@@ -147,10 +147,10 @@ public class EffectManager : MonoBehaviour
 
     public void TrailDestory(GameObject trail)
     {
-        var myTrial = trail.GetComponentInChildren<TrailRenderer>();
-        if (myTrial != null)
+        var myTrail = trail.GetComponentInChildren<TrailRenderer>();
+        if (myTrail != null)
         {
-            myTrial.Clear();
+            myTrail.Clear();
         }
         var trails = trail.GetComponentsInChildren<Ara.AraTrail>();
         if (trails.Length > 0)
