@@ -2162,7 +2162,7 @@ public class NewGuiderController : MonoBehaviour
         // Gives the AI mana equal to its energyMax, has it learn the 80013 merge, then has it cast
         // 80013 at param_Play3_AICast80013_AttackTo_Pos after param_Play3_AICast80013_LateTime. As
         // in stage 105, only a true result continues.
-        InitAI(null, null, (int)GetAIContorller().energyMax, null, null, null);
+        InitAI(null, null, (int)GetAIController().energyMax, null, null, null);
 
         AIMage(80013);
 
@@ -2224,7 +2224,7 @@ public class NewGuiderController : MonoBehaviour
         // Waits up to param_Play3_Skill30012_LateTime of fixed-update time for the AI's arrows
         // named "JS_80013" to be destroyed. The callback ignores the result, so a timeout or a
         // missing arrow leads to 337 just as a destruction does.
-        MonoBehaviourTool.StartCzfTask(CzfFixedUpdateManager.current, IWaitArrowDestoryCZF(GetAIContorller(), "JS_80013", param_Play3_Skill30012_LateTime, (result) =>
+        MonoBehaviourTool.StartCzfTask(CzfFixedUpdateManager.current, IWaitArrowDestoryCZF(GetAIController(), "JS_80013", param_Play3_Skill30012_LateTime, (result) =>
         {
             guiderNum = 337;
             canCallNext = true;
@@ -2654,7 +2654,7 @@ public class NewGuiderController : MonoBehaviour
     /// 获得AI的控制器
     /// </summary>
     /// <returns></returns>
-    RoleController GetAIContorller()
+    RoleController GetAIController()
     {
         // Returns the first entry in allRoles whose isAI flag is set. It returns null when no
         // fight is running or no AI exists yet; with several AI roles, the dictionary's
@@ -3307,7 +3307,7 @@ public class NewGuiderController : MonoBehaviour
         // Reports false at once when there is no AI or it lacks a RoleAI component. Otherwise
         // NP_Attack receives the skill, target and delay, and its two callbacks map to true and
         // false.
-        var aiCtrol = GetAIContorller();
+        var aiCtrol = GetAIController();
         if (aiCtrol == null)
         {
             if (overTask != null)
@@ -3355,7 +3355,7 @@ public class NewGuiderController : MonoBehaviour
     {
         // Null arguments pass straight to NP_Init. A false result only means the AI or its RoleAI
         // is not there yet, which the battle entry pages use to poll.
-        var aiCtrol = GetAIContorller();
+        var aiCtrol = GetAIController();
         if (aiCtrol == null)
         {
             return false;
@@ -3378,7 +3378,7 @@ public class NewGuiderController : MonoBehaviour
     {
         // Reports false without an AI or RoleAI. Otherwise NP_MoveTo's success and failure
         // callbacks map to true and false; stage 236 uses false to place the AI directly.
-        var aiCtrol = GetAIContorller();
+        var aiCtrol = GetAIController();
         if (aiCtrol == null)
         {
             if (overTask != null)
@@ -3418,7 +3418,7 @@ public class NewGuiderController : MonoBehaviour
     bool AIMage(int mageID)
     {
         // Returns NP_Mage's result, or false when there is no AI or RoleAI.
-        var aiCtrol = GetAIContorller();
+        var aiCtrol = GetAIController();
         if (aiCtrol == null)
         {
             return false;
