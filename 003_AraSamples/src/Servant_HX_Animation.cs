@@ -11,7 +11,7 @@ public class Servant_HX_Animation : MonoBehaviour
     Ability1144 ability1144;
     BoxCollider2D boxCollider2D;
     MeshRenderer meshRenderer_normal;
-    MeshRenderer meshRenderer_darg;
+    MeshRenderer meshRenderer_drag;
 
     TrackEntry jumpTrackEntry;//跳跃Track
     TrackEntry moveTrackEntry;//前进Track
@@ -28,7 +28,7 @@ public class Servant_HX_Animation : MonoBehaviour
         servant.OnMyDestroy += MyDestroy;
         boxCollider2D = GetComponent<BoxCollider2D>();
         meshRenderer_normal = sAnimation_normal.GetComponent<MeshRenderer>();
-        meshRenderer_darg = sAnimation_drag.GetComponent<MeshRenderer>();
+        meshRenderer_drag = sAnimation_drag.GetComponent<MeshRenderer>();
     }
 
     // Use this for initialization
@@ -69,8 +69,8 @@ public class Servant_HX_Animation : MonoBehaviour
         }
         else
         {
-            boxCollider2D.offset = sAnimation_drag.transform.InverseTransformPoint(meshRenderer_darg.bounds.center);
-            boxCollider2D.size = meshRenderer_darg.bounds.size;
+            boxCollider2D.offset = sAnimation_drag.transform.InverseTransformPoint(meshRenderer_drag.bounds.center);
+            boxCollider2D.size = meshRenderer_drag.bounds.size;
         }
     }
     //跳跃状态
