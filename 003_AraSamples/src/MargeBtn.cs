@@ -78,8 +78,8 @@ public class MargeBtn : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
     private bool lastOuted;
     public void OnDrag(PointerEventData eventData)
     {
-        bool contians = RectTransformUtility.RectangleContainsScreenPoint(rectTrans, eventData.position, aCanvas.worldCamera);
-        if (!contians)
+        bool contains = RectTransformUtility.RectangleContainsScreenPoint(rectTrans, eventData.position, aCanvas.worldCamera);
+        if (!contains)
         { // 超出主体
             outed = true;
             if (!lastOuted)
@@ -104,7 +104,7 @@ public class MargeBtn : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
                 Cancel(this);
             }
         }
-        lastOuted = !contians;
+        lastOuted = !contains;
     }
     public void OnPointerUp(PointerEventData eventData)
     {
@@ -117,8 +117,8 @@ public class MargeBtn : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
         }
         else
         {
-            bool contians = RectTransformUtility.RectangleContainsScreenPoint(rectTrans, eventData.position, aCanvas.worldCamera);
-            if (!contians)
+            bool contains = RectTransformUtility.RectangleContainsScreenPoint(rectTrans, eventData.position, aCanvas.worldCamera);
+            if (!contains)
             {
                 if (EndDrag != null)
                 {
