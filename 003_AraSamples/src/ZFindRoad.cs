@@ -223,7 +223,7 @@ public class ZFindRoad
     static List<Stage> PachNextRoad(List<Stage> thisStages, Dictionary<Stage, StageRelation> relationDic, ref int findCount)
     {
         List<Stage> result = new List<Stage>();
-        CzfEvent<Stage, Stage> GetChirldenRoad = new CzfEvent<Stage, Stage>((Stage tempStage, Stage parent) =>
+        CzfEvent<Stage, Stage> GetChildrenRoad = new CzfEvent<Stage, Stage>((Stage tempStage, Stage parent) =>
         {
             StageRelation tempRelation = relationDic[tempStage];
             if (tempRelation.isPach == false)
@@ -245,27 +245,27 @@ public class ZFindRoad
             StageRelation relation = relationDic[item];
             if (relation.left != null)
             {
-                GetChirldenRoad(relation.left, item);
+                GetChildrenRoad(relation.left, item);
                 findCount++;
             }
             if (relation.right != null)
             {
-                GetChirldenRoad(relation.right, item);
+                GetChildrenRoad(relation.right, item);
                 findCount++;
             }
             if (relation.leftDown != null)
             {
-                GetChirldenRoad(relation.leftDown, item);
+                GetChildrenRoad(relation.leftDown, item);
                 findCount++;
             }
             if (relation.rightDown != null)
             {
-                GetChirldenRoad(relation.rightDown, item);
+                GetChildrenRoad(relation.rightDown, item);
                 findCount++;
             }
             foreach (var upItem in relation.ups)
             {
-                GetChirldenRoad(upItem.Key, item);
+                GetChildrenRoad(upItem.Key, item);
                 findCount++;
             }
         }
