@@ -494,20 +494,20 @@ public class FightController :CzfMonoBehaviour
         {
             roleIndex = role.aiIndex;
         }
-        List<int> enemyIds = FrameSync.current.GetSyncFrameData<List<int>>((byte)35, roleIndex);
+        List<int> enemyIds = FrameSync.current.GetSyncFrameData<List<int>>(K_Role_DiffId, roleIndex);
         if (enemyIds == null)
         {
             enemyIds = new List<int>();
         }
         enemyIds.Add(roleId);
-        FrameSync.current.SetSyncFrameData((byte)35, enemyIds, roleIndex);
-        List<float> values = FrameSync.current.GetSyncFrameData<List<float>>((byte)36, roleIndex);
+        FrameSync.current.SetSyncFrameData(K_Role_DiffId, enemyIds, roleIndex);
+        List<float> values = FrameSync.current.GetSyncFrameData<List<float>>(K_Role_DiffCount, roleIndex);
         if (values == null)
         {
             values = new List<float>();
         }
         values.Add(hp);
-        FrameSync.current.SetSyncFrameData((byte)36, values, roleIndex);
+        FrameSync.current.SetSyncFrameData(K_Role_DiffCount, values, roleIndex);
     }
     /// <summary>
     /// 角色死亡处理
@@ -516,7 +516,7 @@ public class FightController :CzfMonoBehaviour
     {
         if (KServer.current != null && CheckMyControl(role))
         {
-            FrameSync.current.SetSyncFrameData((byte)18, fromRole == null ? 0 : fromRole.id, role.aiIndex);
+            FrameSync.current.SetSyncFrameData(K_Die, fromRole == null ? 0 : fromRole.id, role.aiIndex);
         }
     }
     void OnFrameSyncDestroy(FrameSync fs)

@@ -312,9 +312,9 @@ public class RoleAI : MonoBehaviour
 	{
 		Vector3 vec = role.team.otherTeam.GetNearPosition(transform.position, 1);
 
-		CzfSingleton<FrameSync>.current.SetSyncFrameData((byte)6, vec.x, role.aiIndex);
-		CzfSingleton<FrameSync>.current.SetSyncFrameData((byte)7, vec.y, role.aiIndex);
-		CzfSingleton<FrameSync>.current.SetSyncFrameData((byte)21, 0, role.aiIndex);
+		CzfSingleton<FrameSync>.current.SetSyncFrameData(FightController.K_SetTargetX, vec.x, role.aiIndex);
+		CzfSingleton<FrameSync>.current.SetSyncFrameData(FightController.K_SetTargetY, vec.y, role.aiIndex);
+		CzfSingleton<FrameSync>.current.SetSyncFrameData(FightController.K_SetTarget_SkillId, 0, role.aiIndex);
 	}
 
 	RoleController target;

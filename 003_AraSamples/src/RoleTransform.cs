@@ -370,10 +370,10 @@ public class RoleTransform : MonoBehaviour {
                 {
                     if (CzfFixedUpdateManager.time - lastNetJumpSendTime > 1)
                     {
-                        CzfSingleton<FrameSync>.current.SetSyncFrameData((byte)47, td2.x, role.aiIndex);
-                        CzfSingleton<FrameSync>.current.SetSyncFrameData((byte)48, td2.y, role.aiIndex);
-                        CzfSingleton<FrameSync>.current.SetSyncFrameData((byte)49, speed , role.aiIndex);
-                        CzfSingleton<FrameSync>.current.SetSyncFrameData((byte)50, upSpeed, role.aiIndex);
+                        CzfSingleton<FrameSync>.current.SetSyncFrameData(FightController.K_NET_JUMP_X, td2.x, role.aiIndex);
+                        CzfSingleton<FrameSync>.current.SetSyncFrameData(FightController.K_NET_JUMP_Y, td2.y, role.aiIndex);
+                        CzfSingleton<FrameSync>.current.SetSyncFrameData(FightController.K_NET_JUMP_UPSPEED_X, speed , role.aiIndex);
+                        CzfSingleton<FrameSync>.current.SetSyncFrameData(FightController.K_NET_JUMP_UPSPEED_Y, upSpeed, role.aiIndex);
                         lastNetJumpSendTime = CzfFixedUpdateManager.time;
                         role.roleBase.StartJumpBegin();
                     }
