@@ -27,18 +27,15 @@ namespace DG.Tweening
             return tween;
         }
 
-        internal static int Kill(Object target)
+        internal static void Kill(Object target)
         {
-            int killed = 0;
             foreach (Tween tween in tweens)
             {
                 if (tween.active && !tween.nested && tween is Tweener tweener && tweener.target == target)
                 {
                     tween.Kill();
-                    killed++;
                 }
             }
-            return killed;
         }
 
         internal static void Update(float deltaTime)

@@ -32,9 +32,9 @@ namespace DG.Tweening
             return snapping ? Mathf.Round(v) : v;
         }
 
-        public static int DOKill(this Component target)
+        public static void DOKill(this Component target)
         {
-            return DOTween.Kill(target);
+            DOTween.Kill(target);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
