@@ -117,12 +117,12 @@ namespace WelviTor
             }
             return tar;
         }
-        public object ReadClass()
+        public object ReadClass(Type type)
         {
             String assemblyName = this.ReadString();
             String typeName = this.ReadString();
             int count = this.ReadInt32L();
-            object tar = Assembly.Load(assemblyName).CreateInstance(typeName);
+            object tar = type.Assembly.FullName == assemblyName && type.FullName == typeName ? Activator.CreateInstance(type) : null;
             if (tar == null)
             {
                 Exception e = new Exception("undefined typename:" + typeName + "  assemblyName:" + assemblyName);
