@@ -208,6 +208,14 @@ public class MainServer : MonoBehaviour
     {
         Hashtable ht;
         yield return www;
+        if (www.error != null)
+        {
+            if (callback != null)
+            {
+                callback(-2, "网络连接失败");
+            }
+            yield break;
+        }
         using (var inStream = new WelviTor.VelritecStreamReader(www.bytes, zipLv))
         {
             ht = (Hashtable)inStream.ReadObject();
@@ -216,7 +224,7 @@ public class MainServer : MonoBehaviour
         object[] parameters = ht.GetVal<object[]>(proto.parameters, null);
         if (callback != null)
         {
-            callback(error, parameters[0]);
+            callback(error, parameters != null && parameters.Length > 0 ? parameters[0] : null);
         }
 
         yield break;
