@@ -172,7 +172,7 @@ public class CzfNetManager : MonoBehaviour
         var timestamp = ht.GetVal(proto.timestamp, (long)0);
         if (callbacks.ContainsKey(method))
         {
-            if (parameters.Length > 0)
+            if (parameters != null && parameters.Length > 0)
             {
                 callbacks[method](error, parameters[0]);
             }
