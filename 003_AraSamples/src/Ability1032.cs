@@ -28,14 +28,14 @@ public class Ability1032 : AbilityBase
 
     public override void Execute(TAEventPara para)
     {
-        stopMove = false;
-        skillCreated = null;
         base.Execute(para);
         if (started)
         {
             Debug.LogError("重复启动!");
             return;
         }
+        stopMove = false;
+        skillCreated = null;
         started = true;
         skillCreated = para.target.GetComponentInParent<SkillCreated>();
         if (skillCreated == null)
