@@ -11,6 +11,7 @@ public class Ability1134 : AbilityBase
 
     SkillServant servant;
     public SkeletonAnimation animation;
+    CzfCoroutine coro;
 
 
     public override void LoadConfig(Hashtable config)
@@ -29,7 +30,17 @@ public class Ability1134 : AbilityBase
         if (servant != null)
         {
             animation = servant.GetComponentInChildren<SkeletonAnimation>();
-            MonoBehaviourTool.StartCzfTask(servant, MyTask());
+            servant.StopCzfTask(coro);
+            coro = MonoBehaviourTool.StartCzfTask(servant, MyTask());
+        }
+    }
+
+    public override void MyStop()
+    {
+        base.MyStop();
+        if (servant != null)
+        {
+            servant.StopCzfTask(coro);
         }
     }
 
