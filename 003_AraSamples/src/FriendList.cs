@@ -33,12 +33,14 @@ public class FriendList : MonoBehaviour
         TrasformTool.ClearChildren(friendTempPos01);
         if (datas01 != null)
         {
+            count1 = datas01.Count;
             friendTempPos01.sizeDelta = new Vector2(617, count1 * 72 + (count1 + 1) * 8);
             for (int i = 0; i < count1; i++)
             {
                 FriendTemp friend = Instantiate(friendTemp);
                 friend.transform.SetParent(friendTempPos01, false);
                 friend.transform.localPosition = new Vector3(-308, -i * 80 - 8, 0);
+                friend.Load(datas01[i]);
             }
         }
         else
@@ -48,12 +50,14 @@ public class FriendList : MonoBehaviour
 
         if (datas02 != null)
         {
+            count2 = datas02.Count;
             friendTempPos02.sizeDelta = new Vector2(617, count2 * 72 + (count2 + 1) * 8);
             for (int i = 0; i < count2; i++)
             {
                 FriendTemp friend = Instantiate(friendTemp);
                 friend.transform.SetParent(friendTempPos02, false);
                 friend.transform.localPosition = new Vector3(-308, -i * 80 - 8, 0);
+                friend.Load(datas02[i]);
             }
         }
         else
