@@ -84,16 +84,16 @@ public class RankListTemp : TempBase
         {
             unChangeRankIcon.gameObject.SetActive(false);
 
-            changeRankIcon.sprite= ZResTool.instance.GetSprite(ZResTool.AtlasType.NewGlobal, "324");
+            changeRankIcon.sprite= ZResTool.instance.GetSprite(ZResTool.AtlasType.NewGlobal, "323");
             rankChangeNum.text = (ranking - lastRanking).ToString();
-            rankChangeNum.color = Color.green;
+            rankChangeNum.color = Color.red;
         }
         else
         {
             unChangeRankIcon.gameObject.SetActive(false);
-            changeRankIcon.sprite= ZResTool.instance.GetSprite(ZResTool.AtlasType.NewGlobal, "323");
+            changeRankIcon.sprite= ZResTool.instance.GetSprite(ZResTool.AtlasType.NewGlobal, "324");
             rankChangeNum.text = (lastRanking - ranking).ToString();
-            rankChangeNum.color = Color.red;
+            rankChangeNum.color = Color.green;
         }
         if (ranking < 4)
         {
