@@ -23,7 +23,7 @@ public class Ability1110 : AbilityBase
         {
             throw new System.Exception(" para.target==null ");
         }
-        Vector2 targetPos = FightController.current.roleController.lastTarget;
+        Vector2 targetPos = para.fromRole.lastTarget;
         for (int i = 0; i < 2; i++)
         {
             float x=0;
