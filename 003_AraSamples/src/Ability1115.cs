@@ -43,12 +43,12 @@ public class Ability1115 : AbilityBase
 
     float Fly0(SkillArrow arrow, float deltaTime)
     {
+        beforePos = arrow.transform.position;
         arrow.transform.rotation =
             Quaternion.Lerp(arrow.transform.rotation, Quaternion.Euler(new Vector3(0, 0, -90)),
                 CzfFixedUpdateManager.deltaTime* rotateSpeed);
         arrow.transform.Translate(new Vector3(1,0,0)*CzfFixedUpdateManager.deltaTime*moveSpeed,Space.Self);
 
-        beforePos = arrow.transform.position;
         return (arrow.transform.position - beforePos).magnitude;
     }
 
