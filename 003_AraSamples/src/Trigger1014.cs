@@ -63,6 +63,11 @@ public class Trigger1014 : TriggerBase
         while (time0 <= time)
         {
             yield return CzfFixedUpdateManager.wait;
+            //玩家离开范围则计时器结束
+            if (!servant.CheckInRange(role))
+            {
+                yield break;
+            }
             //召唤物中断则无法结算
             if (servant.status.IsFrozen() == false)
             {
