@@ -188,10 +188,9 @@ public class ChatDialog : MonoBehaviour
     {
         if (inputField.text != string.Empty)
         {
-            Text text = inputField.textComponent;
             userChat = Instantiate(userChatTemp);
-            string temp = text.text;
-            if (text.text.Length >= 10)
+            string temp = inputField.text;
+            if (temp.Length >= 10)
             {
                 for (int i = 0; i < temp.Length; i++)
                 {
