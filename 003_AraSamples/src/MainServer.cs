@@ -290,7 +290,7 @@ public class MainServer : MonoBehaviour
     private IEnumerator ErrorLogTask(string msg, string stack, string userId)
     {
 
-        string quary = "?msg={0}&stack={1}&userId={2}".CzfFormat(msg, stack, userId);
+        string quary = "?msg={0}&stack={1}&userId={2}".CzfFormat(Uri.EscapeDataString(msg ?? string.Empty), Uri.EscapeDataString(stack ?? string.Empty), Uri.EscapeDataString(userId ?? string.Empty));
         var request = new WWW(mainAddress + "errorlog" + quary);
         yield return request;
     }
