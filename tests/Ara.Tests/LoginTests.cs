@@ -185,6 +185,10 @@ namespace Ara.Tests
                 Assert.DoesNotContain("未知错误", Dialogs());
                 Assert.False(Device.Find("KLaunch/ZUITool/SCanvas/WaitingMask(Clone)").activeSelf, "the mask stays up");
                 Assert.True(game.InScene("loginScene"));
+                // A call over the main server's rpc fails the same way, and still answers.
+                CzfRequest call = KServer.current.mainServer.InvokWithoutError("GetUser");
+                Assert.True(game.Run(() => call.complate, 10), "the failed call did not answer");
+                Assert.Equal(-2, call.code);
             }
         }
 

@@ -113,6 +113,10 @@ namespace Ara.Tests
 
                 game.Click(Main + "/singleBtn");
                 game.Shown(Match + "/matchingDialog", 10);
+                // The friend list holds an entry for each friend it is given, and it is given none.
+                game.Click(Match + "/friendBtn");
+                game.Shown(Match + "/friendList");
+                Assert.Equal(0, Device.Find(Match + "/friendList/friendTempPos01").transform.childCount);
                 game.Wait(1);
                 game.Click(Match + "/matchingDialog/concelMatchBtn");
                 Assert.True(game.Run(() => !Device.Find(Match + "/matchingDialog").activeSelf && Device.Find(Main).activeInHierarchy, 10), "the dialog did not close to the main screen");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -271,6 +272,58 @@ namespace Ara.Tests
             manager.StartTask(Count(() => after++), fight);
             Assert.True(game.Run(() => before > 5, 10), "the tasks did not run");
             Assert.Equal(before, after);
+        }
+
+        [Fact]
+        public void StoppedCrossbowsShootNoMore()
+        {
+            FightController fight = StartFight();
+            RoleController enemy = Enemy(fight);
+            enemy.GetComponent<RoleAI>().StopAI();
+            enemy.Move(0);
+            // The crossbows (AF_Y10004A, XG_1134) shoot JS_10004 at a role standing on its ground; each
+            // shot takes an arrow from the pool and starts it once more.
+            var seen = new HashSet<KeyValuePair<SkillArrow, int>>();
+            Func<int> shots = () =>
+            {
+                foreach (SkillArrow a in fight.GetComponentsInChildren<SkillArrow>())
+                {
+                    if (HashtableTool.GetVal<string>(a.info, "id") == "JS_10004")
+                    {
+                        seen.Add(new KeyValuePair<SkillArrow, int>(a, a.useCount));
+                    }
+                }
+                return seen.Count;
+            };
+            Assert.True(game.Run(() => shots() > 0, 20), "the crossbows did not shoot");
+            foreach (SkillServant crossbow in fight.teamL.servants.Concat(fight.teamR.servants).Where(s => s.perfabId == "YP_10004").ToList())
+            {
+                crossbow.MyStop();
+            }
+            game.Wait(1);
+            int before = shots();
+            Assert.False(game.Run(() => shots() > before, 6), "a stopped crossbow shot");
+        }
+
+        [Fact]
+        public void ATowerHealsOnlyWhoStaysInItsRange()
+        {
+            FightController fight = StartFight();
+            RoleController me = fight.roleController;
+            Enemy(fight).GetComponent<RoleAI>().StopAI();
+            // The guard tower's AF_Y80030G (CF_1014, XG_1020) heals its owner by 5 once the owner has
+            // stayed its interval in the tower's range; leaving the range ends the count.
+            float hp = me.hpSlider.value = 100;
+            SkillServant tower = SkillServantManager.current.GetServant("YP_80030", me.transform.position, me, 0, 80030);
+            bool touched = false;
+            tower.OnTrigger += c => touched |= c.owner == me;
+            Assert.True(game.Run(() => touched, 2), "the tower did not see its owner");
+            me.transform.position += new Vector3(4, 0, 0);
+            game.Wait(3);
+            Assert.Equal(hp, me.hpSlider.value);
+            me.transform.position -= new Vector3(4, 0, 0);
+            SkillServantManager.current.GetServant("YP_80030", me.transform.position, me, 0, 80030);
+            Assert.True(game.Run(() => me.hpSlider.value == hp + 5, 5), "no heal");
         }
     }
 }
